@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class AnalyzeDecision : DecisionEnemy
+{
+
+	/// <summary>
+	/// True as soon as a dash has finished, turning on the Recovery animation for the next state.
+	/// </summary>
+	public override bool Decide(StateControlEnemy controller)
+	{
+        bool analyze = true;
+
+        bool Analyzed = controller.dash == analyze ? true : false;
+
+        if (Analyzed)
+        {
+            controller.enemyAnimator.animaZombie.SetBool("Recovery", true);
+        }
+
+        return Analyzed;
+	}
+}

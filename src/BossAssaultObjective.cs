@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Has no members.
+/// </summary>
+public class BossAssaultObjective : MonoBehaviour
+{
+}

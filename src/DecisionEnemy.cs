@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class DecisionEnemy : ScriptableObject
+{
+    public abstract bool Decide(StateControlEnemy controller);
+}

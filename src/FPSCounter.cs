@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class FPSCounter : MonoBehaviour
+{
+    private float deltaTime = 0.0f;
+}
