@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using DataModels;
+using static DataModels;
 using I2.Loc;
 
 /// <summary>

@@ -1,6 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using DataModels;
+using static DataModels;
 
 public class CargoMatch : MonoBehaviour {
 

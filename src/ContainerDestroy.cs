@@ -1,5 +1,5 @@
 using UnityEngine;
-using DataModels;
+using static DataModels;
 using Ez.Pooly;
 
 public class ContainerDestroy : MonoBehaviour {

@@ -5,7 +5,7 @@ using I2.Loc;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DataModels;
+using static DataModels;
 using UnityEngine;
 using UnityEngine.UI;
 

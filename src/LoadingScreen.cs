@@ -6,7 +6,7 @@ using GameSparks.Api.Requests;
 using GameSparks.Api.Responses;
 using GameSparks.Core;
 using UnityEngine.SocialPlatforms;
-using DataModels;
+using static DataModels;
 using I2.Loc;
 using Ez.Pooly;
 

@@ -1,4 +1,4 @@
-using DataModels;
+using static DataModels;
 using GameSparks.Api.Requests;
 using GameSparks.Api.Responses;
 using GameSparks.Core;

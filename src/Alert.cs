@@ -1,0 +1,5 @@
+public enum Alert
+{
+    NONE,
+    GunBUY
+}

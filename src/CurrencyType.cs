@@ -1,0 +1,7 @@
+public enum CurrencyType
+{
+    COIN,
+    CARTRIDGE,
+    SODA,
+    FAME
+}
