@@ -7,7 +7,11 @@ using UnityEngine.UI;
 /// <summary>Each test starts from an empty engine.</summary>
 public abstract class EngineTest
 {
-    protected EngineTest() { EngineLoop.Reset(); }
+    protected EngineTest()
+    {
+        EngineLoop.Reset();
+        GameSparks.Server.GameServer.Reset();
+    }
 }
 
 /// <summary>Builds scene objects the way a scene file would: fields are set before the object wakes.</summary>

@@ -72,7 +72,7 @@ namespace UnityEngine
             objects.Clear(); coroutines.Clear(); invocations.Clear(); destroyQueue.Clear();
             resources.Clear(); sceneBuilders.Clear(); BeforeFrame = null;
             Time.Reset(); PlayerPrefs.DeleteAll(); Input.Reset(); Physics.Reset();
-            Ez.Pooly.Pooly.ResetState(); Rewired.ReInput.ResetState();
+            Ez.Pooly.Pooly.ResetState(); Rewired.ReInput.ResetState(); PhotonNetwork.Reset();
             SceneManagement.SceneManager.Reset();
         }
 

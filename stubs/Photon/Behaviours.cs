@@ -1,0 +1,39 @@
+// Stand-in for Photon PUN: the Photon.MonoBehaviour and Photon.PunBehaviour bases, and the ConnectAndJoinRandom
+// utility component with the members the game calls.
+namespace Photon
+{
+    public class MonoBehaviour : UnityEngine.MonoBehaviour
+    {
+        public PhotonView photonView { get { return GetComponent<PhotonView>(); } }
+    }
+
+    /// <summary>Callbacks arrive as messages; these are the ones the game overrides.</summary>
+    public class PunBehaviour : MonoBehaviour
+    {
+        public virtual void OnPhotonPlayerConnected(PhotonPlayer newPlayer) { }
+        public virtual void OnPhotonPlayerDisconnected(PhotonPlayer otherPlayer) { }
+        public virtual void OnMasterClientSwitched(PhotonPlayer newMasterClient) { }
+    }
+}
+
+/// <summary>The game names PunBehaviour without its namespace in one file; this is the same base.</summary>
+public class PunBehaviour : Photon.PunBehaviour { }
+
+/// <summary>Joins rooms for the menus: a random new room or a friend's room, by name.</summary>
+public class ConnectAndJoinRandom : Photon.MonoBehaviour
+{
+    public bool isSearching;
+    public float timeToFailSearch;
+
+    public void CreateRandomRoom() { PhotonNetwork.CreateRoom(null); }
+
+    public void JoinFriendRoom(string roomName) { PhotonNetwork.JoinRoom(roomName); }
+
+    public void JoinFriendRoom(FriendInfo friend)
+    {
+        if (friend != null && friend.IsInRoom) PhotonNetwork.JoinRoom(friend.Room);
+        else UnityEngine.Debug.LogWarning("JoinFriendRoom: the friend is not in a room.");
+    }
+
+    void OnJoinedRoom() { isSearching = false; }
+}
