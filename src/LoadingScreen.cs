@@ -349,7 +349,7 @@ public class LoadingScreen : MonoBehaviour
 
 				Singleton<AccountData>.Instance.onDataLoaded += CountStep;
 				// Refresh is handed the delegate as it stands, with CountStep already added.
-				GeneralData.Refresh(Singleton<AccountData>.Instance.onDataLoaded);
+				DataModels.GeneralData.Refresh(Singleton<AccountData>.Instance.onDataLoaded);
 				Debug.Log("Step 7");
 			break;
 			case 8:
