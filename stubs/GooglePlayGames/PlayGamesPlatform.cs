@@ -35,6 +35,8 @@ namespace GooglePlayGames
         }
 
         public bool IsAuthenticated() { return Social.localUser.authenticated; }
+        /// <summary>Never signed in, so there is nothing to sign out of.</summary>
+        public void SignOut() { }
 
         public PlayGamesEvents Events { get { return events; } }
     }
