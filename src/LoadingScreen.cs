@@ -100,7 +100,8 @@ public class LoadingScreen : MonoBehaviour
 		Invoke("DeviceAuthentication", 0.5f);
 	}
 	/// <summary>
-	/// toStep is not read; the call advances the chain only when _step is already 9 or more.
+	/// toStep marks a call from the polling routine or the last steps, which starts no second
+	/// routine; the call advances the chain only when _step is already 9 or more.
 	/// </summary>
 	public void Connect(bool toStep)
 	{
@@ -118,7 +119,7 @@ public class LoadingScreen : MonoBehaviour
 
             PhotonNetwork.ConnectUsingSettings(photonVersion.ToString());
 		}
-		else
+		else if (!toStep)
 		{
             // Runs Connect again every 0.1 s until the coroutine stops, and it only stops when
             // this object is destroyed.

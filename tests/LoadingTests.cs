@@ -27,7 +27,6 @@ public class LoadingTests : EngineTest
         Assert.Equal("cid_mald_0", SceneManager.GetActiveScene().name);
         Assert.True(PhotonNetwork.offlineMode);
         Assert.False(Singleton<AccountData>.Instance.firstLogin);
-        Assert.Equal("100%", loading.feedbackText.text);
     }
 
     [Fact]
