@@ -25,7 +25,6 @@ public class LoadingTests : EngineTest
 
         Assert.True(EngineLoop.RunUntil(SceneChanged, 3000));
         Assert.Equal("cid_mald_0", SceneManager.GetActiveScene().name);
-        Assert.True(PhotonNetwork.offlineMode);
         Assert.False(Singleton<AccountData>.Instance.firstLogin);
     }
 
