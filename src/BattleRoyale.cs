@@ -292,7 +292,7 @@ public class BattleRoyale : Photon.PunBehaviour {
             killValor += 10;
         }
 
-        MatchData.SendMatchResult(killScore);
+        DataModels.MatchData.SendMatchResult(killScore);
 
         ui.victoryPanel.SetActive(true);
         yield return new WaitForSeconds(3);

@@ -62,7 +62,7 @@ public class DailyQuestsHandler : MonoBehaviour
             if(ts.TotalSeconds < 0)
             {
                 timerText.text = string.Format("0:00:00");
-                GeneralData.Refresh(DailyQuestsRefreshed);
+                DataModels.GeneralData.Refresh(DailyQuestsRefreshed);
             }
             else
             {

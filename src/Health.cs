@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Photon;
 
 /// <summary>
 /// Hit points with networked damage, heal and death events; without a PhotonView, or in offline
@@ -146,7 +145,7 @@ public class Health : MonoBehaviour
         hp = maxHP;
     }
 
-    public void Damage(int damage, bool isCritical, CharModel _shooter)
+    public void Damage(int damage, bool isCritical = false, CharModel _shooter = null)
     {
         // Resistance scales damage before flooring: 25 damage at 0.5 resistance deals 12.
         int final = Mathf.FloorToInt(damage * resistence);

@@ -6,7 +6,9 @@ using UnityEngine;
 public enum MatchState
 {
     WAITING,
+    INITIAL = WAITING,
     STARTED,
+    RUNNING = STARTED,
     ENDED
 }
 public static class MatchFSM

@@ -30,5 +30,6 @@ public enum MissionObjectiveType
 {
     DISABLED,
     ENABLED,
-    PLAYER_COLLISION
+    PLAYER_COLLISION,
+    DEATH
 }

@@ -54,6 +54,8 @@ public class PlayerData : Singleton<PlayerData> {
 	public System.Action onFriendListRefreshed;
 
 	public Dictionary<LevelQuery, GSData> savedLevelData;
+	public GSData[] campaignData;
+	public LevelData levelToStart;
 
 
 	public void UpdateData() {
@@ -349,5 +351,33 @@ public class PlayerData : Singleton<PlayerData> {
 		});
 	}
 
+	/// <summary>
+	/// The chosen level's entry in its campaign's "level" list; null when no level is chosen or its campaign is not loaded.
+	/// </summary>
+	public GSData GetLevelToStartCampaign() {
+		if (levelToStart == null || campaignData == null) return null;
+		foreach (GSData campaign in campaignData) {
+			if (campaign.GetGSData("_id").GetString("$oid") == levelToStart.campaignID)
+				return campaign.GetGSDataList("level")[levelToStart.id];
+		}
+		return null;
+	}
 
+	/// <summary>
+	/// Keeps the level's stars in savedLevelData as CampaignData reads them, never losing a star already earned.
+	/// </summary>
+	public void BeatLevel(string campaignID, int levelID, int difficulty, bool star1, bool star2, bool star3) {
+		if (savedLevelData == null) savedLevelData = new Dictionary<LevelQuery, GSData>();
+		LevelQuery query = new LevelQuery(campaignID, levelID);
+		bool[] stars = { star1, star2, star3 };
+		GSData saved;
+		if (savedLevelData.TryGetValue(query, out saved)) {
+			string[] old = saved.GetString("Score").Split(',');
+			for (int i = 0; i < stars.Length; i++) stars[i] |= Convert.ToBoolean(old[i]);
+		}
+		saved = new GSData();
+		saved.BaseData["Score"] = string.Join(",", stars);
+		savedLevelData[query] = saved;
+		if (onLevelProgressSaved != null) onLevelProgressSaved();
+	}
 }

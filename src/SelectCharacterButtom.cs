@@ -36,7 +36,7 @@ public class SelectCharacterButtom : MonoBehaviour {
 		}
 	}
 
-	public void LockChar(bool isLocked, bool isEquipped){
+	public void LockChar(bool isLocked, bool isEquipped = true){
 		if (isEquipped) {
 			buttonBG.color = chosenColor;
 			buttonIcon.color = chosenColor;

@@ -51,7 +51,7 @@ public class SelectWeaponButton : MonoBehaviour {
 	/// <summary>
 	/// isEquipped overrides isLocked.
 	/// </summary>
-	public void LockWeapon(bool isLocked, bool isEquipped){
+	public void LockWeapon(bool isLocked, bool isEquipped = false){
 		if(isEquipped){
 			buttonBG.color = chosenColor;
 			buttonSelectBG.color = unlockedColorBG;

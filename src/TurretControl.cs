@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Ez.Pooly;
 using System;
-using Photon;
 
 /// <summary>
 /// Turret firing, either by tracking the closest enemy in range or by turning in steps and shooting

@@ -227,6 +227,7 @@ namespace UnityEngine
             internal ParticleSystem system;
             public bool enabled { get { return system.emissionEnabled; } set { system.emissionEnabled = value; } }
             public MinMaxCurve rateOverTime { get { return system.rate; } set { system.rate = value; } }
+            public int burstCount { get { return system.burstCount; } set { system.burstCount = value; } }
         }
         public struct MinMaxCurve
         {
@@ -243,6 +244,7 @@ namespace UnityEngine
 
         internal float duration = 1f, simulationSpeed = 1f;
         internal bool loop, emissionEnabled = true;
+        internal int burstCount;
         internal MinMaxGradient startColor = Color.white;
         internal MinMaxCurve startSize = 1f, startLifetime = 1f, startSpeed = 1f, rate = 10f;
         public MainModule main { get { return new MainModule { system = this }; } }
@@ -286,6 +288,7 @@ namespace UnityEngine
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
         public int tapCount { get; set; }
+        public float deltaTime { get; set; }
     }
 
     /// <summary>Holds what the host sets: keys and buttons held or pressed this frame, axes, mouse and touches.</summary>

@@ -69,6 +69,7 @@ namespace UnityEngine
                 .Where(t => t != null).ToArray();
         }
         public static Object[] LoadAll(string path) { return LoadAll<Object>(path); }
+        public static Object[] LoadAll(string path, Type type) { return LoadAll<Object>(path).Where(type.IsInstanceOfType).ToArray(); }
         public static void UnloadUnusedAssets() { }
         static string Name(string path) { return path.Substring(path.LastIndexOf('/') + 1); }
     }

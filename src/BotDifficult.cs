@@ -1,0 +1,6 @@
+public enum BotDifficult
+{
+    EASY,
+    MEDIUM,
+    HARD
+}

@@ -1,0 +1,5 @@
+public enum BuffType
+{
+    BUFF,
+    DEBUFF
+}

@@ -1,0 +1,6 @@
+public enum CurrencyReward
+{
+    COIN,
+    GEM,
+    ENERGY
+}

@@ -1,0 +1,6 @@
+public enum DamageTextType
+{
+    NORMAL,
+    CRITICAL,
+    HEALING
+}

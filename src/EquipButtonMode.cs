@@ -1,0 +1,9 @@
+public enum EquipButtonMode
+{
+    EQUIP,
+    EQUIPPED,
+    PURCHASE,
+    NOWEAPON,
+    BLOCKED,
+    NOT_UNLOCKED
+}

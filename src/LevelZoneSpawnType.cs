@@ -1,0 +1,6 @@
+public enum LevelZoneSpawnType
+{
+    ENEMY_SPAWN,
+    NEUTRAL,
+    REWARDS
+}

@@ -1,0 +1,5 @@
+public enum SpawnerType
+{
+    PROGRESSIVE,
+    REPEATED
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// From most to least frequent: MapRegion casts its chance index to this.
+/// </summary>
+public enum ZoneRarity
+{
+    COMMON,
+    UNCOMMON,
+    RARE,
+    EPIC
+}
