@@ -247,9 +247,13 @@ public class CharControler : MonoBehaviour
         activeChar = true;
     }
 
+    /// <summary>
+    /// Health raises onDamageTaken before it takes the damage off hp, so a hit that leaves the hero
+    /// alive is one smaller than hp; the killing blow plays no hit reaction.
+    /// </summary>
     void DamageTaken(int damage, bool isCritical)
     {
-        if (charModel.health.hp > 0)
+        if (charModel.health.hp > damage)
             charView.AnimaDamage();
     }
 

@@ -1,0 +1,237 @@
+using System.Linq;
+using GameSparks.Server;
+using Rewired;
+using TMPro;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class HeroControlTests : EngineTest, System.IDisposable
+{
+    // An exception in the game's code fails the test instead of only being logged.
+    public HeroControlTests() { Debug.rethrow = true; }
+    public void Dispose() { Debug.rethrow = false; }
+
+    // A signed-in player opens an offline level: the HUD, the spawner with the hero prefab and a zombie 8 m ahead.
+    // Returns the HUD once the countdown has ended and the hero has control.
+    static HudManager StartLevel(out Health zombie, int zombieHp = 100)
+    {
+        Random.InitState(1);
+        PlayerPrefs.SetInt("Terms", 1);
+        GameServer.Set("players.P0001.scriptData.tutorialCompleted", "true");
+        LoadingScene.Register();
+        SceneManager.LoadScene(LoadingScene.Name);
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu", 3000));
+
+        RegisterAssets();
+        Health target = null;
+        EngineLoop.RegisterScene("Level", () => target = BuildLevel(zombieHp));
+        SceneManager.LoadScene("Level");
+        EngineLoop.Frame();
+        var hud = Object.FindObjectOfType<HudManager>();
+        Assert.True(EngineLoop.RunUntil(() => hud.charModel != null && hud.charControler.activeChar, 600));
+        zombie = target;
+        return hud;
+    }
+
+    static Health BuildLevel(int zombieHp)
+    {
+        var camera = Scene.Object("Main Camera").Also(c => c.tag = "MainCamera");
+        camera.AddComponent<Camera>();
+        Scene.Object("PointView", camera);
+
+        var root = Scene.Object("HUD", null, false);
+        var hud = root.AddComponent<HudManager>();
+        var start = root.AddComponent<StartUI>();
+        var weaponUI = root.AddComponent<WeaponUI>();
+        var special = root.AddComponent<SpecialUI>();
+        hud.iconSpecial = Scene.Ui<IconChanger>("IconSpecial", root).Also(i => i.iconStructs = new InterfaceIconStruct[0]);
+        hud.iconTurret = Scene.Ui<IconChanger>("IconTurret", root).Also(i => i.iconStructs = new InterfaceIconStruct[0]);
+        special.buttonSpecial = Scene.Ui<Button>("Special", root);
+        special.buttonSpecialReload = Scene.Ui<Image>("SpecialReload", root);
+        start.soundScene = root.AddComponent<SoundScene>();
+        start.timeScreen = Scene.Object("TimeScreen", root, false);
+        start.fakeLoading = Scene.Object("FakeLoading", root);
+        start.spriteImage = Scene.Ui<Image>("Count", root);
+        start.textBase = Scene.Object("TextBase", root, false);
+        weaponUI.ammo = Scene.Ui<Text>("Ammo", root);
+        weaponUI.ammoUI = Scene.Object("AmmoUI", root);
+        weaponUI.iconReload = Scene.Object("IconReload", root, false);
+        weaponUI.animatButtonReload = Scene.Ui<Animator>("ReloadButton", root);
+        Scene.Activate(root);
+
+        var spawn = Scene.Object("SpawnOffline", null, false).AddComponent<SpawnOffline>();
+        spawn.hero = Resources.Load<GameObject>("Hero").transform;
+        spawn.position = Scene.Object("Position").transform;
+        Scene.Activate(spawn.gameObject);
+
+        var zombie = Scene.Object("Zombie", null, false);
+        zombie.transform.position = new Vector3(0f, 0f, 8f);
+        zombie.AddComponent<PhotonView>();
+        var health = zombie.AddComponent<Health>().Also(h => h.maxHP = zombieHp);
+        zombie.AddComponent<SphereCollider>().isTrigger = true;
+        zombie.AddComponent<BulletDetect>().Also(d => { d.myTeam = 1; d.zombies = new WichZombie { zombieNormal = true }; });
+        Scene.Ui<DamageText>("DamageText", zombie).Set("health", health);
+        Scene.Activate(zombie);
+        return health;
+    }
+
+    // The prefabs and assets the level loads: the hero, its body and skin, its pistol's model and bullet, the damage text.
+    static void RegisterAssets()
+    {
+        var hero = Scene.Object("Hero", null, false);
+        var model = hero.AddComponent<CharModel>();
+        model.photonView = hero.AddComponent<PhotonView>();
+        model.health = hero.AddComponent<Health>().Also(h => h.maxHP = 100);
+        model.moveSpeed = 5f;
+        model.aSource = hero.AddComponent<AudioSource>();
+        model.cursor = Scene.Object("Cursor", hero);
+        model.hpBar = Scene.Object("HpBar", hero);
+        model.characterHealthBar = Scene.Ui<CharacterHealthBar>("HealthBar", hero).Also(b => b.gameObject.AddComponent<Canvas>());
+        model.characterHealthBar._liveBar = Scene.Ui<Image>("Live", model.characterHealthBar.gameObject);
+        model.textureChange = hero.AddComponent<TextureChange>();
+        model.buffController = hero.AddComponent<BuffControl>();
+        hero.AddComponent<KnockbackAction>();
+        hero.AddComponent<NavMeshAgent>();
+        var view = hero.AddComponent<CharView>().Set("weaponsNameAnimation", new[] { "Shoot" }).Set("damageNameAnimation", new[] { "Hit" });
+        view.shadow = Scene.Object("Shadow", hero);
+        view.uiReload = Scene.Object("UiReload", hero, false);
+        view.reloadFeedback = Scene.Ui<Image>("ReloadFeedback", view.uiReload);
+        hero.AddComponent<CharControler>();
+        Scene.Ui<CharPhysics>("Physics", hero);
+        var data = hero.AddComponent<WeaponData>();
+        model.weapon = hero.AddComponent<Weapon>().Also(w => { w.weaponData = data; w.shooter = model; w.aSource = model.aSource; });
+        model.weapon.Muzzle = Scene.Object("Muzzle", hero).transform;
+        model.melee = hero.AddComponent<MeleeWeapon>().Also(m => m.attackerModel = model);
+        model.melee.weaponData = hero.AddComponent<MeleeData>().Also(m => m.id = "5ac7af81023aeb73f8bab4b2");
+        EngineLoop.RegisterResource("Hero", hero);
+
+        var body = Scene.Object("Ranger", null, false);
+        body.AddComponent<Animator>();
+        var custom = body.AddComponent<CharCustomization>();
+        custom.aimIk = Scene.Ui<AimIK>("AimIK", body).Also(a => a.target = Scene.Object("AimTarget", body).transform);
+        custom.rightHandPivot = Scene.Object("RightHand", body).transform;
+        custom.skinnedMesh = body.AddComponent<SkinnedMeshRenderer>();
+        custom.meshBat = body.AddComponent<MeshRenderer>();
+        custom.footSmoke = Scene.Ui<FootSmoke>("FootSmoke", body);
+        custom.wormPoints = new Transform[0];
+        custom.conditionFXs = Enumerable.Range(0, 7).Select(i => Scene.Object("Condition" + i, body, false)).ToArray();
+        EngineLoop.RegisterResource("Ranger", body);
+        EngineLoop.RegisterResource("Ranger/Ranger_Classic_Mesh", Scene.Object("Mesh", null, false).AddComponent<MeshFilter>());
+
+        var gun = Scene.Object("Pistol", null, false).AddComponent<WeaponVisual>();
+        gun.muzzlePoint = Scene.Object("MuzzlePoint", gun.gameObject).transform;
+        gun.muzzleSheelPoint = Scene.Object("ShellPoint", gun.gameObject).transform;
+        gun.meshGun = gun.gameObject.AddComponent<MeshRenderer>();
+        gun.materialGun = new Material();
+        EngineLoop.RegisterResource("Weapon_Skins/Pistol/Gameplay/Pistol_Classic", gun.gameObject);
+
+        var bullet = Scene.Object("Bullet", null, false);
+        bullet.AddComponent<SphereCollider>().Also(c => { c.isTrigger = true; c.radius = 0.1f; });
+        bullet.AddComponent<BulletManager>().flashPrefab = Scene.Object("Flash", bullet, false);
+        EngineLoop.RegisterResource("Bullet_Pistol", bullet);
+
+        var text = Scene.Object("TextDamage", null, false);
+        text.AddComponent<DamageTextManager>().damageText = text.AddComponent<TextMeshPro>();
+        Ez.Pooly.Pooly.Register("TextDamage", text);
+    }
+
+    static Player Pad() { return ReInput.players.GetPlayer(0); }
+
+    [Fact]
+    public void AfterTheCountdownTheHeroMovesFiresHitsTheZombieAndReloads()
+    {
+        var hud = StartLevel(out var zombie);
+        var hero = hud.charModel;
+        Vector3 before = hero.transform.position;
+
+        Pad().SetAxis(CharControler.MoveVertical, 1f);
+        EngineLoop.RunFor(0.5f);
+        Pad().SetAxis(CharControler.MoveVertical, 0f);
+        EngineLoop.Frame();
+        Assert.InRange(hero.transform.position.z - before.z, 1.5f, 2f);
+
+        Pad().SetAxis(CharControler.AimVertical, 1f);
+        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<BulletManager>() != null, 60));
+        Assert.Equal(100, zombie.hp);
+        Assert.True(EngineLoop.RunUntil(() => zombie.hp < 100, 60));
+        Assert.Equal(90, zombie.hp);
+        Assert.True(EngineLoop.RunUntil(() => hero.weapon.reloading, 600));
+        Assert.Equal(0, hero.weapon.bullets_in_mag);
+        Assert.True(EngineLoop.RunUntil(() => !hero.weapon.reloading, 120));
+        Assert.Equal(12, hero.weapon.bullets_in_mag);
+        Assert.Equal("12", hud.GetComponent<WeaponUI>().ammo.text);
+    }
+
+    [Fact]
+    public void ACriticalShotDealsHalfAgainAndItsNumberShowsAsCritical()
+    {
+        GameServer.Set("metadata.Weapon.0.critical_chance", 100);
+        StartLevel(out var zombie);
+
+        Pad().SetAxis(CharControler.AimVertical, 1f);
+        Assert.True(EngineLoop.RunUntil(() => zombie.hp < 100, 120));
+        Assert.Equal(85, zombie.hp);
+        var text = Object.FindObjectOfType<DamageTextManager>();
+        Assert.Equal("15!", text.damageText.text);
+        Assert.Equal(text.criticalColor, text.damageText.color);
+    }
+
+    [Fact]
+    public void AtZeroHealthTheShotZombieDiesByTheHeroAndTheKilledHeroLosesControl()
+    {
+        var hud = StartLevel(out var zombie, zombieHp: 10);
+        var hero = hud.charModel;
+        CharModel killer = null;
+        bool staged = true, failed = false;
+        zombie.onDeathHealth += (health, shooter, isStaged) => { killer = shooter; staged = isStaged; };
+        hud.gameFalied += () => failed = true;
+
+        Pad().SetAxis(CharControler.AimVertical, 1f);
+        Assert.True(EngineLoop.RunUntil(() => killer != null, 120));
+        Assert.Equal(0, zombie.hp);
+        Assert.Same(hero, killer);
+        Assert.False(staged);
+
+        hero.health.Damage(150);
+        Vector3 at = hero.transform.position;
+        int bullets = hero.weapon.bullets_in_mag;
+        Pad().SetAxis(CharControler.MoveVertical, 1f);
+        EngineLoop.RunFor(1f);
+        Assert.Equal(0, hero.health.hp);
+        Assert.True(failed);
+        Assert.False(hero.CharControler.activeChar);
+        Assert.True(hero.CharView.animaChar.GetBool("Death"));
+        Assert.NotEqual("Hit", hero.CharView.animaChar.currentState);
+        Assert.Equal(at, hero.transform.position);
+        Assert.Equal(bullets, hero.weapon.bullets_in_mag);
+    }
+
+    [Fact]
+    public void AnEmptyMagazineReloadsByItselfAndHoldsFireUntilItIsFull()
+    {
+        var hud = StartLevel(out _);
+        var weapon = hud.charModel.weapon;
+        var ui = hud.GetComponent<WeaponUI>();
+        int shots = 0;
+        weapon.onShootFired += () => shots++;
+
+        Pad().SetAxis(CharControler.AimVertical, 1f);
+        Assert.True(EngineLoop.RunUntil(() => weapon.reloading, 600));
+        Assert.Equal(12, shots);
+        Assert.Equal("0", ui.ammo.text);
+        Assert.True(ui.iconReload.activeSelf);
+        Assert.False(ui.ammoUI.activeSelf);
+
+        EngineLoop.RunFor(1f);
+        Assert.True(weapon.reloading);
+        Assert.Equal(12, shots);
+        Assert.True(EngineLoop.RunUntil(() => !weapon.reloading, 30));
+        Assert.Equal(12, weapon.bullets_in_mag);
+        Assert.False(ui.iconReload.activeSelf);
+        Assert.True(ui.ammoUI.activeSelf);
+        Assert.True(EngineLoop.RunUntil(() => shots == 13, 30));
+    }
+}
