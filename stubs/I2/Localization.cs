@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 
@@ -52,7 +53,7 @@ namespace I2.Loc
             var path = Path.Combine(AppContext.BaseDirectory, "I2", "terms.csv");
             if (!File.Exists(path)) path = Path.Combine(Path.GetDirectoryName(source) ?? "", "terms.csv");
             if (!File.Exists(path)) { Debug.LogWarning("I2: no term table at " + path); return; }
-            var lines = File.ReadAllLines(path);
+            var lines = File.ReadAllLines(path).Where(l => !l.StartsWith("#")).ToArray();
             for (int i = 0; i < lines.Length; i++)
             {
                 var cells = Split(lines[i]);
