@@ -42,10 +42,10 @@ namespace UnityEngine
         public void SetParent(Transform newParent, bool worldPositionStays)
         {
             bool before = gameObject.activeInHierarchy;
+            bool after = gameObject.activeSelf && !gameObject.isAsset && (newParent == null || newParent.gameObject.activeInHierarchy);
+            if (before && !after) EngineLoop.Deactivate(gameObject);
             SetParentSilently(newParent, worldPositionStays);
-            bool after = gameObject.activeInHierarchy;
-            if (before && !after) { gameObject.SetActive(false); gameObject.SetActive(true); }
-            else if (!before && after) EngineLoop.Activate(gameObject);
+            if (!before && gameObject.activeInHierarchy) EngineLoop.Activate(gameObject);
         }
 
         internal void SetParentSilently(Transform newParent, bool worldPositionStays)
