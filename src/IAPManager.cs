@@ -53,16 +53,16 @@ public class IAPManager : Singleton<IAPManager>, IStoreListener
     public System.Action<bool> onInAppPuchased;
     public System.Action<bool> onInAppPuchasedCosmetic;
 
-    private static IStoreController storeController;
-    private static IExtensionProvider storeExtensions;
-    private static bool initializing;
+    private IStoreController storeController;
+    private IExtensionProvider storeExtensions;
+    private bool initializing;
 
     public static void Init()
     {
-        if (storeController != null || initializing)
+        if (Instance.storeController != null || Instance.initializing)
             return;
 
-        initializing = true;
+        Instance.initializing = true;
         ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
         foreach (List<Pack> packs in Instance.AllPacks())
         {
@@ -76,13 +76,13 @@ public class IAPManager : Singleton<IAPManager>, IStoreListener
 
     public static void Purchase(string productId)
     {
-        if (storeController == null)
+        if (Instance.storeController == null)
         {
             Debug.Log("Store not initialized: " + productId);
             Instance.Answer(productId, false);
             return;
         }
-        storeController.InitiatePurchase(productId);
+        Instance.storeController.InitiatePurchase(productId);
     }
 
     public string GetLocalizedPrice(string productId)
