@@ -118,6 +118,7 @@ public class BotControl : MonoBehaviour
     /// </summary>
     void Awake()
     {
+        charModel = GetComponent<CharModel>();
         if (gameObject.GetPhotonView() != null && !PhotonNetwork.offlineMode)
         {
             photonView = gameObject.GetPhotonView(); 

@@ -48,6 +48,7 @@ public class Health : MonoBehaviour
             if(MatchFSM.IsPaused){
                 return;
             }
+            bool wasAlive = hp > 0;
             if (value > maxHP)
             {
                 value = maxHP;
@@ -69,9 +70,8 @@ public class Health : MonoBehaviour
                 photonView.RPC("RPCChangeHP", PhotonTargets.All, value);
             }
 
-            // Death fires on every write of zero or less, so repeated damage at zero raises death
-            // again.
-            if (value <= 0)
+            // Death fires once, on the write that takes hp to zero.
+            if (value <= 0 && wasAlive)
             {
                 if (PhotonNetwork.offlineMode || photonView == null)
                 {
