@@ -16,14 +16,10 @@ public class HeroControlTests : EngineTest, System.IDisposable
 
     // A signed-in player opens an offline level: the HUD, the spawner with the hero prefab and a zombie 8 m ahead.
     // Returns the HUD once the countdown has ended and the hero has control.
-    static HudManager StartLevel(out Health zombie, int zombieHp = 100)
+    internal static HudManager StartLevel(out Health zombie, int zombieHp = 100)
     {
         Random.InitState(1);
-        PlayerPrefs.SetInt("Terms", 1);
-        GameServer.Set("players.P0001.scriptData.tutorialCompleted", "true");
-        LoadingScene.Register();
-        SceneManager.LoadScene(LoadingScene.Name);
-        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu", 3000));
+        StartToMainMenu();
 
         RegisterAssets();
         Health target = null;
@@ -36,7 +32,17 @@ public class HeroControlTests : EngineTest, System.IDisposable
         return hud;
     }
 
-    static Health BuildLevel(int zombieHp)
+    // A returning player with the terms accepted and the tutorial done: the start runs through to MainMenu.
+    internal static void StartToMainMenu()
+    {
+        PlayerPrefs.SetInt("Terms", 1);
+        GameServer.Set("players.P0001.scriptData.tutorialCompleted", "true");
+        LoadingScene.Register();
+        SceneManager.LoadScene(LoadingScene.Name);
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu", 3000));
+    }
+
+    internal static Health BuildLevel(int zombieHp)
     {
         var camera = Scene.Object("Main Camera").Also(c => c.tag = "MainCamera");
         camera.AddComponent<Camera>();
@@ -79,7 +85,7 @@ public class HeroControlTests : EngineTest, System.IDisposable
     }
 
     // The prefabs and assets the level loads: the hero, its body and skin, its pistol's model and bullet, the damage text.
-    static void RegisterAssets()
+    internal static void RegisterAssets()
     {
         var hero = Scene.Object("Hero", null, false);
         var model = hero.AddComponent<CharModel>();
@@ -138,7 +144,7 @@ public class HeroControlTests : EngineTest, System.IDisposable
         Ez.Pooly.Pooly.Register("TextDamage", text);
     }
 
-    static Player Pad() { return ReInput.players.GetPlayer(0); }
+    internal static Player Pad() { return ReInput.players.GetPlayer(0); }
 
     [Fact]
     public void AfterTheCountdownTheHeroMovesFiresHitsTheZombieAndReloads()
