@@ -30,6 +30,7 @@ public class CharPhysics : MonoBehaviour
     void Start()
     {
         charModel.melee.onMeleeStarted += Melee;
+        charModel.melee.onMeleeEnded += MeleeEnded;
     }
 
     /// <summary>
@@ -133,5 +134,14 @@ public class CharPhysics : MonoBehaviour
             else
                 view.RPC("KnockBackDamage", PhotonTargets.All);
         }
+    }
+
+    /// <summary>
+    /// The swing is over (CharView.EndMelee): the model tells its listeners, as it did at the start.
+    /// </summary>
+    void MeleeEnded()
+    {
+        if (charModel.onStopMelee != null)
+            charModel.onStopMelee();
     }
 }

@@ -416,13 +416,11 @@ public class CharView : MonoBehaviour
     IEnumerator IESetGun()
     {
         // The fixed 2 s delay gives the weapon data and Animator time to exist before animation
-        // flags are set and the melee event is hooked.
+        // flags are set. The swing itself is started by WeaponUI (directly or by RPC).
         yield return new WaitForSeconds(2f);
 
         SetUpPrimaryGun();
         SetAnimaGun();
-
-        charModel.melee.onMeleeStarted += StartMelee;
     }
 
     public void EnableWeaponAppearance()

@@ -73,13 +73,15 @@ public class HeroControlTests : EngineTest, System.IDisposable
         spawn.position = Scene.Object("Position").transform;
         Scene.Activate(spawn.gameObject);
 
-        var zombie = Scene.Object("Zombie", null, false);
+        var zombie = Scene.Object("Zombie", null, false).Also(z => z.tag = "Zombie");
         zombie.transform.position = new Vector3(0f, 0f, 8f);
         zombie.AddComponent<PhotonView>();
         var health = zombie.AddComponent<Health>().Also(h => h.maxHP = zombieHp);
         zombie.AddComponent<SphereCollider>().isTrigger = true;
         zombie.AddComponent<BulletDetect>().Also(d => { d.myTeam = 1; d.zombies = new WichZombie { zombieNormal = true }; });
         Scene.Ui<DamageText>("DamageText", zombie).Set("health", health);
+        // Its AI (job 21) stays off: only the health that a melee hit reaches.
+        zombie.AddComponent<StateControlEnemy>().Also(s => { s.enabled = false; s.health = health; });
         Scene.Activate(zombie);
         return health;
     }
@@ -92,6 +94,7 @@ public class HeroControlTests : EngineTest, System.IDisposable
         model.photonView = hero.AddComponent<PhotonView>();
         model.health = hero.AddComponent<Health>().Also(h => h.maxHP = 100);
         model.moveSpeed = 5f;
+        model.wormsList = new System.Collections.Generic.List<WormControl>();
         model.aSource = hero.AddComponent<AudioSource>();
         model.cursor = Scene.Object("Cursor", hero);
         model.hpBar = Scene.Object("HpBar", hero);
@@ -99,19 +102,20 @@ public class HeroControlTests : EngineTest, System.IDisposable
         model.characterHealthBar._liveBar = Scene.Ui<Image>("Live", model.characterHealthBar.gameObject);
         model.textureChange = hero.AddComponent<TextureChange>();
         model.buffController = hero.AddComponent<BuffControl>();
-        hero.AddComponent<KnockbackAction>();
+        hero.AddComponent<KnockbackAction>().charModel = model;
         hero.AddComponent<NavMeshAgent>();
         var view = hero.AddComponent<CharView>().Set("weaponsNameAnimation", new[] { "Shoot" }).Set("damageNameAnimation", new[] { "Hit" });
         view.shadow = Scene.Object("Shadow", hero);
         view.uiReload = Scene.Object("UiReload", hero, false);
         view.reloadFeedback = Scene.Ui<Image>("ReloadFeedback", view.uiReload);
         hero.AddComponent<CharControler>();
-        Scene.Ui<CharPhysics>("Physics", hero);
+        var physics = Scene.Ui<CharPhysics>("Physics", hero);
+        Scene.Ui<CharDetect>("MeleeReach", hero).Also(d => d.charPhysics = physics).gameObject.AddComponent<SphereCollider>().isTrigger = true;
         var data = hero.AddComponent<WeaponData>();
         model.weapon = hero.AddComponent<Weapon>().Also(w => { w.weaponData = data; w.shooter = model; w.aSource = model.aSource; });
         model.weapon.Muzzle = Scene.Object("Muzzle", hero).transform;
         model.melee = hero.AddComponent<MeleeWeapon>().Also(m => m.attackerModel = model);
-        model.melee.weaponData = hero.AddComponent<MeleeData>().Also(m => m.id = "5ac7af81023aeb73f8bab4b2");
+        model.melee.weaponData = hero.AddComponent<MeleeData>().Also(m => { m.id = "5ac7af81023aeb73f8bab4b2"; m.impact = 2; m.attackDelay = 0.5f; });
         EngineLoop.RegisterResource("Hero", hero);
 
         var body = Scene.Object("Ranger", null, false);
@@ -119,6 +123,8 @@ public class HeroControlTests : EngineTest, System.IDisposable
         var custom = body.AddComponent<CharCustomization>();
         custom.aimIk = Scene.Ui<AimIK>("AimIK", body).Also(a => a.target = Scene.Object("AimTarget", body).transform);
         custom.rightHandPivot = Scene.Object("RightHand", body).transform;
+        custom.backMeleePivot = Scene.Object("Back", body).transform;
+        custom.weaponMelee = Scene.Object("Bat", custom.backMeleePivot.gameObject);
         custom.skinnedMesh = body.AddComponent<SkinnedMeshRenderer>();
         custom.meshBat = body.AddComponent<MeshRenderer>();
         custom.footSmoke = Scene.Ui<FootSmoke>("FootSmoke", body);
@@ -239,5 +245,41 @@ public class HeroControlTests : EngineTest, System.IDisposable
         Assert.False(ui.iconReload.activeSelf);
         Assert.True(ui.ammoUI.activeSelf);
         Assert.True(EngineLoop.RunUntil(() => shots == 13, 30));
+    }
+
+    [Fact]
+    public void AMeleeTapSwingsOnceHitsTheZombieInReachAndGivesTheGunBack()
+    {
+        var hud = StartLevel(out var zombie);
+        var hero = hud.charModel;
+        var view = hero.CharView;
+        var ui = hud.GetComponent<WeaponUI>();
+        int shots = 0;
+        hero.weapon.onShootFired += () => shots++;
+
+        Pad().SetAxis(CharControler.MoveVertical, 1f);
+        Assert.True(EngineLoop.RunUntil(() => hero.CharControler.charPhysics.stateControlEnemyMelee.Count > 0, 300));
+        Pad().SetAxis(CharControler.MoveVertical, 0f);
+        EngineLoop.Frame();
+
+        ui.ButtonMelee();
+        EngineLoop.RunFor(0.2f);
+        ui.ButtonMelee();
+        Assert.Equal(80, zombie.hp);
+        Assert.False(view.weaponAppearence.activeSelf);
+        Assert.Same(view.charCustomization.rightHandPivot, view.meleeAppearence.transform.parent);
+        Assert.Equal(1, view.animaChar.GetInteger("WhichMelee"));
+
+        EngineLoop.RunFor(0.5f);
+        Assert.True(view.weaponAppearence.activeSelf);
+        Assert.Same(view.charCustomization.backMeleePivot, view.meleeAppearence.transform.parent);
+        Assert.Equal(1f, view.animaChar.GetLayerWeight(1));
+        ui.ButtonMelee();
+        Assert.Equal(60, zombie.hp);
+        Assert.Equal(2, view.animaChar.GetInteger("WhichMelee"));
+
+        EngineLoop.RunFor(0.7f);
+        Pad().SetAxis(CharControler.AimVertical, 1f);
+        Assert.True(EngineLoop.RunUntil(() => shots == 1, 60));
     }
 }
