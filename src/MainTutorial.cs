@@ -7,12 +7,17 @@ public class MainTutorial : MonoBehaviour
     public GameObject ballonHoster;
     public bool firt;
 
+    void Start()
+    {
+        CheckMainTutorial();
+    }
+
     /// <summary>
-    /// Shows the tutorial host only on first login.
+    /// Shows the tutorial host on the main menu's first opening after the tutorial level.
     /// </summary>
     public void CheckMainTutorial()
     {
-        if (Singleton<AccountData>.Instance.firstLogin)
+        if (Singleton<AlertHandler>.Instance.mainMenuFirstTime)
         {
             ballonHoster.SetActive(true);
             panel.enabled = true;
@@ -22,5 +27,6 @@ public class MainTutorial : MonoBehaviour
     public void CloseHoster(GameObject Panel)
     {
         Panel.SetActive(false);
+        Singleton<AlertHandler>.Instance.FinishTutorial();
     }
 }

@@ -188,10 +188,10 @@ public class MapRegion : MonoBehaviour
 		{
             objectOnScene.Add(this.scenarioParent.transform.GetChild(i));
 		}
+		}
         // The holder is itself a child of the region, so it is taken out to keep it from being
         // parented to itself.
         objectOnScene.Remove(this.scenarioParent.transform);
-		}
 
 
 

@@ -72,16 +72,33 @@ public class MetaData : Singleton<MetaData>
 	}
 
 	/// <summary>
-	/// Three steps: weapons, heroes and rewards, each counting once when its top-level response
-	/// succeeds. A failing request never counts, so onDataLoaded never fires.
+	/// Four steps: weapons, heroes, rewards and campaigns, each counting once when its top-level
+	/// response succeeds. A failing request never counts, so onDataLoaded never fires.
 	/// </summary>
 	public void UpdateAllMetadata()
 	{
 		this.updateStep = 0;
-		this.totalUpdateSteps = 3;
+		this.totalUpdateSteps = 4;
 		this.UpdateWeaponMetadata();
 		this.UpdateHeroesMetadata();
 		this.UpdateRewardData();
+		this.UpdateCampaignMetadata();
+	}
+
+	public void UpdateCampaignMetadata()
+	{
+		new LogEventRequest().SetEventKey("REQUEST_META_DATA").SetEventAttribute("NAME", "Campaign").Send(delegate (LogEventResponse response)
+		{
+			if (!response.HasErrors)
+			{
+				Singleton<PlayerData>.Instance.campaignData = response.ScriptData.GetGSDataList("metaData").ToArray();
+				this.UpdateMetadataStep++;
+			}
+			else
+			{
+				Debug.Log("Error Loading Campaign Data...");
+			}
+		});
 	}
 
 	/// <summary>

@@ -137,7 +137,8 @@ public class MissionUI : MonoBehaviour
 
     private void ProgressSaved()
     {
-        Modals.Instance.onLoadEnded.Invoke();
+        if (Modals.Instance.onLoadEnded != null)
+            Modals.Instance.onLoadEnded();
     }
 
     /// <summary>
@@ -165,7 +166,7 @@ public class MissionUI : MonoBehaviour
     void FinishMap()
     {
         AudioManager.PlaySFX(hudManager.soundScene.victorySound, 1f);
-        
+        EndMission();
     }
 
     /// <summary>

@@ -122,8 +122,8 @@ public class MissionsManager : MonoBehaviour
             }
         }
 
-        // Reaching the main goal always runs FinishMission through this event, so coins are
-        // granted once the goal is met.
+        // Reaching the main goal always runs FinishMission through this event; MissionUI ends the
+        // level and grants the coins once the goal is met.
         OnMissionComplete += FinishMission;
 
         this.coinManager = (CoinManager)FindObjectOfType(typeof(CoinManager));
@@ -364,9 +364,6 @@ public class MissionsManager : MonoBehaviour
     public void FinishMission()
     {
         endMission = true;
-        // Coins are granted on every call. Several completion routes can call this method, and
-        // each one grants again.
-        Singleton<CurrencyManager>.Instance.GrantCurrency(coinManager.currentCoin, coinManager.currency);
         star1Complete = true;
 
         // The time star is given here only while the countdown still has time left.

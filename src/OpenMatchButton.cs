@@ -21,7 +21,14 @@ public class OpenMatchButton : MonoBehaviour {
 
     IEnumerator CheckSceneLoaded() {
         Modals.ShowLoading("Carregando Jogo");
-        if (isOfflineMode) PhotonNetwork.offlineMode = true;
+        // Offline mode is refused while connected, so Photon is left first.
+        if (isOfflineMode)
+        {
+            PhotonNetwork.Disconnect();
+            while (PhotonNetwork.connected)
+                yield return new WaitForSeconds(0.1f);
+            PhotonNetwork.offlineMode = true;
+        }
 
         // A short wait lets the loading modal appear before the load begins.
         yield return new WaitForSeconds(0.1f);

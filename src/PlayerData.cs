@@ -90,7 +90,9 @@ public class PlayerData : Singleton<PlayerData> {
 				dataLoaded = true;
 
 
-				List<GSData> heroSkins = playerData.GetGSDataList ("campaign");
+				savedLevelData = new Dictionary<LevelQuery, GSData> ();
+				foreach (GSData level in playerData.GetGSDataList ("campaign"))
+					savedLevelData [new LevelQuery (level.GetString ("campaignID"), (int)level.GetInt ("levelID"))] = level;
 
 			} else {
 				Debug.Log("Error Loading Player Data..." + response.Errors.JSON);
@@ -364,7 +366,8 @@ public class PlayerData : Singleton<PlayerData> {
 	}
 
 	/// <summary>
-	/// Keeps the level's stars in savedLevelData as CampaignData reads them, never losing a star already earned.
+	/// Keeps the level's stars in savedLevelData as CampaignData reads them, never losing a star already earned,
+	/// and saves them on the server; onLevelProgressSaved fires once the server has them.
 	/// </summary>
 	public void BeatLevel(string campaignID, int levelID, int difficulty, bool star1, bool star2, bool star3) {
 		if (savedLevelData == null) savedLevelData = new Dictionary<LevelQuery, GSData>();
@@ -378,6 +381,10 @@ public class PlayerData : Singleton<PlayerData> {
 		saved = new GSData();
 		saved.BaseData["Score"] = string.Join(",", stars);
 		savedLevelData[query] = saved;
-		if (onLevelProgressSaved != null) onLevelProgressSaved();
+		new LogEventRequest().SetEventKey("SAVE_LEVEL").SetEventAttribute("CAMPAIGN_ID", campaignID).SetEventAttribute("LEVEL_ID", levelID)
+			.SetEventAttribute("DIFFICULTY", difficulty).SetEventAttribute("SCORE", saved.GetString("Score")).Send((response) => {
+			if (response.HasErrors) Debug.Log("Error Saving Level: " + response.Errors.GetString("ERROR"));
+			else if (onLevelProgressSaved != null) onLevelProgressSaved();
+		});
 	}
 }

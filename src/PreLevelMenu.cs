@@ -17,6 +17,14 @@ public class PreLevelMenu : MonoBehaviour
         Singleton<PlayerData>.Instance.levelToStart = level;
     }
 
+    /// <summary>
+    /// Bound to the play (0) and night (1) buttons: any other value than 0 makes the level a time trial.
+    /// </summary>
+    public void SetNight(int night)
+    {
+        PlayerPrefs.SetInt("Night", night);
+    }
+
     public void SetStars(LevelData level)
     {
         // level.star needs at least three entries, both for this loop and the night check below.

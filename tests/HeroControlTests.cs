@@ -42,7 +42,8 @@ public class HeroControlTests : EngineTest, System.IDisposable
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu", 3000));
     }
 
-    internal static Health BuildLevel(int zombieHp)
+    /// <summary>addToHud adds what a level's HUD has beyond these parts before the HUD wakes.</summary>
+    internal static Health BuildLevel(int zombieHp, System.Action<GameObject> addToHud = null)
     {
         var camera = Scene.Object("Main Camera").Also(c => c.tag = "MainCamera");
         camera.AddComponent<Camera>();
@@ -66,6 +67,7 @@ public class HeroControlTests : EngineTest, System.IDisposable
         weaponUI.ammoUI = Scene.Object("AmmoUI", root);
         weaponUI.iconReload = Scene.Object("IconReload", root, false);
         weaponUI.animatButtonReload = Scene.Ui<Animator>("ReloadButton", root);
+        if (addToHud != null) addToHud(root);
         Scene.Activate(root);
 
         var spawn = Scene.Object("SpawnOffline", null, false).AddComponent<SpawnOffline>();

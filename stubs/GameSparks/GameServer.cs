@@ -344,6 +344,21 @@ namespace GameSparks.Server
                     return Ok("playerData", playerData.BaseData);
                 }
 
+                case "SAVE_LEVEL":
+                {
+                    // The player's "campaign" list keeps one entry per campaign level; a new save replaces its score.
+                    string campaign = q.GetString("CAMPAIGN_ID"), score = q.GetString("SCORE");
+                    long level = q.GetLong("LEVEL_ID") ?? -1;
+                    var levels = Item("Campaign", campaign) == null ? null : Item("Campaign", campaign).GetGSDataList("level");
+                    if (levels == null || level < 0 || level >= levels.Count || score == null) throw new Refusal("unknown level " + campaign + " " + level);
+                    var entries = Ids(playerData, "campaign");
+                    var saved = entries.Select(e => new GSData((IDictionary<string, object>)e)).FirstOrDefault(e => e.GetString("campaignID") == campaign && e.GetLong("levelID") == level);
+                    if (saved == null) entries.Add((saved = new GSData(new Dictionary<string, object> { { "campaignID", campaign }, { "levelID", level } })).BaseData);
+                    saved.BaseData["Score"] = score;
+                    saved.BaseData["difficulty"] = q.GetLong("DIFFICULTY") ?? 0;
+                    return Ok(null);
+                }
+
                 case "SAVE_TO_ACCOUNT":
                 case "COSMETICS_EQUIP":
                 case "COSMETICS_BUY":
