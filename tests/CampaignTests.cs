@@ -26,6 +26,7 @@ public class CampaignTests : EngineTest, System.IDisposable
         var button = Object.FindObjectOfType<CampaignButton>();
         Assert.Equal("Harbour", button.campaignName.text);
         Assert.Equal("0/9", button.stars.text);
+        Assert.False(Object.FindObjectOfType<MainTutorial>().ballonHoster.activeSelf);
 
         var levels = OpenMap();
         Assert.True(levels[1].lockIcon.activeSelf);
@@ -100,7 +101,7 @@ public class CampaignTests : EngineTest, System.IDisposable
     }
 
     // Branches the end rests on: a slower trial keeps the record; dying in the end delay after the goal is game over,
-    // with the revive price out of reach and no coins handed over.
+    // with the revive price out of reach, no coins handed over and no saved star lost.
     [Fact]
     public void ASlowerTrialKeepsTheRecordAndDyingAfterTheGoalIsGameOverWithoutCoins()
     {
@@ -127,5 +128,6 @@ public class CampaignTests : EngineTest, System.IDisposable
         EngineLoop.RunFor(6f);
         Assert.False(hud.endingScreen.activeSelf);
         Assert.Equal(500L, GameServer.Get("players.P0001.currencies.COIN"));
+        Assert.Equal("True,True,True", Score(0));
     }
 }
