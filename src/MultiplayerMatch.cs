@@ -476,13 +476,14 @@ public class MultiplayerMatch : Photon.PunBehaviour
     {
         yield return new WaitForSeconds(0.5f);
 
-        RefreshMatchmakingScreenValue();
+        RefreshSingleTeamFormation();
     }
 
     private void RefreshMatchmakingScreenValue()
     {
         CharModel[] allPlayers = FindObjectsOfType<CharModel>();
         matchmakingScreen.ChangeMatchmaking(allPlayers.Length + " / " + playersCountToFind.ToString());
+        RefreshTeamFormationUI(allPlayers.Length + " / " + playersCountToFind.ToString());
     }
 
     [PunRPC]
@@ -825,6 +826,38 @@ public class MultiplayerMatch : Photon.PunBehaviour
         if (MatchFSM.state == MatchState.STARTED || MatchFSM.state == MatchState.ENDED)
         {
             return;
+        }
+
+        string[] t1Names, t2Names, t1Heroes, t2Heroes;
+        bool[] t1FreeSlots, t2FreeSlots;
+        GetFormation(t1Players, out t1Names, out t1Heroes, out t1FreeSlots);
+        if (isTeamGame)
+        {
+            GetFormation(t2Players, out t2Names, out t2Heroes, out t2FreeSlots);
+            teamFormationScreen.SetFormationScreen(t1Names, t2Names, modeName, feedbackText, playersCountToFind, t1Heroes, t2Heroes, t1FreeSlots, t2FreeSlots);
+        }
+        else
+        {
+            teamFormationScreen.SetSoloFormationScreen(t1Names, modeName, feedbackText, t1Heroes, t1FreeSlots);
+        }
+    }
+
+    /// <summary>
+    /// Names and hero skins of a team's slots, from the players whose ids RequestTeam put there; an empty slot is free.
+    /// </summary>
+    private void GetFormation(string[] teamPlayers, out string[] names, out string[] heroes, out bool[] freeSlots)
+    {
+        CharModel[] allPlayers = FindObjectsOfType<CharModel>();
+        names = new string[teamPlayers.Length];
+        heroes = new string[teamPlayers.Length];
+        freeSlots = new bool[teamPlayers.Length];
+        for (int i = 0; i < teamPlayers.Length; i++)
+        {
+            string id = teamPlayers[i];
+            CharModel player = allPlayers.FirstOrDefault(p => !string.IsNullOrEmpty(id) && id == (p.isBot ? p.photonView.viewID.ToString() : p.photonView.owner.UserId));
+            freeSlots[i] = player == null;
+            names[i] = player == null ? string.Empty : player.NickName;
+            heroes[i] = player == null ? string.Empty : player.EquippedHeroSkin;
         }
     }
 

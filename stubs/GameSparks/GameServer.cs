@@ -20,6 +20,7 @@ namespace GameSparks.Server
 
         static Dictionary<string, object> db;
         static string token;
+        static string acting;
         static Random random;
         static readonly List<ScriptMessage> outbox = new List<ScriptMessage>();
 
@@ -76,6 +77,26 @@ namespace GameSparks.Server
             var list = parent as List<object>;
             if (list != null) list[int.Parse(key)] = GSJson.Copy(value);
             else ((IDictionary<string, object>)parent)[key] = GSJson.Copy(value);
+        }
+
+        /// <summary>
+        /// Another player's act: the event key with its attribute names and values, sent as that player. The
+        /// messages it causes for this device's player arrive on the next frame; those for others wait in their "messages".
+        /// </summary>
+        public static void SendAs(string playerId, string eventKey, params string[] attributes)
+        {
+            var q = new GSData(new Dictionary<string, object> { { "eventKey", eventKey } });
+            for (int i = 0; i + 1 < attributes.Length; i += 2) q.BaseData[attributes[i]] = attributes[i + 1];
+            acting = Other(playerId);
+            try { LogEvent(eventKey, q); }
+            finally { acting = null; }
+            foreach (var message in TakeMessages()) GS.Post(() => ScriptMessage.Dispatch(message));
+        }
+
+        static void Push(string to, string extCode, Dictionary<string, object> data)
+        {
+            if (to == (string)Db["me"]) outbox.Add(new ScriptMessage(extCode, new GSData(data)));
+            else Ids(Player(to), "messages").Add(new Dictionary<string, object> { { "extCode", extCode }, { "data", data } });
         }
 
         internal static IEnumerable<ScriptMessage> TakeMessages()
@@ -167,6 +188,8 @@ namespace GameSparks.Server
             {
                 case "PLAYER_CONNECTED":
                     me.BaseData["online"] = true;
+                    foreach (string id in Ids(me, "friends"))
+                        Push(id, "friendOnlineMessage", new Dictionary<string, object> { { "displayName", me.GetString("displayName") }, { "senderId", MyId } });
                     return Ok(null);
 
                 case "REQUEST_PROPERTIES":
@@ -379,6 +402,7 @@ namespace GameSparks.Server
                     string id = Other(q.GetString("player_id"));
                     if (Ids(me, "friends").Contains(id)) throw new Refusal("already friends");
                     if (!Ids(Player(id), "pending").Contains(MyId)) Ids(Player(id), "pending").Add(MyId);
+                    Push(id, "friendRequestMessage", new Dictionary<string, object> { { "displayName", me.GetString("displayName") }, { "senderId", MyId } });
                     return Ok(null);
                 }
 
@@ -392,6 +416,8 @@ namespace GameSparks.Server
                         Ids(me, "friends").Add(id);
                         if (!Ids(Player(id), "friends").Contains(MyId)) Ids(Player(id), "friends").Add(MyId);
                     }
+                    Push(id, key == "acceptFriendRequest" ? "friendAcceptedMessage" : "friendRequestDeclined",
+                        new Dictionary<string, object> { { "senderDisplayName", me.GetString("displayName") }, { "senderId", MyId } });
                     return Ok(null);
                 }
 
@@ -407,17 +433,17 @@ namespace GameSparks.Server
                 {
                     string id = q.GetString("playerID");
                     if (id == null || !Ids(me, "friends").Contains(id)) throw new Refusal("not a friend: " + id);
-                    Player(id).BaseData["partyInvite"] = new Dictionary<string, object> { { "senderId", MyId }, { "displayName", me.GetString("displayName") } };
+                    Push(id, "partyInvite", new Dictionary<string, object> { { "senderId", MyId }, { "displayName", me.GetString("displayName") } });
                     return Ok(null);
                 }
 
                 case "PARTY_INVITE_RESPONSE":
                 {
                     string id = Other(q.GetString("OTHER_PLAYER"));
-                    Player(id).BaseData["partyInviteResponse"] = new Dictionary<string, object>
+                    Push(id, "partyInviteResponse", new Dictionary<string, object>
                     {
                         { "senderId", MyId }, { "response", q.GetString("RESPONSE") == "true" }, { "roomID", q.GetString("ROOM") }
-                    };
+                    });
                     return Ok(null);
                 }
             }
@@ -441,7 +467,7 @@ namespace GameSparks.Server
 
         static Dictionary<string, object> Players { get { return (Dictionary<string, object>)Db["players"]; } }
 
-        static string MyId { get { return (string)Db["me"]; } }
+        static string MyId { get { return acting ?? (string)Db["me"]; } }
 
         static GSData Me { get { return Player(MyId); } }
 

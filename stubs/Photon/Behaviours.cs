@@ -1,5 +1,5 @@
 // Stand-in for Photon PUN: the Photon.MonoBehaviour and Photon.PunBehaviour bases, and the ConnectAndJoinRandom
-// utility component with the members the game calls.
+// utility component that joins a room, with the members the game calls.
 namespace Photon
 {
     public class MonoBehaviour : UnityEngine.MonoBehaviour
@@ -19,11 +19,27 @@ namespace Photon
 /// <summary>The game names PunBehaviour without its namespace in one file; this is the same base.</summary>
 public class PunBehaviour : Photon.PunBehaviour { }
 
-/// <summary>Joins rooms for the menus: a random new room or a friend's room, by name.</summary>
+/// <summary>
+/// PUN's utility, as the game extends it: with AutoConnect it connects if need be and joins a random room, creating
+/// one when none is open; the menus call it to create a room or join a friend's.
+/// </summary>
 public class ConnectAndJoinRandom : Photon.MonoBehaviour
 {
+    public bool AutoConnect = true;
     public bool isSearching;
     public float timeToFailSearch;
+
+    void Start()
+    {
+        if (!AutoConnect) return;
+        isSearching = true;
+        if (!PhotonNetwork.connected) PhotonNetwork.ConnectUsingSettings("1");
+        else if (!PhotonNetwork.inRoom) PhotonNetwork.JoinRandomRoom();
+    }
+
+    void OnJoinedLobby() { if (isSearching && !PhotonNetwork.inRoom) PhotonNetwork.JoinRandomRoom(); }
+
+    void OnPhotonRandomJoinFailed() { CreateRandomRoom(); }
 
     public void CreateRandomRoom() { PhotonNetwork.CreateRoom(null); }
 

@@ -47,6 +47,7 @@ public static class PhotonNetwork
     static readonly List<KeyValuePair<string, object>> pending = new List<KeyValuePair<string, object>>();
     static readonly List<GameObject> instantiated = new List<GameObject>();
     static GameObject handler;
+    static readonly Dictionary<string, string> usersOnline = new Dictionary<string, string>();
 
     public static readonly PhotonPlayer player = new PhotonPlayer(true, 1, "");
     public static AuthenticationValues AuthValues { get; set; }
@@ -92,7 +93,14 @@ public static class PhotonNetwork
         Send("OnDisconnectedFromPhoton");
     }
 
-    public static bool JoinRandomRoom() { return Enter(null, null, false); }
+    /// <summary>Offline PUN makes a room; online no other client's room is ever open here, so the join fails.</summary>
+    public static bool JoinRandomRoom()
+    {
+        if (!online || inRoom) return Enter(null, null, false);
+        Send("OnPhotonRandomJoinFailed");
+        return true;
+    }
+
     public static bool JoinRoom(string roomName) { return !string.IsNullOrEmpty(roomName) && Enter(roomName, null, false); }
     public static bool CreateRoom(string roomName, RoomOptions roomOptions = null) { return Enter(roomName, roomOptions, true); }
     public static bool JoinOrCreateRoom(string roomName, RoomOptions roomOptions = null) { return Enter(roomName, roomOptions, true); }
@@ -139,9 +147,21 @@ public static class PhotonNetwork
     {
         if (!online || inRoom || friendsToFind == null) return false;
         Friends = new List<FriendInfo>();
-        foreach (var id in friendsToFind) Friends.Add(new FriendInfo { UserId = id });
+        foreach (var id in friendsToFind)
+        {
+            string roomName = null;
+            bool isOnline = id != null && usersOnline.TryGetValue(id, out roomName);
+            Friends.Add(new FriendInfo { UserId = id, IsOnline = isOnline, Room = roomName });
+        }
         Send("OnUpdatedFriendList");
         return true;
+    }
+
+    /// <summary>A test's own word on another user, as FindFriends will answer it: online (in the named room, or none) or not.</summary>
+    internal static void SetUser(string userId, bool isOnline, string roomName = null)
+    {
+        if (isOnline) usersOnline[userId] = roomName;
+        else usersOnline.Remove(userId);
     }
 
     public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, byte group, object[] data = null)
@@ -210,7 +230,7 @@ public static class PhotonNetwork
     internal static void Reset()
     {
         online = offline = inLobby = false;
-        pending.Clear(); instantiated.Clear();
+        pending.Clear(); instantiated.Clear(); usersOnline.Clear();
         room = null; handler = null; Friends = null; AuthValues = null;
         player.NickName = ""; player.UserId = null;
         player.CustomProperties = new ExitGames.Client.Photon.Hashtable();
