@@ -298,7 +298,8 @@ public class MultiplayerMatch : Photon.PunBehaviour
         photonView.RPC("RPCSetupMultiplayerPlayers", PhotonTargets.AllViaServer);
         if (targetPlayer != null)
         {
-            photonView.RPC("RPCRefreshFormation", targetPlayer.photonView.owner);
+            // A bot's view is a scene object without an owner: the master, who made it, refreshes once it is named.
+            photonView.RPC("RPCRefreshFormation", targetPlayer.isBot ? PhotonNetwork.masterClient : targetPlayer.photonView.owner);
         }
     }
 

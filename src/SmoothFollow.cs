@@ -52,6 +52,7 @@ public class SmoothFollow : MonoBehaviour
     void Start()
     {
         StartCoroutine(IEStart());
+        selectedCamera = GetComponent<Camera>();
         selectedCamera.depthTextureMode = DepthTextureMode.None;
     }
     

@@ -44,6 +44,26 @@ public class HeroControlTests : EngineTest, System.IDisposable
 
     internal static Health BuildLevel(int zombieHp)
     {
+        BuildHud();
+        var spawn = Scene.Object("SpawnOffline", null, false).AddComponent<SpawnOffline>();
+        spawn.hero = Resources.Load<GameObject>("Hero").transform;
+        spawn.position = Scene.Object("Position").transform;
+        Scene.Activate(spawn.gameObject);
+
+        var zombie = Scene.Object("Zombie", null, false);
+        zombie.transform.position = new Vector3(0f, 0f, 8f);
+        zombie.AddComponent<PhotonView>();
+        var health = zombie.AddComponent<Health>().Also(h => h.maxHP = zombieHp);
+        zombie.AddComponent<SphereCollider>().isTrigger = true;
+        zombie.AddComponent<BulletDetect>().Also(d => { d.myTeam = 1; d.zombies = new WichZombie { zombieNormal = true }; });
+        Scene.Ui<DamageText>("DamageText", zombie).Set("health", health);
+        Scene.Activate(zombie);
+        return health;
+    }
+
+    /// <summary>The camera and the HUD with its countdown, weapon and special parts.</summary>
+    internal static HudManager BuildHud()
+    {
         var camera = Scene.Object("Main Camera").Also(c => c.tag = "MainCamera");
         camera.AddComponent<Camera>();
         Scene.Object("PointView", camera);
@@ -67,27 +87,20 @@ public class HeroControlTests : EngineTest, System.IDisposable
         weaponUI.iconReload = Scene.Object("IconReload", root, false);
         weaponUI.animatButtonReload = Scene.Ui<Animator>("ReloadButton", root);
         Scene.Activate(root);
-
-        var spawn = Scene.Object("SpawnOffline", null, false).AddComponent<SpawnOffline>();
-        spawn.hero = Resources.Load<GameObject>("Hero").transform;
-        spawn.position = Scene.Object("Position").transform;
-        Scene.Activate(spawn.gameObject);
-
-        var zombie = Scene.Object("Zombie", null, false);
-        zombie.transform.position = new Vector3(0f, 0f, 8f);
-        zombie.AddComponent<PhotonView>();
-        var health = zombie.AddComponent<Health>().Also(h => h.maxHP = zombieHp);
-        zombie.AddComponent<SphereCollider>().isTrigger = true;
-        zombie.AddComponent<BulletDetect>().Also(d => { d.myTeam = 1; d.zombies = new WichZombie { zombieNormal = true }; });
-        Scene.Ui<DamageText>("DamageText", zombie).Set("health", health);
-        Scene.Activate(zombie);
-        return health;
+        return hud;
     }
 
     // The prefabs and assets the level loads: the hero, its body and skin, its pistol's model and bullet, the damage text.
     internal static void RegisterAssets()
     {
-        var hero = Scene.Object("Hero", null, false);
+        EngineLoop.RegisterResource("Hero", HeroPrefab("Hero"));
+        RegisterBodyAndWeapon();
+    }
+
+    /// <summary>The hero prefab's parts: model, health, controls, view, pistol and melee.</summary>
+    internal static GameObject HeroPrefab(string name)
+    {
+        var hero = Scene.Object(name, null, false);
         var model = hero.AddComponent<CharModel>();
         model.photonView = hero.AddComponent<PhotonView>();
         model.health = hero.AddComponent<Health>().Also(h => h.maxHP = 100);
@@ -112,7 +125,11 @@ public class HeroControlTests : EngineTest, System.IDisposable
         model.weapon.Muzzle = Scene.Object("Muzzle", hero).transform;
         model.melee = hero.AddComponent<MeleeWeapon>().Also(m => m.attackerModel = model);
         model.melee.weaponData = hero.AddComponent<MeleeData>().Also(m => m.id = "5ac7af81023aeb73f8bab4b2");
-        EngineLoop.RegisterResource("Hero", hero);
+        return hero;
+    }
+
+    static void RegisterBodyAndWeapon()
+    {
 
         var body = Scene.Object("Ranger", null, false);
         body.AddComponent<Animator>();
