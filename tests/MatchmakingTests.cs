@@ -33,4 +33,21 @@ public class MatchmakingTests : EngineTest, System.IDisposable
         Assert.Equal(Object.FindObjectsOfType<BotControl>().Select(b => b.BotName).OrderBy(n => n), shown.Skip(1).OrderBy(n => n));
         Assert.All(shown, n => Assert.False(string.IsNullOrEmpty(n)));
     }
+
+    [Fact]
+    public void ASoloMatchListsEveryoneInOneTeam()
+    {
+        GameServer.Set("players.P0001.displayName", "Nina");
+        MatchScene.Open(3, false, "Solo");
+        var formation = Object.FindObjectOfType<TeamFormationScreen>();
+
+        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<BotControl>().Length == 2, 60 * 12));
+        EngineLoop.RunFor(1f);
+        Assert.Equal("Solo", formation.modeName.text);
+        Assert.Equal("3 / 3", formation.feedbackText.text);
+        // Each player takes a random free slot of the one list.
+        var everyone = Object.FindObjectsOfType<BotControl>().Select(b => b.BotName).Append("Nina");
+        Assert.Equal(everyone.OrderBy(n => n), formation.playersNameT1.Take(3).Select(t => t.text).OrderBy(n => n));
+        Assert.All(formation.playersNameT2, t => Assert.Equal("", t.text));
+    }
 }
