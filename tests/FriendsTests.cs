@@ -178,6 +178,10 @@ public class FriendsTests : EngineTest, System.IDisposable
         GameServer.SendAs("P0002", "declineFriendRequest", "userId", "P0001");
         Assert.True(EngineLoop.RunUntil(() => Notices().Contains("Marta declined your friend request."), 30));
         Assert.Empty((List<object>)GameServer.Get("players.P0002.pending"));
+        GameServer.Set("players.P0002.pending", new List<object> { "P0001" });
+        GameServer.SendAs("P0002", "acceptFriendRequest", "userID", "P0001");
+        Assert.True(EngineLoop.RunUntil(() => Notices().Contains("Marta accepted your friend request."), 30));
+        Assert.True(Has("players.P0001.friends", "P0002"));
         EngineLoop.RunFor(0.2f);
 
         RowOf("Jonas").InviteFriend();
