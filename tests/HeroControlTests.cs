@@ -45,6 +45,28 @@ public class HeroControlTests : EngineTest, System.IDisposable
     /// <summary>addToHud adds what a level's HUD has beyond these parts before the HUD wakes.</summary>
     internal static Health BuildLevel(int zombieHp, System.Action<GameObject> addToHud = null)
     {
+        BuildHud(addToHud);
+        var spawn = Scene.Object("SpawnOffline", null, false).AddComponent<SpawnOffline>();
+        spawn.hero = Resources.Load<GameObject>("Hero").transform;
+        spawn.position = Scene.Object("Position").transform;
+        Scene.Activate(spawn.gameObject);
+
+        var zombie = Scene.Object("Zombie", null, false).Also(z => z.tag = "Zombie");
+        zombie.transform.position = new Vector3(0f, 0f, 8f);
+        zombie.AddComponent<PhotonView>();
+        var health = zombie.AddComponent<Health>().Also(h => h.maxHP = zombieHp);
+        zombie.AddComponent<SphereCollider>().isTrigger = true;
+        zombie.AddComponent<BulletDetect>().Also(d => { d.myTeam = 1; d.zombies = new WichZombie { zombieNormal = true }; });
+        Scene.Ui<DamageText>("DamageText", zombie).Set("health", health);
+        // Its AI (job 21) stays off: only the health that a melee hit reaches.
+        zombie.AddComponent<StateControlEnemy>().Also(s => { s.enabled = false; s.health = health; });
+        Scene.Activate(zombie);
+        return health;
+    }
+
+    /// <summary>The camera and the HUD with its countdown, weapon and special parts.</summary>
+    internal static HudManager BuildHud(System.Action<GameObject> addToHud = null)
+    {
         var camera = Scene.Object("Main Camera").Also(c => c.tag = "MainCamera");
         camera.AddComponent<Camera>();
         Scene.Object("PointView", camera);
@@ -69,29 +91,20 @@ public class HeroControlTests : EngineTest, System.IDisposable
         weaponUI.animatButtonReload = Scene.Ui<Animator>("ReloadButton", root);
         if (addToHud != null) addToHud(root);
         Scene.Activate(root);
-
-        var spawn = Scene.Object("SpawnOffline", null, false).AddComponent<SpawnOffline>();
-        spawn.hero = Resources.Load<GameObject>("Hero").transform;
-        spawn.position = Scene.Object("Position").transform;
-        Scene.Activate(spawn.gameObject);
-
-        var zombie = Scene.Object("Zombie", null, false).Also(z => z.tag = "Zombie");
-        zombie.transform.position = new Vector3(0f, 0f, 8f);
-        zombie.AddComponent<PhotonView>();
-        var health = zombie.AddComponent<Health>().Also(h => h.maxHP = zombieHp);
-        zombie.AddComponent<SphereCollider>().isTrigger = true;
-        zombie.AddComponent<BulletDetect>().Also(d => { d.myTeam = 1; d.zombies = new WichZombie { zombieNormal = true }; });
-        Scene.Ui<DamageText>("DamageText", zombie).Set("health", health);
-        // Its AI (job 21) stays off: only the health that a melee hit reaches.
-        zombie.AddComponent<StateControlEnemy>().Also(s => { s.enabled = false; s.health = health; });
-        Scene.Activate(zombie);
-        return health;
+        return hud;
     }
 
     // The prefabs and assets the level loads: the hero, its body and skin, its pistol's model and bullet, the damage text.
     internal static void RegisterAssets()
     {
-        var hero = Scene.Object("Hero", null, false);
+        EngineLoop.RegisterResource("Hero", HeroPrefab("Hero"));
+        RegisterBodyAndWeapon();
+    }
+
+    /// <summary>The hero prefab's parts: model, health, controls, view, pistol and melee.</summary>
+    internal static GameObject HeroPrefab(string name)
+    {
+        var hero = Scene.Object(name, null, false);
         var model = hero.AddComponent<CharModel>();
         model.photonView = hero.AddComponent<PhotonView>();
         model.health = hero.AddComponent<Health>().Also(h => h.maxHP = 100);
@@ -118,7 +131,11 @@ public class HeroControlTests : EngineTest, System.IDisposable
         model.weapon.Muzzle = Scene.Object("Muzzle", hero).transform;
         model.melee = hero.AddComponent<MeleeWeapon>().Also(m => m.attackerModel = model);
         model.melee.weaponData = hero.AddComponent<MeleeData>().Also(m => { m.id = "5ac7af81023aeb73f8bab4b2"; m.impact = 2; m.attackDelay = 0.5f; });
-        EngineLoop.RegisterResource("Hero", hero);
+        return hero;
+    }
+
+    static void RegisterBodyAndWeapon()
+    {
 
         var body = Scene.Object("Ranger", null, false);
         body.AddComponent<Animator>();
