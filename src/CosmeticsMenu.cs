@@ -484,7 +484,7 @@ public class CosmeticsMenu : MonoBehaviour
             Singleton<CurrencyManager>.Instance.ConsumeCurrency(100, CurrencyType.CARTRIDGE);
             Singleton<CurrencyManager>.Instance.UpdateCurrency();
             Singleton<AccountData>.Instance.LoadData(false);
-            SetEquipButtom(CharMenu.ButtonMode.EQUIP, lastIDSmoke);
+            SetEquipButtom(CharMenu.ButtonMode.ALREADY_EQUIPPED, lastIDSmoke);
         }
         else
         {

@@ -18,6 +18,7 @@ public class CurrencyLabel : MonoBehaviour
     /// cases leaves the text unchanged.
     /// </summary>
     void OnEnable(){
+        CurrencyManager.Instance.onCurrencyUpdated += Refresh;
         if (text == null){
 
             text = GetComponent<Text>();
@@ -39,10 +40,6 @@ public class CurrencyLabel : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Subscription happens only in Start, so after a disable and re-enable this label no longer
-    /// refreshes on updates.
-    /// </summary>
     void OnDisable()
     {
         CurrencyManager.Instance.onCurrencyUpdated -= Refresh;
@@ -70,15 +67,6 @@ public class CurrencyLabel : MonoBehaviour
                 text.text = CurrencyManager.Instance.Fame.ToString();
                 break;
         }
-    }
-
-    /// <summary>
-    /// Subscribing here rather than in OnEnable keeps the handler from being added twice on first
-    /// activation.
-    /// </summary>
-    void Start(){
-        CurrencyManager.Instance.onCurrencyUpdated += Refresh;
-        OnEnable();
     }
 
 }

@@ -144,6 +144,12 @@ public class IAPManager : Singleton<IAPManager>, IStoreListener
         System.Action<bool> callback = CosmeticsPacks.Exists(p => p.ProductId == productId) ? onInAppPuchasedCosmetic : onInAppPuchased;
         if (callback != null)
             callback(successful);
+
+        // A starter pack is unlocked by the store screen, one answer per pack.
+        int starter = StarterPacks.FindIndex(p => p.ProductId == productId);
+        StoreMenuHandler store = starter < 0 ? null : FindObjectOfType<StoreMenuHandler>();
+        if (store != null)
+            new System.Action<bool>[] { store.OnConfirmStarterPack1Purchase, store.OnConfirmStarterPack2Purchase, store.OnConfirmStarterPack3Purchase }[starter](successful);
     }
 
     Pack FindPack(string productId)

@@ -458,6 +458,8 @@ public class WeaponMenu : MonoBehaviour
     private void OnSkinEquipped()
     {
         Debug.Log("SKIN EQUIPED");
+        chosenSkin.Refresh(true);
+        chosenWeapon.Refresh(true);
         // Stays a no-op while the weapon is still chosen, because SelectWeapon returns early for
         // the same weapon.
         SelectWeapon(chosenWeapon);

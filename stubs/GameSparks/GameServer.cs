@@ -235,16 +235,11 @@ namespace GameSparks.Server
                     var item = Item(q.GetString("META_NAME"), id);
                     if (item == null || type == null || !collections.ContainsKey(type)) throw new Refusal("unknown item " + id);
                     if (Owns(type, id)) throw new Refusal("already owned");
-                    // A skin of an item the player lacks is sold with that item, at the item's price.
+                    // Sold at its own price (the one the game shows); the first skin of a hero or weapon the player lacks brings it along.
                     string parentType = item.ContainsKey("hero_id") ? "HERO" : item.ContainsKey("weapon_id") ? "WEAPON" : null;
                     string parentId = parentType == null ? null : item.GetString(parentType == "HERO" ? "hero_id" : "weapon_id");
-                    var priced = item;
-                    if (parentType != null && !Owns(parentType, parentId))
-                    {
-                        priced = Item(collections[parentType], parentId);
-                        if (priced == null) throw new Refusal("unknown item " + parentId);
-                    }
-                    long hard = priced.GetLong("hard_price") ?? 0, soft = priced.GetLong("soft_price") ?? 0;
+                    if (parentType != null && !Owns(parentType, parentId) && Item(collections[parentType], parentId)?.GetStringList("skins")[0] != id) throw new Refusal(parentType + " not owned");
+                    long hard = item.GetLong("hard_price") ?? 0, soft = item.GetLong("soft_price") ?? 0;
                     string currency = hard > 0 ? "CARTRIDGE" : "COIN";
                     long price = hard > 0 ? hard : soft;
                     if (Balance(currency) < price) throw new Refusal("not enough " + currency);

@@ -143,11 +143,12 @@ namespace UnityEngine.UI
         public Graphic targetGraphic { get; set; }
         public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
         public virtual bool IsInteractable() { return interactable && isActiveAndEnabled; }
-        public virtual void OnPointerDown(PointerEventData eventData) { }
+        /// <summary>A press selects the pressed object in the current EventSystem, as Unity does.</summary>
+        public virtual void OnPointerDown(PointerEventData eventData) { if (IsInteractable()) Select(); }
         public virtual void OnPointerUp(PointerEventData eventData) { }
         public virtual void OnPointerEnter(PointerEventData eventData) { }
         public virtual void OnPointerExit(PointerEventData eventData) { }
-        public virtual void Select() { }
+        public virtual void Select() { if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject); }
     }
 
     public class Button : Selectable, IPointerClickHandler
