@@ -45,7 +45,7 @@ internal static class MainMenuScene
         var button = target.GetComponent<Button>();
         button.OnPointerDown(new PointerEventData(EventSystem.current));
         button.OnPointerClick(new PointerEventData(EventSystem.current));
-        EngineLoop.RunFor(0.5f);
+        EngineLoop.RunFor(0.25f);
     }
 
     internal static T Find<T>() where T : Component { return control.menus.Select(m => m.GetComponent<T>()).First(c => c != null); }

@@ -14,6 +14,14 @@ public class ShopTests : EngineTest, System.IDisposable
 
     static string[] Bar() { return bar.Select(l => l.text.text).ToArray(); }
 
+    static string Asked(PopupQuestion popup) { return popup.gameObject.activeSelf ? popup.transform.Find("BodyText").GetComponent<Text>().text : null; }
+
+    static void Answer(PopupQuestion popup, bool yes) { Child(popup.gameObject, yes ? "PosButton" : "NegButton").Tap(); }
+
+    static PopupQuestion Question { get { return Singleton<Modals>.Instance.questionPopup; } }
+
+    static object Equipped(string slot) { return GameServer.Get("players.P0001.playerData." + slot); }
+
     [Fact]
     public void BalancesShowAfterTheStartAndEveryLabelFollowsGrantsAndSpends()
     {
@@ -45,4 +53,56 @@ public class ShopTests : EngineTest, System.IDisposable
         Assert.Equal("1100", store.coinLabel.text.text);
         Assert.Equal("1100", Bar()[0]);
     }
+
+    [Fact]
+    public void HeroShopPreviewsHeroesSellsASkinAndAHeroAtTheAskedPriceAndEquips()
+    {
+        Start();
+        var shop = Find<CharMenu>();
+        var skins = shop.charSkinsButtons;
+        control.OpenMenu("CharMenu");
+        EngineLoop.RunFor(0.25f);
+        Assert.Equal(new[] { "Ranger", "100", "Equipped" }, new[] { shop.charName.text, shop.textHealth.text, shop.equipButtonText.text });
+
+        skins[1].Tap();
+        Assert.Equal("Buy", shop.equipButtonText.text);
+        shop.equipButton.Tap();
+        Assert.Equal("Do you want to buy Ranger skin \nRanger_Desert for: 15 tapes?", Asked(Question));
+        Answer(Question, true);
+        Assert.Equal(5, Server("currencies.CARTRIDGE"));
+        Assert.Equal(skins[1].id, Equipped("hero_skin"));
+        Assert.Equal("Equipped", shop.equipButtonText.text);
+
+        shop.chars[1].Tap();
+        Assert.Equal(new[] { "Medic", "120", "Buy" }, new[] { shop.charName.text, shop.textHealth.text, shop.equipButtonText.text });
+        Assert.Equal("Blocked", Pick(skins[1], shop.equipButtonText));
+        skins[0].Tap();
+        shop.equipButton.Tap();
+        Assert.Equal("Do you want to buy Medic skin \nMedic_Classic for: 800 coins?", Asked(Question));
+        Answer(Question, true);
+        Assert.Equal("You do not have enough resources.", Asked(Question));
+        Answer(Question, true);
+        Assert.Equal(new[] { false, true }, new[] { "CharMenu", "LojaMenu" }.Select(m => control.menus.First(g => g.name == m).activeSelf));
+        Assert.Equal(500, Server("currencies.COIN"));
+
+        Child(cheats.panel, "GiveGold").Tap();
+        control.OpenMenu("CharMenu");
+        EngineLoop.RunFor(0.25f);
+        shop.chars[1].Tap();
+        shop.equipButton.Tap();
+        Assert.Equal("Do you want to buy Medic skin \nMedic_Classic for: 800 coins?", Asked(Question));
+        Answer(Question, true);
+        Assert.Equal(200, Server("currencies.COIN"));
+        Assert.Equal(new object[] { MainMenuScene.Medic, skins[0].id }, new[] { Equipped("hero"), Equipped("hero_skin") });
+        Assert.Equal("Equipped", shop.equipButtonText.text);
+        Assert.Equal("Buy", Pick(skins[1], shop.equipButtonText));
+
+        shop.chars[0].Tap();
+        Assert.Equal("Equip", Pick(skins[0], shop.equipButtonText));
+        shop.equipButton.Tap();
+        Assert.Equal(new object[] { MainMenuScene.Ranger, skins[0].id }, new[] { Equipped("hero"), Equipped("hero_skin") });
+        Assert.Equal("Equipped", shop.equipButtonText.text);
+    }
+
+    static string Pick(Component skin, Text equipText) { skin.Tap(); return equipText.text; }
 }
