@@ -104,5 +104,44 @@ public class ShopTests : EngineTest, System.IDisposable
         Assert.Equal("Equipped", shop.equipButtonText.text);
     }
 
+    [Fact]
+    public void WeaponShopShowsStatsSellsAWeaponThenItsSkinAndEquipsButNotALockedSkin()
+    {
+        Start();
+        var shop = Find<WeaponMenu>();
+        var skins = shop.weaponSkinButtons;
+        control.OpenMenu("WeaponMenu");
+        EngineLoop.RunFor(0.25f);
+        Assert.Equal(new[] { "10", "12", "Equipped" }, new[] { shop.damageText.text, shop.bulletsInMagText.text, shop.equipButtonText.text });
+
+        shop.weapons[1].Tap();
+        Assert.Equal(new[] { "8", "6", "Buy" }, new[] { shop.damageText.text, shop.bulletsInMagText.text, shop.equipButtonText.text });
+        Assert.Equal("Blocked", Pick(skins[1], shop.equipButtonText));
+        skins[0].Tap();
+        shop.equipButton.Tap();
+        Assert.Equal("Do you want to buy Shotgun skin \nShotgun_Classic for: 400 coins?", Asked(Question));
+        Answer(Question, true);
+        Assert.Equal(100, Server("currencies.COIN"));
+        Assert.Equal(new object[] { MainMenuScene.Shotgun, skins[0].id }, new[] { Equipped("weapon"), Equipped("weapon_skin") });
+
+        Assert.Equal("Buy", Pick(skins[1], shop.equipButtonText));
+        shop.equipButton.Tap();
+        Assert.Equal("Do you want to buy Shotgun skin \nShotgun_Camo for: 12 tapes?", Asked(Question));
+        Answer(Question, true);
+        Assert.Equal(8, Server("currencies.CARTRIDGE"));
+        Assert.Equal(skins[1].id, Equipped("weapon_skin"));
+        Assert.Equal("Equip", Pick(skins[0], shop.equipButtonText));
+        shop.equipButton.Tap();
+        Assert.Equal(skins[0].id, Equipped("weapon_skin"));
+        Assert.Equal("Equipped", shop.equipButtonText.text);
+
+        shop.weapons[0].Tap();
+        Assert.Equal("Level required: 4", Pick(skins[1], shop.equipButtonText));
+        shop.equipButton.Tap();
+        Assert.Null(Asked(Question));
+        Assert.Equal(8, Server("currencies.CARTRIDGE"));
+        Assert.DoesNotContain(skins[1].id, (System.Collections.Generic.List<object>)GameServer.Get("players.P0001.inventory.WEAPONSKIN"));
+    }
+
     static string Pick(Component skin, Text equipText) { skin.Tap(); return equipText.text; }
 }
