@@ -143,5 +143,45 @@ public class ShopTests : EngineTest, System.IDisposable
         Assert.DoesNotContain(skins[1].id, (System.Collections.Generic.List<object>)GameServer.Get("players.P0001.inventory.WEAPONSKIN"));
     }
 
+    [Fact]
+    public void CosmeticsSellAndEquipAPortalAndASmokeForCartridgesAndReequipTheFirst()
+    {
+        Start();
+        var shop = Find<CosmeticsMenu>();
+        var buy = Singleton<Modals>.Instance.questionPopupBuy;
+        control.OpenMenu("CosmeticsMenu");
+        EngineLoop.RunFor(0.25f);
+        Assert.Equal("Equipped", shop.textButtom.text);
+
+        Assert.Equal("Buy", Pick(shop.cosmeticButtomsPortal[1], shop.textButtom));
+        shop.bgButtom.Tap();
+        Assert.Equal("Buy the summoning portal FX_portal_fire", Asked(buy));
+        Answer(buy, false);
+        Assert.Equal("You do not have enough resources.", Asked(Question));
+        Answer(Question, false);
+        Assert.Equal(20, Server("currencies.CARTRIDGE"));
+
+        Child(cheats.panel, "GiveCartridge").Tap();
+        shop.bgButtom.Tap();
+        Answer(buy, false);
+        Assert.Equal(420, Server("currencies.CARTRIDGE"));
+        Assert.Equal("FX_portal_fire", GameServer.Get("players.P0001.scriptData.portalEquipped"));
+        Assert.Equal("Equipped", shop.textButtom.text);
+
+        Assert.Equal("Buy", Pick(shop.cosmeticButtomsSmoke[1], shop.textButtom));
+        shop.bgButtom.Tap();
+        Assert.Equal("Buy the smoke Smoke_Red", Asked(buy));
+        Answer(buy, false);
+        Assert.Equal(320, Server("currencies.CARTRIDGE"));
+        Assert.Equal("Smoke_Red", GameServer.Get("players.P0001.scriptData.smokeEquipped"));
+        Assert.Equal("Equipped", shop.textButtom.text);
+
+        Assert.Equal("Equip", Pick(shop.cosmeticButtomsPortal[0], shop.textButtom));
+        shop.bgButtom.Tap();
+        Assert.Equal("FX_revive_respawn", GameServer.Get("players.P0001.scriptData.portalEquipped"));
+        Assert.Equal("Equipped", shop.textButtom.text);
+        Assert.Equal(new[] { "FX_revive_respawn", "WalkSmoke", "FX_portal_fire", "Smoke_Red" }, Singleton<AccountData>.Instance.cosmeticList);
+    }
+
     static string Pick(Component skin, Text equipText) { skin.Tap(); return equipText.text; }
 }
