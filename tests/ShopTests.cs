@@ -183,5 +183,34 @@ public class ShopTests : EngineTest, System.IDisposable
         Assert.Equal(new[] { "FX_revive_respawn", "WalkSmoke", "FX_portal_fire", "Smoke_Red" }, Singleton<AccountData>.Instance.cosmeticList);
     }
 
+    [Fact]
+    public void StorePacksGrantNothingUnpaidTheCoinExchangeTradesAndAPaidStarterPackUnlocks()
+    {
+        GameServer.Set("players.P0001.currencies.CARTRIDGE", 100);
+        Start();
+        var store = Find<StoreMenuHandler>();
+        control.OpenMenu("LojaMenu");
+        EngineLoop.RunFor(0.25f);
+        Assert.Equal("Free", store.transform.Find("FreeCoinText").GetComponent<Text>().text);
+
+        Child(store.gameObject, "TapePack0").Tap();
+        Assert.Equal(100, Server("currencies.CARTRIDGE"));
+        Assert.Equal("100", store.tapeLabel.text.text);
+
+        Child(store.gameObject, "CoinPack0").Tap();
+        Assert.Equal("Do you want to exchange\n\n<size=60>50</size> tapes for<size=60>500</size> coins?", Asked(Question));
+        Answer(Question, true);
+        Assert.Equal(new[] { 1000L, 50L }, new[] { Server("currencies.COIN"), Server("currencies.CARTRIDGE") });
+        Assert.Equal(new[] { "1000", "50" }, new[] { store.coinLabel.text.text, store.tapeLabel.text.text });
+        Assert.Equal(new[] { "1000", "50" }, Bar().Take(2));
+
+        UnityEngine.Purchasing.UnityPurchasing.nextPurchaseSucceeds = true;
+        store.starterPack2.transform.Tap();
+        Assert.Equal(new[] { true, false, true }, new[] { store.starterPack1, store.starterPack2, store.starterPack3 }.Select(p => p.activeSelf));
+        Assert.Equal("true", GameServer.Get("players.P0001.scriptData.starterPack2Purchased"));
+        Assert.Contains(MainMenuScene.Medic, (System.Collections.Generic.List<object>)GameServer.Get("players.P0001.inventory.HERO"));
+        Assert.Contains(MainMenuScene.Shotgun, (System.Collections.Generic.List<object>)GameServer.Get("players.P0001.inventory.WEAPON"));
+    }
+
     static string Pick(Component skin, Text equipText) { skin.Tap(); return equipText.text; }
 }
