@@ -212,5 +212,56 @@ public class ShopTests : EngineTest, System.IDisposable
         Assert.Contains(MainMenuScene.Shotgun, (System.Collections.Generic.List<object>)GameServer.Get("players.P0001.inventory.WEAPON"));
     }
 
+    [Fact]
+    public void BillingAnswersReachTheStoreOnlyAsPaid()
+    {
+        Start();
+        var store = Find<StoreMenuHandler>();
+        control.OpenMenu("LojaMenu");
+        EngineLoop.RunFor(0.25f);
+
+        Child(store.gameObject, "CoinPack0").Tap();
+        Answer(Question, true);
+        Assert.Equal(new[] { 500L, 20L }, new[] { Server("currencies.COIN"), Server("currencies.CARTRIDGE") });
+
+        store.starterPack1.transform.Tap();
+        Assert.True(store.starterPack1.activeSelf);
+        Assert.Null(GameServer.Get("players.P0001.scriptData.starterPack1Purchased"));
+        Assert.False(Singleton<AccountData>.Instance.premiumUser);
+
+        UnityEngine.Purchasing.UnityPurchasing.nextPurchaseSucceeds = true;
+        Child(store.gameObject, "TapePack0").Tap();
+        Assert.Equal(120, Server("currencies.CARTRIDGE"));
+        Assert.Equal(new[] { "120", "120" }, new[] { store.tapeLabel.text.text, Bar()[1] });
+        Assert.True(store.starterPack1.activeSelf);
+        Assert.True(Singleton<AccountData>.Instance.premiumUser);
+    }
+
+    [Fact]
+    public void ACosmeticBoughtWithMoneyIsOwnedAndEquippedOnlyOncePaid()
+    {
+        Start();
+        control.OpenMenu("LojaMenu");
+        EngineLoop.RunFor(0.25f);
+        var shop = Find<CosmeticsMenu>();
+        var buy = Singleton<Modals>.Instance.questionPopupBuy;
+        control.OpenMenu("CosmeticsMenu");
+        EngineLoop.RunFor(0.25f);
+
+        shop.cosmeticButtomsPortal[1].Tap();
+        shop.bgButtom.Tap();
+        Answer(buy, true);
+        Assert.Equal("Buy", Pick(shop.cosmeticButtomsPortal[1], shop.textButtom));
+        Assert.Equal("FX_revive_respawn", GameServer.Get("players.P0001.scriptData.portalEquipped"));
+
+        UnityEngine.Purchasing.UnityPurchasing.nextPurchaseSucceeds = true;
+        shop.bgButtom.Tap();
+        Answer(buy, true);
+        Assert.Equal("FX_portal_fire", GameServer.Get("players.P0001.scriptData.portalEquipped"));
+        Assert.Equal("Equipped", shop.textButtom.text);
+        Assert.True(shop.cosmeticButtomsPortal[1].hasPurchase);
+        Assert.Equal(20, Server("currencies.CARTRIDGE"));
+    }
+
     static string Pick(Component skin, Text equipText) { skin.Tap(); return equipText.text; }
 }
