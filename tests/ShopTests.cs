@@ -67,7 +67,7 @@ public class ShopTests : EngineTest, System.IDisposable
         skins[1].Tap();
         Assert.Equal("Buy", shop.equipButtonText.text);
         shop.equipButton.Tap();
-        Assert.Equal("Do you want to buy Ranger skin \nRanger_Desert for: 15 tapes?", Asked(Question));
+        Assert.Equal("Do you want to buy Ranger skin \nDesert for: 15 tapes?", Asked(Question));
         Answer(Question, true);
         Assert.Equal(5, Server("currencies.CARTRIDGE"));
         Assert.Equal(skins[1].id, Equipped("hero_skin"));
@@ -78,7 +78,7 @@ public class ShopTests : EngineTest, System.IDisposable
         Assert.Equal("Blocked", Pick(skins[1], shop.equipButtonText));
         skins[0].Tap();
         shop.equipButton.Tap();
-        Assert.Equal("Do you want to buy Medic skin \nMedic_Classic for: 800 coins?", Asked(Question));
+        Assert.Equal("Do you want to buy Medic skin \nClassic for: 800 coins?", Asked(Question));
         Answer(Question, true);
         Assert.Equal("You do not have enough resources.", Asked(Question));
         Answer(Question, true);
@@ -90,7 +90,7 @@ public class ShopTests : EngineTest, System.IDisposable
         EngineLoop.RunFor(0.25f);
         shop.chars[1].Tap();
         shop.equipButton.Tap();
-        Assert.Equal("Do you want to buy Medic skin \nMedic_Classic for: 800 coins?", Asked(Question));
+        Assert.Equal("Do you want to buy Medic skin \nClassic for: 800 coins?", Asked(Question));
         Answer(Question, true);
         Assert.Equal(200, Server("currencies.COIN"));
         Assert.Equal(new object[] { MainMenuScene.Medic, skins[0].id }, new[] { Equipped("hero"), Equipped("hero_skin") });
@@ -119,14 +119,14 @@ public class ShopTests : EngineTest, System.IDisposable
         Assert.Equal("Blocked", Pick(skins[1], shop.equipButtonText));
         skins[0].Tap();
         shop.equipButton.Tap();
-        Assert.Equal("Do you want to buy Shotgun skin \nShotgun_Classic for: 400 coins?", Asked(Question));
+        Assert.Equal("Do you want to buy Shotgun skin \nClassic for: 400 coins?", Asked(Question));
         Answer(Question, true);
         Assert.Equal(100, Server("currencies.COIN"));
         Assert.Equal(new object[] { MainMenuScene.Shotgun, skins[0].id }, new[] { Equipped("weapon"), Equipped("weapon_skin") });
 
         Assert.Equal("Buy", Pick(skins[1], shop.equipButtonText));
         shop.equipButton.Tap();
-        Assert.Equal("Do you want to buy Shotgun skin \nShotgun_Camo for: 12 tapes?", Asked(Question));
+        Assert.Equal("Do you want to buy Shotgun skin \nCamo for: 12 tapes?", Asked(Question));
         Answer(Question, true);
         Assert.Equal(8, Server("currencies.CARTRIDGE"));
         Assert.Equal(skins[1].id, Equipped("weapon_skin"));
