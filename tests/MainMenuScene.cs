@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using GameSparks.Server;
 using UnityEngine;
@@ -33,11 +32,9 @@ internal static class MainMenuScene
             foreach (var skin in new[] { "Classic", "Desert", "Night", "Rust" }) EngineLoop.RegisterResource(hero + "/" + hero + "_" + skin, body);
         }
         HeroControlTests.StartToMainMenu();
-        Assert(EngineLoop.RunUntil(() => Singleton<AccountData>.Instance.portalEquipped != null && bar[0].text.text != "0", 600));
+        Xunit.Assert.True(EngineLoop.RunUntil(() => Singleton<AccountData>.Instance.portalEquipped != null && bar[0].text.text != "0", 600));
         return control;
     }
-
-    static void Assert(bool condition) { Xunit.Assert.True(condition); }
 
     /// <summary>A tap as the EventSystem gives it: the press selects the button, the click runs it.</summary>
     internal static void Tap(this Component target)
