@@ -62,7 +62,7 @@ public class ShopTests : EngineTest, System.IDisposable
         var skins = shop.charSkinsButtons;
         control.OpenMenu("CharMenu");
         EngineLoop.RunFor(0.25f);
-        Assert.Equal(new[] { "Ranger", "100", "Equipped" }, new[] { shop.charName.text, shop.textHealth.text, shop.equipButtonText.text });
+        Assert.Equal(new[] { "Ranger", "100", "Equipped", "Ranger(Clone)" }, new[] { shop.charName.text, shop.textHealth.text, shop.equipButtonText.text, Preview(shop) });
 
         skins[1].Tap();
         Assert.Equal("Buy", shop.equipButtonText.text);
@@ -74,7 +74,7 @@ public class ShopTests : EngineTest, System.IDisposable
         Assert.Equal("Equipped", shop.equipButtonText.text);
 
         shop.chars[1].Tap();
-        Assert.Equal(new[] { "Medic", "120", "Buy" }, new[] { shop.charName.text, shop.textHealth.text, shop.equipButtonText.text });
+        Assert.Equal(new[] { "Medic", "120", "Buy", "Medic(Clone)" }, new[] { shop.charName.text, shop.textHealth.text, shop.equipButtonText.text, Preview(shop) });
         Assert.Equal("Blocked", Pick(skins[1], shop.equipButtonText));
         skins[0].Tap();
         shop.equipButton.Tap();
@@ -262,6 +262,8 @@ public class ShopTests : EngineTest, System.IDisposable
         Assert.True(shop.cosmeticButtomsPortal[1].hasPurchase);
         Assert.Equal(20, Server("currencies.CARTRIDGE"));
     }
+
+    static string Preview(CharMenu shop) { return string.Join(",", Enumerable.Range(0, shop.characterParent.childCount).Select(i => shop.characterParent.GetChild(i).name)); }
 
     static string Pick(Component skin, Text equipText) { skin.Tap(); return equipText.text; }
 }
