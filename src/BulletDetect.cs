@@ -63,8 +63,8 @@ public class BulletDetect : MonoBehaviour
     }
 
     /// <summary>
-    /// The check uses the shooter stored by the previous hit, because the new shooter is recorded
-    /// only after damage and blood are applied.
+    /// The check uses the shooter stored by the previous hit; the new shooter is recorded before the
+    /// damage, so a death it causes reads it.
     /// </summary>
     public void Hit(int damage, bool isCritical, CharModel _shooter)
     {
@@ -73,6 +73,7 @@ public class BulletDetect : MonoBehaviour
             return;
         }
 
+        shooter = _shooter;
         if (health != null)
         {
             health.Damage(damage, isCritical, _shooter);
@@ -89,8 +90,6 @@ public class BulletDetect : MonoBehaviour
                 interactiveItems.RandomAnimationHit();
             }
         }
-
-        shooter = _shooter;
     }
 
     /// <summary>

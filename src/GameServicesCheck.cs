@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// A static class gets no Unity messages, so Awake never runs; LoadSave has to be called
-/// explicitly.
+/// A static class gets no Unity messages, so Awake never runs; LoadingScreen calls LoadSave
+/// where the game services start.
 /// </summary>
 public static class GameServicesCheck{
     [Header("Achievements")]

@@ -337,6 +337,7 @@ public class LoadingScreen : MonoBehaviour
 					Singleton<AlertHandler>.Instance.SaveAlert((int)Alert.GunBUY, "GunBUY");
 				}
 				Debug.Log("Step 6");
+				GameServicesCheck.LoadSave();
 
 				if (Singleton<AccountData>.Instance.tutorialCompleted && Singleton<AccountData>.Instance.firstLogin && PlayerPrefs.GetInt("RefusedPlayServices") != 1)
 					startGoogle.Autenticate();

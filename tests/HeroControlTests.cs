@@ -39,6 +39,7 @@ public class HeroControlTests : EngineTest, System.IDisposable
         GameServer.Set("players.P0001.scriptData.tutorialCompleted", "true");
         LoadingScene.Register();
         SceneManager.LoadScene(LoadingScene.Name);
+        EngineLoop.Frame();
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu", 3000));
     }
 

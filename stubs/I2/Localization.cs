@@ -23,17 +23,16 @@ namespace I2.Loc
 
     public static class LocalizationManager
     {
-        static string language = "English";
         static List<string> languages;
         static Dictionary<string, string[]> terms;
 
-        /// <summary>Language column used by Get (English at start); setting it refreshes the active Localize components.</summary>
+        /// <summary>Language column used by Get (English until one is chosen); the choice is kept in PlayerPrefs for the next start, and setting it refreshes the active Localize components.</summary>
         public static string CurrentLanguage
         {
-            get { return language; }
+            get { return PlayerPrefs.GetString("I2 Language", "English"); }
             set
             {
-                language = value;
+                PlayerPrefs.SetString("I2 Language", value);
                 foreach (var l in UnityEngine.Object.FindObjectsOfType<Localize>()) l.OnLocalize();
             }
         }
