@@ -91,8 +91,10 @@ namespace GoogleMobileAds.Api
 
     public sealed class RewardBasedVideoAd
     {
-        static readonly RewardBasedVideoAd instance = new RewardBasedVideoAd();
+        static RewardBasedVideoAd instance = new RewardBasedVideoAd();
         public static RewardBasedVideoAd Instance { get { return instance; } }
+        /// <summary>A new run of the app: a fresh video with no listeners.</summary>
+        internal static void ResetState() { instance = new RewardBasedVideoAd(); }
 
         bool loaded;
         Reward reward;

@@ -14,6 +14,7 @@ namespace UnityEngine
         internal static readonly List<KeyValuePair<string, long>> reportedScores = new List<KeyValuePair<string, long>>();
 
         public static ILocalUser localUser { get { return user; } }
+        internal static void ResetState() { reportedProgress.Clear(); reportedScores.Clear(); }
 
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {

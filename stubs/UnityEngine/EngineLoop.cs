@@ -74,6 +74,7 @@ namespace UnityEngine
             Time.Reset(); PlayerPrefs.DeleteAll(); Input.Reset(); Physics.Reset();
             Ez.Pooly.Pooly.ResetState(); Rewired.ReInput.ResetState(); PhotonNetwork.Reset();
             SceneManagement.SceneManager.Reset();
+            GoogleMobileAds.Api.RewardBasedVideoAd.ResetState(); Social.ResetState();
         }
 
         static void MakeAsset(GameObject go)
