@@ -84,17 +84,24 @@ public class SurvivalTests : EngineTest, System.IDisposable
         return null;
     }
 
-    [Fact]
-    public void AWaveClearedTheShopSellsAWeaponForCoinsAReviveNeedsAnAdAndTheSecondDeathPaysTheStars()
+    // Survival started: the hero shoots the first wave's zombie and the shop opens.
+    internal static HudManager ToTheShop()
     {
         var hud = HeroControlTests.StartLevel(out _, build: BuildSurvival);
         var waves = hud.GetComponent<WaveUI>();
-        var shop = hud.GetComponent<SurvivalShop>();
         Assert.Equal("1/1", waves.zombieNumberText.text);
-
         HeroControlTests.Pad().SetAxis(CharControler.AimVertical, 1f);
         Assert.True(EngineLoop.RunUntil(() => waves.panelNextWaveShop.activeSelf, 900));
         HeroControlTests.Pad().SetAxis(CharControler.AimVertical, 0f);
+        return hud;
+    }
+
+    [Fact]
+    public void AWaveClearedTheShopSellsAWeaponForCoinsAReviveNeedsAnAdAndTheSecondDeathPaysTheStars()
+    {
+        var hud = ToTheShop();
+        var waves = hud.GetComponent<WaveUI>();
+        var shop = hud.GetComponent<SurvivalShop>();
         Assert.Equal("0/1", waves.zombieNumberText.text);
         Assert.Equal("3", waves.rankingText1.text);
         Assert.Equal("Shotgun", shop.textNameWeapon.text);
