@@ -34,4 +34,24 @@ public class GameServicesTests : EngineTest, System.IDisposable
         Assert.Equal(new KeyValuePair<string, double>("<ACHIEVEMENT_ID_DEATH_1>", 100.0), Assert.Single(Social.reportedProgress));
         Assert.Equal(1, PlayerPrefs.GetInt("TotalDeath"));
     }
+
+    [Fact]
+    public void OnlyTheHerosKillsCountAndEachZombieTypeRaisesItsOwnCounter()
+    {
+        HeroControlTests.StartLevel(out var standing);
+        Object.Destroy(standing.gameObject);
+        Zombies.Register("Zombie", 10).GetComponent<ZombieGameServices>().glod = true;
+        var trapped = Ez.Pooly.Pooly.Spawn("Zombie", new Vector3(5f, 0f, 0f), Quaternion.identity).GetComponent<Health>();
+        var shot = Ez.Pooly.Pooly.Spawn("Zombie", new Vector3(0f, 0f, 8f), Quaternion.identity).GetComponent<Health>();
+        EngineLoop.RunFor(1f);
+
+        trapped.Damage(50);
+        Assert.Equal(0, trapped.hp);
+        Assert.Equal(0, GameServicesCheck.totalZombieKilled);
+
+        HeroControlTests.Pad().SetAxis(CharControler.AimVertical, 1f);
+        Assert.True(EngineLoop.RunUntil(() => shot.hp == 0, 120));
+        Assert.Equal(new[] { 1, 1, 1, 0 }, new[] { PlayerPrefs.GetInt("TotalZombieKilled"), PlayerPrefs.GetInt("TotalBasicZombieKilled"),
+            PlayerPrefs.GetInt("TotalGlodZombieKilled"), PlayerPrefs.GetInt("TotalBodyBuilderZombieKilled") });
+    }
 }

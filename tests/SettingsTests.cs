@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -68,5 +69,35 @@ public class SettingsTests : EngineTest, System.IDisposable
         Assert.Equal("Ligado", config.textSoundBG.text);
         Assert.False(AudioManager.bgsMuted);
         Assert.Equal("music_menu01", GameObject.Find("BGS").GetComponent<AudioSource>().clip.name);
+    }
+
+    [Fact]
+    public void TheLevelOptionsAndTheSettingsPanelShareOneQualityThatWrapsAround()
+    {
+        EngineLoop.RegisterScene("MainMenu", () => BuildSettings());
+        var hud = HeroControlTests.StartLevel(out _, build: () =>
+        {
+            var zombie = HeroControlTests.BuildLevel(100);
+            var options = Object.FindObjectOfType<HudManager>().optionsUI = Scene.Ui<OptionsUI>("Options", Scene.Object("OptionsPanel"));
+            options.textoQualidade = Scene.Ui<Text>("QualityText", options.gameObject);
+            Taps.Bind("Quality", options.gameObject, options.BtnQualidade);
+            return zombie;
+        });
+        var options = hud.optionsUI;
+        Assert.Equal("LOW", options.textoQualidade.text);
+        Taps.Tap(options, "Quality");
+        Assert.Equal("MEDIUM", options.textoQualidade.text);
+        Assert.Equal(1, QualitySettings.GetQualityLevel());
+
+        UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
+        EngineLoop.Frame();
+        var config = Object.FindObjectOfType<ConfigUI>();
+        var seen = new List<string> { config.textQuality.text };
+        for (int i = 0; i < 3; i++)
+        {
+            Taps.Tap(config, "Quality");
+            seen.Add(config.textQuality.text + PlayerPrefs.GetInt("Qualidade") + QualitySettings.GetQualityLevel());
+        }
+        Assert.Equal(new[] { "Normal", "High22", "Low00", "Normal11" }, seen);
     }
 }
