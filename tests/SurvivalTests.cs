@@ -49,7 +49,7 @@ public class SurvivalTests : EngineTest, System.IDisposable
         var root = Object.FindObjectOfType<HudManager>().gameObject;
         Fill(root.GetComponent<HudManager>());
         Scene.Object("BOTStartPoint");
-        var coins = Fill(root.AddComponent<CoinManager>());
+        Fill(root.AddComponent<CoinManager>());
         var timer = Fill(root.AddComponent<SurvivalTimer>()).Also(t => t.delayPopUpGameOver = 2f);
         var events = Fill(root.AddComponent<SurvivalEvent>());
         var mode = root.AddComponent<SurvivalMode>().Also(m => { m.tickNextShop = 1; m.tickNextEvent = 99; m.multiplyReward = 50; });
