@@ -105,7 +105,7 @@ public class SurvivalTests : EngineTest, System.IDisposable
         Assert.Equal("0/1", waves.zombieNumberText.text);
         Assert.Equal("3", waves.rankingText1.text);
         Assert.Equal("Shotgun", shop.textNameWeapon.text);
-        Assert.Equal("Coins 50", shop.priceText[4].text);
+        Assert.Equal("coins 50", shop.priceText[4].text);
 
         Taps.Tap(hud, "BuyWeapon");
         Assert.Equal("Pistol", hud.charModel.weapon.weaponData.WeaponName);
