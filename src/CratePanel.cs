@@ -158,6 +158,7 @@ public class CratePanel : MonoBehaviour
             }
         }
         openedChest.SetActive(true);
+        openedChest.GetComponent<GameChest>().SetupVisuals(goldReward, diamondReward);
         closedChest.SetActive(false);
         // The order is randomised so the reveal sequence varies. Shuffle reorders the same list in
         // place.

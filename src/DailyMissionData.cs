@@ -107,6 +107,7 @@ public class DailyMissionData : MonoBehaviour
         {
             reward1 = 2;
             PlayerPrefs.SetInt("Reward1", reward1);
+            GrantReward(mission1);
 
             dailyMissions.popUpReward.SetActive(false);
             if (reward2 == 1) dailyMissions.popUpReward.SetActive(true); 
@@ -117,6 +118,7 @@ public class DailyMissionData : MonoBehaviour
         {
             reward2 = 2;
             PlayerPrefs.SetInt("Reward2", reward2);
+            GrantReward(mission2);
 
             if (reward1 == 1) dailyMissions.popUpReward.SetActive(true);
             if (reward3 == 1) dailyMissions.popUpReward.SetActive(true);
@@ -126,6 +128,7 @@ public class DailyMissionData : MonoBehaviour
         {
             reward3 = 2;
             PlayerPrefs.SetInt("Reward3", reward3);
+            GrantReward(mission3);
 
             if (reward2 == 1) dailyMissions.popUpReward.SetActive(true);
             if (reward1 == 1) dailyMissions.popUpReward.SetActive(true);
@@ -139,6 +142,15 @@ public class DailyMissionData : MonoBehaviour
 
         // Reached only on a call that claims nothing, so cards are refreshed only then.
         dailyMissions.NoShuffleUpdate((mission1-1), (mission2-1), (mission3-1));
+    }
+
+    /// <summary>
+    /// Pays the coins and cartridges that the claimed mission's card shows.
+    /// </summary>
+    void GrantReward(int mission)
+    {
+        CurrencyManager.Instance.GrantCurrency(dailyMissions.missions[mission - 1].reward1, CurrencyType.COIN);
+        CurrencyManager.Instance.GrantCurrency(dailyMissions.missions[mission - 1].reward2, CurrencyType.CARTRIDGE);
     }
 
     /// <summary>

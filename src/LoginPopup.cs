@@ -77,6 +77,7 @@ public class LoginPopup : MonoBehaviour
     void ChangeDone()
     {   
         AccountData.Instance.onDataLoaded -= ChangeDone;
+        if (Modals.Instance.onLoadEnded != null) Modals.Instance.onLoadEnded();
         SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex);
         Debug.Log("Change Done");
     }

@@ -86,6 +86,9 @@ public class PlayerData : Singleton<PlayerData> {
 				if (OnDataLoaded != null) {
 					OnDataLoaded ();
 				}
+				if (onWeaponsLoaded != null) {
+					onWeaponsLoaded ();
+				}
 
 				dataLoaded = true;
 

@@ -25,9 +25,9 @@ public class ResourcesFeedback : MonoBehaviour {
 	List<GameObject> coinsList = new List<GameObject>();
 	List<GameObject> tapesList = new List<GameObject>();
 
-	void Awake() {
-		// Targets are taken from the CurrencyLabel objects present at Awake; a label missing then
-		// leaves its target null and ShowFeedback throws for that currency.
+	void FindTargets() {
+		// Targets are taken from the CurrencyLabel objects of the scene that shows the effect; a
+		// label destroyed with an earlier scene compares null and is looked up again.
 		if(coinTarget == null || tapeTarget == null){
 			CurrencyLabel[] currencyLabels = FindObjectsOfType<CurrencyLabel>();
 			for (int i = 0; i < currencyLabels.Length; i++) {			
@@ -41,6 +41,7 @@ public class ResourcesFeedback : MonoBehaviour {
 	}
 
 	public void ShowFeedback(Vector3 initPos, CurrencyType currencyType) {
+		FindTargets();
 		switch (currencyType){
 		case CurrencyType.COIN:
 			StartCoroutine(FeedbackAnim(coinIcon, coinsList, initPos, coinTarget.position, coinAudio));
