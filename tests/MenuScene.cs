@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using GameSparks.Server;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 /// <summary>The menu after the start: its top bar's currency labels and the screens a test builds into it.</summary>
@@ -12,6 +13,15 @@ internal static class MenuScene
     {
         EngineLoop.RegisterScene("MainMenu", () => { Labels(); build(); });
         HeroControlTests.StartToMainMenu();
+        EngineLoop.Frame();
+    }
+
+    /// <summary>Back to the Loading scene, as the game returns there, and on through its chain to MainMenu.</summary>
+    internal static void Restart()
+    {
+        SceneManager.LoadScene(LoadingScene.Name);
+        EngineLoop.Frame();
+        Xunit.Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu", 3000));
         EngineLoop.Frame();
     }
 
