@@ -120,6 +120,7 @@ public class DailyMissionData : MonoBehaviour
             PlayerPrefs.SetInt("Reward2", reward2);
             GrantReward(mission2);
 
+            dailyMissions.popUpReward.SetActive(false);
             if (reward1 == 1) dailyMissions.popUpReward.SetActive(true);
             if (reward3 == 1) dailyMissions.popUpReward.SetActive(true);
             return;
@@ -130,6 +131,7 @@ public class DailyMissionData : MonoBehaviour
             PlayerPrefs.SetInt("Reward3", reward3);
             GrantReward(mission3);
 
+            dailyMissions.popUpReward.SetActive(false);
             if (reward2 == 1) dailyMissions.popUpReward.SetActive(true);
             if (reward1 == 1) dailyMissions.popUpReward.SetActive(true);
             return;

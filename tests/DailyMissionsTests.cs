@@ -17,7 +17,7 @@ public class DailyMissionsTests : EngineTest
         missions.missions = Enumerable.Range(1, 5).Select(id => new DailyMissions.Missions
         {
             missionID = id, missionName = names[id], missionInfo = "info" + id, missionInfo2 = "more" + id,
-            totalTick = 2, reward1 = 10 * id, reward2 = id
+            totalTick = 1, reward1 = 10 * id, reward2 = id
         }).ToArray();
         missions.dailyMissionsData = data;
         missions.popUpReward = Scene.Object("PopUpReward", root, false);
@@ -43,46 +43,64 @@ public class DailyMissionsTests : EngineTest
         return missions;
     }
 
-    [Fact]
-    public void MissionsAreDrawnAdvancedInGameAndReadBackAfterARestart()
+    // The level's mission counters as a campaign level joins them: MissionsManager with DailyMissionManager, its HUD icons,
+    // and the zombie as a kill objective of the main mission.
+    static void AddMissions(Health zombie)
     {
-        Random.InitState(7);
-        EngineLoop.RegisterScene("MainMenu", () => Scene.Activate(BuildMenu().gameObject));
-        EngineLoop.RegisterScene("Level", () => Scene.Activate(Scene.Object("Missions", null, false).AddComponent<DailyMissionManager>().Also(m => m.missionNames = names).gameObject));
+        var ui = Scene.Object("MissionUI", null, false).AddComponent<MissionUI>();
+        ui.missionPanel = Scene.Object("Panel", ui.gameObject);
+        ui.iconMission = Scene.Ui<Image>("Icon", ui.gameObject);
+        ui.iconMission2 = Scene.Ui<Image>("Icon2", ui.gameObject);
+        Scene.Activate(ui.gameObject);
+        var missions = Scene.Object("Missions", null, false);
+        missions.AddComponent<DailyMissionManager>().missionNames = names;
+        missions.AddComponent<MissionsManager>().Also(m => { m.iconMissions = new Sprite[1]; m.tickRequiredSecondaryMission1 = m.tickRequiredSecondaryMission2 = 5; }).Set("tickRequiredMainMission", 5);
+        Scene.Activate(missions);
+        zombie.gameObject.AddComponent<MissionObjective>().Also(o => { o.objectiveType = MissionObjectiveType.DEATH; o.missionType = MissionType.MAIN; o.autoSetup = true; });
+    }
 
-        SceneManager.LoadScene("MainMenu");
-        EngineLoop.Frame();
-        var menu = Object.FindObjectOfType<DailyMissions>();
-        var drawn = menu.listMissions.Select(m => m.missionID).ToArray();
-        Assert.Equal(new[] { drawn[0], drawn[1], drawn[2] }, new[] { PlayerPrefs.GetInt("Mission1"), PlayerPrefs.GetInt("Mission2"), PlayerPrefs.GetInt("Mission3") });
-        Assert.All(menu.dailyMissionCards, c => Assert.Equal("0/2", c.tickText.text));
+    [Fact]
+    public void MissionsDrawnInTheMenuAreTickedByAKillInALevelAndClaimedForWhatTheCardsShow()
+    {
+        DailyMissions menu = null;
+        EngineLoop.RegisterScene("MainMenu", () => { MenuScene.Labels(); menu = BuildMenu(); Scene.Activate(menu.gameObject); });
+        HeroControlTests.StartLevel(out var zombie);
+        var drawn = PlayerPrefs.GetInt("Mission1") == 0 ? null : new[] { PlayerPrefs.GetInt("Mission1"), PlayerPrefs.GetInt("Mission2"), PlayerPrefs.GetInt("Mission3") };
+        Assert.NotNull(drawn);
         Assert.Contains(drawn, id => id >= 3);
         Assert.Contains(drawn, id => id < 3);
 
-        SceneManager.LoadScene("Level");
-        EngineLoop.Frame();
-        var manager = Object.FindObjectOfType<DailyMissionManager>();
-        manager.SaveTick();
-        manager.SaveTick();
-
+        AddMissions(zombie);
+        EngineLoop.RunFor(0.5f);
+        zombie.Damage(zombie.maxHP);
         SceneManager.LoadScene("MainMenu");
-        EngineLoop.Frame();
-        menu = Object.FindObjectOfType<DailyMissions>();
-        Assert.Equal(drawn, menu.listMissions.Select(m => m.missionID).ToArray());
+        EngineLoop.RunFor(0.1f);
+
+        var data = menu.dailyMissionsData;
         for (int i = 0; i < 3; i++)
         {
             var card = menu.dailyMissionCards[i];
-            bool counts = drawn[i] >= 3;
             Assert.Equal(names[drawn[i]], card.titleText.text);
-            Assert.Equal(counts ? "2/2" : "0/2", card.tickText.text);
-            Assert.Equal(counts ? 1f : 0f, card.progressBarTick.transform.localScale.x);
-            Assert.Equal(counts, card.fadeComplete.activeSelf);
+            Assert.Equal((10 * drawn[i]).ToString(), card.reward1Text.text);
+            Assert.Equal(drawn[i] >= 3 ? "1/1" : "0/1", card.tickText.text);
+            Assert.Equal(drawn[i] >= 3, card.fadeComplete.activeSelf);
         }
-        Assert.True(menu.dailyMissionsData.warningMission.activeSelf);
+        Assert.True(data.warningMission.activeSelf);
 
-        var data = menu.dailyMissionsData;
-        while (data.reward1 == 1 || data.reward2 == 1 || data.reward3 == 1) data.TakeReward();
+        data.CheckReward();
+        Assert.False(data.warningMission.activeSelf);
+        for (int taps = 0; menu.popUpReward.activeSelf && taps < 3; taps++) data.TakeReward();
+        Assert.False(menu.popUpReward.activeSelf);
+        EngineLoop.RunFor(0.5f);
+        var paid = drawn.Where(id => id >= 3).ToArray();
+        Assert.Equal(500 + paid.Sum(id => 10 * id), MenuScene.Balance("COIN"));
+        Assert.Equal(20 + paid.Sum(), MenuScene.Balance("CARTRIDGE"));
+
+        data.CheckReward();
         data.TakeReward();
+        Assert.False(menu.popUpReward.activeSelf);
+        EngineLoop.RunFor(0.5f);
+        Assert.Equal(500 + paid.Sum(id => 10 * id), MenuScene.Balance("COIN"));
         for (int i = 0; i < 3; i++) Assert.Equal(drawn[i] >= 3, menu.dailyMissionCards[i].rewardInfo.activeSelf);
     }
 }
