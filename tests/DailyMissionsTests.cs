@@ -103,4 +103,22 @@ public class DailyMissionsTests : EngineTest
         Assert.Equal(500 + paid.Sum(id => 10 * id), MenuScene.Balance("COIN"));
         for (int i = 0; i < 3; i++) Assert.Equal(drawn[i] >= 3, menu.dailyMissionCards[i].rewardInfo.activeSelf);
     }
+
+    [Fact]
+    public void WhenAllThreeAreClaimedEachPaysOnceAndTheNextClaimStartsANewRound()
+    {
+        for (int slot = 1; slot <= 3; slot++) { PlayerPrefs.SetInt("Mission" + slot, slot + 2); PlayerPrefs.SetInt(names[slot + 2], 1); }
+        DailyMissions menu = null;
+        MenuScene.Start(() => { menu = BuildMenu(); Scene.Activate(menu.gameObject); });
+        var data = menu.dailyMissionsData;
+        data.CheckReward();
+        for (int taps = 0; taps < 3; taps++) { Assert.True(menu.popUpReward.activeSelf); data.TakeReward(); }
+        Assert.False(menu.popUpReward.activeSelf);
+        data.TakeReward();
+        EngineLoop.RunFor(0.5f);
+        Assert.Equal(500 + 120, MenuScene.Balance("COIN"));
+        Assert.Equal(20 + 12, MenuScene.Balance("CARTRIDGE"));
+        Assert.All(menu.dailyMissionCards, c => Assert.Equal("0/1", c.tickText.text));
+        Assert.Equal(new[] { 0, 0, 0 }, new[] { data.reward1, data.reward2, data.reward3 });
+    }
 }

@@ -70,4 +70,20 @@ public class DailyQuestsTests : EngineTest, System.IDisposable
         EngineLoop.RunFor(0.5f);
         Assert.Equal(700, MenuScene.Balance("COIN"));
     }
+
+    [Fact]
+    public void TheHandlerAsksToCollectOnlyAFinishedUncollectedQuest()
+    {
+        var cards = OpenPanelAfterAWin(12);
+        Assert.Equal("10 / 10", Text(cards[1], "progressText"));
+        Button(cards[0]).onClick.Invoke();
+        Assert.False(Modals.Instance.loadingPopup.gameObject.activeSelf);
+
+        Button(cards[1]).OnPointerClick(null);
+        Assert.True(EngineLoop.RunUntil(() => Collected(cards[1]), 60));
+        Button(cards[1]).onClick.Invoke();
+        Assert.False(Modals.Instance.loadingPopup.gameObject.activeSelf);
+        EngineLoop.RunFor(0.5f);
+        Assert.Equal(650, MenuScene.Balance("COIN"));
+    }
 }

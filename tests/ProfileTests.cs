@@ -53,4 +53,22 @@ public class ProfileTests : EngineTest, System.IDisposable
         Assert.Equal(20, MenuScene.Balance("FAME"));
         Assert.Equal("20/250", profile.fameText.text);
     }
+
+    [Fact]
+    public void TheFlyingCurrencyLandsOnTheLabelsOfTheSceneThatShowsItAndOtherCurrenciesFlyToTheCoins()
+    {
+        MenuScene.Start(() => { });
+        var feedback = Modals.Instance.resourcesFeedback;
+        Modals.ShowResourcesFeedback(Vector3.zero, CurrencyType.CARTRIDGE);
+        Assert.True(EngineLoop.RunUntil(() => MenuScene.Landed(feedback, CurrencyType.CARTRIDGE), 120));
+
+        EngineLoop.RegisterScene("Shop", MenuScene.Labels);
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Shop");
+        EngineLoop.Frame();
+        foreach (var label in Object.FindObjectsOfType<CurrencyLabel>()) label.icon.position += Vector3.down * 200;
+        EngineLoop.RunFor(2f);
+        Modals.ShowResourcesFeedback(Vector3.zero, CurrencyType.CARTRIDGE);
+        Modals.ShowResourcesFeedback(Vector3.one, CurrencyType.SODA);
+        Assert.True(EngineLoop.RunUntil(() => MenuScene.Landed(feedback, CurrencyType.CARTRIDGE) && MenuScene.Landed(feedback, CurrencyType.COIN), 120));
+    }
 }
