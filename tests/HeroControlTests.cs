@@ -44,6 +44,26 @@ public class HeroControlTests : EngineTest, System.IDisposable
 
     internal static Health BuildLevel(int zombieHp)
     {
+        BuildHud();
+        var spawn = Scene.Object("SpawnOffline", null, false).AddComponent<SpawnOffline>();
+        spawn.hero = Resources.Load<GameObject>("Hero").transform;
+        spawn.position = Scene.Object("Position").transform;
+        Scene.Activate(spawn.gameObject);
+
+        var zombie = Scene.Object("Zombie", null, false);
+        zombie.transform.position = new Vector3(0f, 0f, 8f);
+        zombie.AddComponent<PhotonView>();
+        var health = zombie.AddComponent<Health>().Also(h => h.maxHP = zombieHp);
+        zombie.AddComponent<SphereCollider>().isTrigger = true;
+        zombie.AddComponent<BulletDetect>().Also(d => { d.myTeam = 1; d.zombies = new WichZombie { zombieNormal = true }; });
+        Scene.Ui<DamageText>("DamageText", zombie).Set("health", health);
+        Scene.Activate(zombie);
+        return health;
+    }
+
+    // The camera and the HUD with the countdown, weapon and special parts.
+    internal static HudManager BuildHud()
+    {
         var camera = Scene.Object("Main Camera").Also(c => c.tag = "MainCamera");
         camera.AddComponent<Camera>();
         Scene.Object("PointView", camera);
@@ -67,21 +87,7 @@ public class HeroControlTests : EngineTest, System.IDisposable
         weaponUI.iconReload = Scene.Object("IconReload", root, false);
         weaponUI.animatButtonReload = Scene.Ui<Animator>("ReloadButton", root);
         Scene.Activate(root);
-
-        var spawn = Scene.Object("SpawnOffline", null, false).AddComponent<SpawnOffline>();
-        spawn.hero = Resources.Load<GameObject>("Hero").transform;
-        spawn.position = Scene.Object("Position").transform;
-        Scene.Activate(spawn.gameObject);
-
-        var zombie = Scene.Object("Zombie", null, false);
-        zombie.transform.position = new Vector3(0f, 0f, 8f);
-        zombie.AddComponent<PhotonView>();
-        var health = zombie.AddComponent<Health>().Also(h => h.maxHP = zombieHp);
-        zombie.AddComponent<SphereCollider>().isTrigger = true;
-        zombie.AddComponent<BulletDetect>().Also(d => { d.myTeam = 1; d.zombies = new WichZombie { zombieNormal = true }; });
-        Scene.Ui<DamageText>("DamageText", zombie).Set("health", health);
-        Scene.Activate(zombie);
-        return health;
+        return hud;
     }
 
     // The prefabs and assets the level loads: the hero, its body and skin, its pistol's model and bullet, the damage text.
