@@ -56,9 +56,6 @@ public class BattleRoyale : Photon.PunBehaviour {
 
     public void AddKill(Health killedChar, Health killer)
     {
-        if (MatchFSM.state == MatchState.ENDED)
-            return;
-
         var killerModel = killer.GetComponent<CharModel>();
 
         if (killer.GetComponent<CharModel>().isBot)
@@ -267,6 +264,10 @@ public class BattleRoyale : Photon.PunBehaviour {
 
     void LoseMatch(Health killedChar, CharModel killerModel, bool isStaged)
     {
+        ExitGames.Client.Photon.Hashtable deadProperties = PhotonNetwork.player.CustomProperties;
+        deadProperties["IsDead"] = true;
+        PhotonNetwork.player.SetCustomProperties(deadProperties);
+
         if (gameOver)
             return;
 

@@ -200,15 +200,15 @@ public class BossAssault : MonoBehaviour
 
 
     /// <summary>
-    /// Winner is the killer's team from BulletDetect; any team other than 1 wins as team 2.
+    /// The dead boss's team, from its BulletDetect, loses; a boss of any team other than 1 gives team 1 the win.
     /// </summary>
-    void BossKilled(Health killer, CharModel killed, bool staged) {
+    void BossKilled(Health boss, CharModel killer, bool staged) {
         Debug.Log("BOSS KILLED");
 
-        if (killer.GetComponent<BulletDetect>().myTeam == 1)
-            multiplayerMatch.SetupWinner(1, rewardEXP + defeatEXP, goldReward, "BOSS_ASSAULT");
-        else
+        if (boss.GetComponent<BulletDetect>().myTeam == 1)
             multiplayerMatch.SetupWinner(2, rewardEXP + defeatEXP, goldReward, "BOSS_ASSAULT");
+        else
+            multiplayerMatch.SetupWinner(1, rewardEXP + defeatEXP, goldReward, "BOSS_ASSAULT");
     }
 
     void OnTimeout()

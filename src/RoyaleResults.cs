@@ -76,7 +76,7 @@ public class RoyaleResults : MonoBehaviour
     /// <summary>
     /// Both reward panels get the same values so either can be shown.
     /// </summary>
-    public void SetupReward(int _gold, int _exp) {
+    public void SetupReward(int _exp, int _gold) {
         this.expReward.text = _exp.ToString();
         this.goldReward.text = _gold.ToString();
 

@@ -45,6 +45,7 @@ public class TouchDebitCoin : MonoBehaviour {
             return _debit;
         }
         set {
+            gameObject.GetPhotonView().RPC("RPCSetDebit", PhotonTargets.AllViaServer, value);
         }
     }
 
@@ -93,8 +94,8 @@ public class TouchDebitCoin : MonoBehaviour {
         // full price is needed at once.
         if (isProgressive) {
             if (coinManager.currentCoin >= debit) {
-                debit -= coinManager.currentCoin;
                 coinManager.currentCoin -= debit;
+                debit = 0;
             } else {
                 debit -= coinManager.currentCoin;
                 coinManager.currentCoin = 0;
@@ -104,6 +105,7 @@ public class TouchDebitCoin : MonoBehaviour {
             if (coinManager.currentCoin >= price) {
                 coinManager.currentCoin -= price;
                 coinManager.UpdateTextCoin();
+                debit -= price;
             } else return;
         }
     }

@@ -24,6 +24,10 @@ internal static class MatchScene
         model.health.isPlayerHealth = true;
         model.cursor.AddComponent<SpriteRenderer>();
         model.teamColors = new Color[3];
+        model.gameObject.tag = "Player";
+        model.GetComponent<KnockbackAction>().charModel = model;
+        model.gameObject.AddComponent<SphereCollider>().radius = 1.5f;
+        model.gameObject.AddComponent<BulletDetect>().zombies = new WichZombie();
         model.CharView.bonusDamageIcon = Scene.Object("BonusDamage", model.gameObject, false);
         model.CharView.bonusDamageText = Scene.Ui<TMPro.TextMeshPro>("BonusText", model.gameObject);
         EngineLoop.RegisterResource("Hero", model.gameObject);
@@ -117,7 +121,7 @@ internal static class MatchScene
         Scene.Activate(manager);
     }
 
-    /// <summary>The bot prefab: a hero body the AI drives, on the team its BulletDetect names, with states that stand still.</summary>
+    /// <summary>The bot prefab: the hero's body driven by the AI, with states that stand still.</summary>
     static GameObject RegisterBot()
     {
         var hero = Resources.Load<GameObject>("Hero");
@@ -125,8 +129,6 @@ internal static class MatchScene
         bot.name = "Bot";
         var model = bot.GetComponent<CharModel>();
         model.isBot = true;
-        bot.AddComponent<BulletDetect>().zombies = new WichZombie();
-        bot.AddComponent<SphereCollider>().Also(c => { c.isTrigger = true; c.radius = 1.5f; });
         var lvl = bot.AddComponent<BotLVL>();
         lvl.shotAmouts = new[] { 3, 5, 10 };
         lvl.statusEasy = new StatusBot();

@@ -1,5 +1,6 @@
 using GameSparks.Server;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class MatchTests : EngineTest, System.IDisposable
@@ -36,5 +37,99 @@ public class MatchTests : EngineTest, System.IDisposable
         Assert.True(Object.FindObjectOfType<ResultsScreen>().winnerLabel[1].activeSelf);
         Assert.Equal(550, System.Convert.ToInt32(GameServer.Get("players.P0001.currencies.COIN")));
         Assert.Equal(25, System.Convert.ToInt32(GameServer.Get("players.P0001.currencies.FAME")));
+    }
+
+    // Tilts a stick from one point toward another, as the player would.
+    static void Stick(string horizontal, string vertical, Vector3 from, Vector3 to)
+    {
+        Vector3 d = (to - from).normalized;
+        HeroControlTests.Pad().SetAxis(horizontal, d.x);
+        HeroControlTests.Pad().SetAxis(vertical, d.z);
+    }
+
+    static Health Boss(int team, float z)
+    {
+        var boss = Scene.Object("Boss" + team, null, false);
+        boss.transform.position = new Vector3(0f, 0f, z);
+        boss.AddComponent<PhotonView>();
+        boss.AddComponent<SphereCollider>().Also(c => { c.isTrigger = true; c.radius = 1.5f; });
+        boss.AddComponent<BulletDetect>().Also(d => { d.myTeam = team; d.zombies = new WichZombie(); });
+        var health = boss.AddComponent<Health>().Also(h => h.maxHP = 30);
+        Scene.Activate(boss);
+        return health;
+    }
+
+    [Fact]
+    public void ABossAssaultIsWonByTheTeamThatDestroysTheOtherTeamsBoss()
+    {
+        Health[] bosses = null;
+        MatchScene.Open(2, true, m => m.AddComponent<BossAssault>().Also(b =>
+        {
+            b.ui = Object.FindObjectOfType<MultiplayerUI>();
+            b.bossHealth = bosses = new[] { Boss(1, -5f), Boss(2, 4f) };
+        }), Ahead);
+
+        HeroControlTests.Pad().SetAxis(CharControler.AimVertical, 1f);
+        Assert.True(EngineLoop.RunUntil(() => MatchFSM.state == MatchState.ENDED, 1200));
+        Assert.Equal(0, bosses[1].hp);
+        Assert.Equal(30, bosses[0].hp);
+        Assert.True(Object.FindObjectOfType<MultiplayerUI>().victoryPanel.activeSelf);
+    }
+
+    static RoyaleResults Royale(GameObject manager)
+    {
+        manager.GetComponent<MultiplayerMatch>().respawnOnDeath = false;
+        manager.AddComponent<BattleRoyale>();
+        var results = Scene.Object("RoyaleResults", null, false).AddComponent<RoyaleResults>();
+        var root = results.gameObject;
+        foreach (var text in new[] { "heroName", "heroKills", "matchName", "expReward", "expReward2", "goldReward", "goldReward2" })
+            results.Set(text, Scene.Ui<Text>(text, root));
+        foreach (var panel in new[] { "panel", "panelRewards", "panelRewardChest", "panelRewardBasic" })
+            results.Set(panel, Scene.Object(panel, root, false));
+        results.playerIcon = Scene.Ui<IconChanger>("Icon", root).Also(i => i.iconStructs = new InterfaceIconStruct[0]);
+        Scene.Activate(root);
+        return results;
+    }
+
+    [Fact]
+    public void ABattleRoyaleIsWonByKillingTheLastBotWithTheKillCountedAndRewarded()
+    {
+        RoyaleResults results = null;
+        var match = MatchScene.Open(2, false, m => results = Royale(m), Ahead);
+        var hero = match.charModel;
+        var bot = match.multiplayerBotHandler.bots[0].charModel;
+
+        Stick(CharControler.AimHorizontal, CharControler.AimVertical, hero.transform.position, bot.transform.position);
+        Assert.True(EngineLoop.RunUntil(() => results.panel.activeSelf, 1800));
+        Assert.Equal(1, Kills());
+        Assert.Equal("1", results.heroKills.text);
+        EngineLoop.RunFor(2f);
+        Assert.Equal("70", results.expReward.text);
+        Assert.Equal("120", results.goldReward.text);
+        Assert.Equal(620, System.Convert.ToInt32(GameServer.Get("players.P0001.currencies.COIN")));
+        Assert.Equal(70, System.Convert.ToInt32(GameServer.Get("players.P0001.currencies.FAME")));
+    }
+
+    [Fact]
+    public void ABattleRoyaleIsLostWhenTheHeroDiesWhichCountsItDeadAndShowsItsPosition()
+    {
+        RoyaleResults results = null;
+        var trap = new Vector3(-6f, 0f, -6f);
+        var match = MatchScene.Open(3, false, m =>
+        {
+            results = Royale(m);
+            Scene.Object("Trap").Also(t => t.transform.position = trap).AddComponent<SphereCollider>().Also(c => c.isTrigger = true).gameObject.AddComponent<TrapHit>().valorDamage = 500;
+        }, Vector3.zero, new Vector3(0f, 0f, 8f), new Vector3(8f, 0f, 8f), new Vector3(8f, 0f, 0f));
+        var hero = match.charModel;
+
+        Stick(CharControler.MoveHorizontal, CharControler.MoveVertical, hero.transform.position, trap);
+        Assert.True(EngineLoop.RunUntil(() => hero.health.hp == 0, 600));
+        Assert.True(EngineLoop.RunUntil(() => results.panel.activeSelf, 600));
+        var ui = Object.FindObjectOfType<MultiplayerUI>();
+        Assert.Equal(" Remaining players: 2", ui.cornerText.text);
+        Assert.Equal("MatchPosition: 3", results.matchName.text);
+        EngineLoop.RunFor(2f);
+        Assert.Equal("20", results.expReward.text);
+        Assert.Equal("40", results.goldReward.text);
     }
 }
