@@ -1,3 +1,4 @@
+using System.Linq;
 using GameSparks.Server;
 using UnityEngine;
 using UnityEngine.UI;
@@ -131,5 +132,69 @@ public class MatchTests : EngineTest, System.IDisposable
         EngineLoop.RunFor(2f);
         Assert.Equal("20", results.expReward.text);
         Assert.Equal("40", results.goldReward.text);
+    }
+
+    static Transform[] Points(params Vector3[] at)
+    {
+        return System.Array.ConvertAll(at, p => Scene.Object("Point").Also(o => o.transform.position = p).transform);
+    }
+
+    // The cargo scene: a line ahead of each team, the cargo prefab with its price tag, two coins on the hero's way.
+    static void Cargo(GameObject manager)
+    {
+        var cargo = manager.AddComponent<CargoMatch>();
+        cargo.multiplayerMatch = manager.GetComponent<MultiplayerMatch>();
+        cargo.waypointsLine1 = Points(Enumerable.Range(0, 11).Select(i => new Vector3(0f, 0f, 2f + 2f * i)).ToArray());
+        cargo.waypointsLine2 = Points(Enumerable.Range(0, 11).Select(i => new Vector3(20f, 0f, 2f + 2f * i)).ToArray());
+        cargo.cargosSpawn = Points(new Vector3(0f, 0f, 2f), new Vector3(20f, 0f, 2f));
+
+        var prefab = Scene.Object("Cargo", null, false);
+        prefab.AddComponent<PhotonView>();
+        prefab.AddComponent<SphereCollider>().Also(c => { c.isTrigger = true; c.radius = 5f; });
+        var train = prefab.AddComponent<TrainPath>();
+        train.speed = new[] { 0f, 0.05f, 0.05f };
+        train.stopPoint = new[] { 0.1f, 0.2f };
+        train.debitCoin = prefab.AddComponent<TouchDebitCoin>().Also(d => { d.price = 10; d.priceLabel = Scene.Ui<TMPro.TextMeshPro>("Price", prefab); });
+        EngineLoop.RegisterResource("Cargo", prefab);
+
+        Object.FindObjectOfType<HudManager>().gameObject.AddComponent<CoinManager>().textCoin = Scene.Ui<Text>("Coins", null);
+        foreach (var at in Points(Vector3.zero, new Vector3(0f, 0f, 3.5f)))
+        {
+            at.gameObject.AddComponent<PhotonView>();
+            at.gameObject.AddComponent<SphereCollider>().isTrigger = true;
+            at.gameObject.AddComponent<PickupCoin>().Also(c => { c.CoinPurple = true; c.value = 5; });
+        }
+    }
+
+    [Fact]
+    public void TheCargoMovesWithItsTeamBesideItAndAFullPaymentAtAStopSendsItOn()
+    {
+        var match = MatchScene.Open(2, true, Cargo, Vector3.zero, Vector3.zero, new Vector3(20f, 0f, 30f));
+        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<TrainPath>().Length == 2, 600));
+        var trains = Object.FindObjectsOfType<TrainPath>();
+        var mine = System.Array.Find(trains, t => t.team == match.charModel.team);
+        var theirs = System.Array.Find(trains, t => t != mine);
+        var coins = Object.FindObjectOfType<CoinManager>();
+
+        Assert.True(EngineLoop.RunUntil(() => mine.debitCoin.debitEnabled, 600));
+        EngineLoop.RunFor(1f);
+        Assert.InRange(mine.transform.position.z, 4f, 4.1f);
+        Assert.Equal(2f, theirs.transform.position.z);
+        Assert.Equal(5, coins.currentCoin);
+        mine.debitCoin.DoDebit();
+        Assert.Equal(5, coins.currentCoin);
+        Assert.Equal("10", mine.debitCoin.priceLabel.text);
+        Assert.Equal(0, mine.stopPointStep);
+
+        HeroControlTests.Pad().SetAxis(CharControler.MoveVertical, 1f);
+        Assert.True(EngineLoop.RunUntil(() => coins.currentCoin == 10, 60));
+        HeroControlTests.Pad().SetAxis(CharControler.MoveVertical, 0f);
+        mine.debitCoin.DoDebit();
+        Assert.Equal(0, coins.currentCoin);
+        Assert.Equal(1, mine.stopPointStep);
+        EngineLoop.Frame();
+        Assert.False(mine.debitCoin.debitEnabled);
+        Assert.True(EngineLoop.RunUntil(() => mine.debitCoin.debitEnabled, 600));
+        Assert.InRange(mine.transform.position.z, 6f, 6.1f);
     }
 }
