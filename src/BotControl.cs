@@ -144,7 +144,7 @@ public class BotControl : MonoBehaviour
             if (!teste)
             {
                 teste = false;
-                finished = false;
+                finished = true;
             }
             else
             {

@@ -80,10 +80,10 @@ public class TouchDebitCoin : MonoBehaviour {
     }
 
     /// <summary>
-    /// Adds paidEvent with +=, so each call adds another subscription.
+    /// paidEvent replaces the one set before, so a stop set up again is paid once.
     /// </summary>
     public void SetupTouchDebit(int _team, Action paidEvent) {
-        onFullyPaid += paidEvent;
+        onFullyPaid = paidEvent;
         team = _team;
         priceLabel.text = price.ToString();
         debit = price;

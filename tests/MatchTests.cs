@@ -139,7 +139,7 @@ public class MatchTests : EngineTest, System.IDisposable
         return System.Array.ConvertAll(at, p => Scene.Object("Point").Also(o => o.transform.position = p).transform);
     }
 
-    // The cargo scene: a line ahead of each team, the cargo prefab with its price tag, two coins on the hero's way.
+    // The cargo scene: a line ahead of each team, the cargo prefab with its price tag, coins on the hero's way.
     static void Cargo(GameObject manager)
     {
         var cargo = manager.AddComponent<CargoMatch>();
@@ -153,12 +153,12 @@ public class MatchTests : EngineTest, System.IDisposable
         prefab.AddComponent<SphereCollider>().Also(c => { c.isTrigger = true; c.radius = 5f; });
         var train = prefab.AddComponent<TrainPath>();
         train.speed = new[] { 0f, 0.05f, 0.05f };
-        train.stopPoint = new[] { 0.1f, 0.2f };
+        train.stopPoint = new[] { 0.1f, 0.2f, 0.3f };
         train.debitCoin = prefab.AddComponent<TouchDebitCoin>().Also(d => { d.price = 10; d.priceLabel = Scene.Ui<TMPro.TextMeshPro>("Price", prefab); });
         EngineLoop.RegisterResource("Cargo", prefab);
 
         Object.FindObjectOfType<HudManager>().gameObject.AddComponent<CoinManager>().textCoin = Scene.Ui<Text>("Coins", null);
-        foreach (var at in Points(Vector3.zero, new Vector3(0f, 0f, 3.5f)))
+        foreach (var at in Points(Vector3.zero, new Vector3(0f, 0f, 3.5f), new Vector3(0f, 0f, 5.5f), new Vector3(0f, 0f, 6.5f)))
         {
             at.gameObject.AddComponent<PhotonView>();
             at.gameObject.AddComponent<SphereCollider>().isTrigger = true;
@@ -196,5 +196,14 @@ public class MatchTests : EngineTest, System.IDisposable
         Assert.False(mine.debitCoin.debitEnabled);
         Assert.True(EngineLoop.RunUntil(() => mine.debitCoin.debitEnabled, 600));
         Assert.InRange(mine.transform.position.z, 6f, 6.1f);
+
+        HeroControlTests.Pad().SetAxis(CharControler.MoveVertical, 1f);
+        Assert.True(EngineLoop.RunUntil(() => coins.currentCoin == 10, 120));
+        HeroControlTests.Pad().SetAxis(CharControler.MoveVertical, 0f);
+        mine.debitCoin.DoDebit();
+        Assert.Equal(2, mine.stopPointStep);
+        EngineLoop.Frame();
+        Assert.True(EngineLoop.RunUntil(() => mine.debitCoin.debitEnabled, 600));
+        Assert.InRange(mine.transform.position.z, 8f, 8.1f);
     }
 }
