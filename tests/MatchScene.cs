@@ -18,6 +18,7 @@ internal static class MatchScene
     internal static MultiplayerMatch Open(int players, bool teams, Action<GameObject> mode, params Vector3[] spawns)
     {
         UnityEngine.Random.InitState(1);
+        GameSparks.Server.GameServer.Set("players.P0001.displayName", "Ana");
         HeroControlTests.StartToMainMenu();
         HeroControlTests.RegisterAssets();
         var model = Resources.Load<GameObject>("Hero").GetComponent<CharModel>();

@@ -17,7 +17,7 @@ public class MatchTests : EngineTest, System.IDisposable
     [Fact]
     public void ADeathmatchAgainstABotCountsEachKillOnceAndEndsAtItsKillCountWonByTheHero()
     {
-        var match = MatchScene.Open(2, true, m => m.AddComponent<DeathMatch>().Also(d => { d.killToEnd = 2; d.ui = Object.FindObjectOfType<MultiplayerUI>(); }), Ahead);
+        var match = MatchScene.Open(2, true, m => Deathmatch(m), Ahead);
         var bot = match.multiplayerBotHandler.bots[0].charModel;
         Assert.Equal(1, match.charModel.team);
         Assert.Equal(2, bot.team);
@@ -35,7 +35,9 @@ public class MatchTests : EngineTest, System.IDisposable
         Assert.Equal("50", ui.rewardGold.text);
         Assert.Equal("25", ui.rewardEXP.text);
         EngineLoop.RunFor(5f);
-        Assert.True(Object.FindObjectOfType<ResultsScreen>().winnerLabel[1].activeSelf);
+        var results = Object.FindObjectOfType<ResultsScreen>();
+        Assert.True(results.winnerLabel[1].activeSelf);
+        Assert.Equal(new[] { "Ana", "2", bot.NickName, "0" }, new[] { results.playersNameT1[0].text, results.killTextT1[0].text, results.playersNameT2[0].text, results.killTextT2[0].text });
         Assert.Equal(550, System.Convert.ToInt32(GameServer.Get("players.P0001.currencies.COIN")));
         Assert.Equal(25, System.Convert.ToInt32(GameServer.Get("players.P0001.currencies.FAME")));
     }
@@ -75,6 +77,41 @@ public class MatchTests : EngineTest, System.IDisposable
         Assert.Equal(0, bosses[1].hp);
         Assert.Equal(30, bosses[0].hp);
         Assert.True(Object.FindObjectOfType<MultiplayerUI>().victoryPanel.activeSelf);
+    }
+
+    // A stage trap that kills whoever walks in.
+    static void Trap(Vector3 at)
+    {
+        Scene.Object("Trap").Also(t => t.transform.position = at).AddComponent<SphereCollider>().Also(c => c.isTrigger = true).gameObject.AddComponent<TrapHit>().valorDamage = 500;
+    }
+
+    static DeathMatch Deathmatch(GameObject manager)
+    {
+        return manager.AddComponent<DeathMatch>().Also(d => { d.killToEnd = 2; d.ui = Object.FindObjectOfType<MultiplayerUI>(); });
+    }
+
+    [Fact]
+    public void InADeathmatchTheHerosStageDeathScoresForTheOtherTeamAndTheHeroRevivesAfterTheCountdown()
+    {
+        var trap = new Vector3(-6f, 0f, -6f);
+        var match = MatchScene.Open(2, true, m => { Deathmatch(m); Trap(trap); }, Ahead);
+        var hero = match.charModel;
+        var ui = Object.FindObjectOfType<MultiplayerUI>();
+
+        Stick(CharControler.MoveHorizontal, CharControler.MoveVertical, hero.transform.position, trap);
+        Assert.True(EngineLoop.RunUntil(() => hero.health.hp == 0, 600));
+        Stick(CharControler.MoveHorizontal, CharControler.MoveVertical, Vector3.zero, Vector3.zero);
+        var teamKills = match.GetComponent<DeathMatch>().teamKills;
+        Assert.Equal(0, teamKills[1]);
+        Assert.Equal(1, teamKills[2]);
+        Assert.True(ui.deathScreen.activeSelf);
+
+        Assert.True(EngineLoop.RunUntil(() => !ui.deathScreen.activeSelf, 600));
+        Assert.Equal("Reviving in: 0", ui.deathCountdownLabel.text);
+        Assert.Equal(100, hero.health.hp);
+        Assert.True(hero.CharControler.activeChar);
+        Assert.Equal(8f, hero.transform.position.z);
+        Assert.Equal(MatchState.STARTED, MatchFSM.state);
     }
 
     static RoyaleResults Royale(GameObject manager)
@@ -119,7 +156,7 @@ public class MatchTests : EngineTest, System.IDisposable
         var match = MatchScene.Open(3, false, m =>
         {
             results = Royale(m);
-            Scene.Object("Trap").Also(t => t.transform.position = trap).AddComponent<SphereCollider>().Also(c => c.isTrigger = true).gameObject.AddComponent<TrapHit>().valorDamage = 500;
+            Trap(trap);
         }, Vector3.zero, new Vector3(0f, 0f, 8f), new Vector3(8f, 0f, 8f), new Vector3(8f, 0f, 0f));
         var hero = match.charModel;
 
