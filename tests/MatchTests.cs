@@ -114,6 +114,23 @@ public class MatchTests : EngineTest, System.IDisposable
         Assert.Equal(MatchState.STARTED, MatchFSM.state);
     }
 
+    [Fact]
+    public void WhenTheDeathmatchTimeRunsOutTheTeamWithMoreKillsWins()
+    {
+        var match = MatchScene.Open(2, true, m => Deathmatch(m), Ahead);
+        var bot = match.multiplayerBotHandler.bots[0].charModel;
+        var ui = Object.FindObjectOfType<MultiplayerUI>();
+
+        HeroControlTests.Pad().SetAxis(CharControler.AimVertical, 1f);
+        Assert.True(EngineLoop.RunUntil(() => bot.health.hp == 0, 1200));
+        HeroControlTests.Pad().SetAxis(CharControler.AimVertical, 0f);
+        Assert.Equal(MatchState.STARTED, MatchFSM.state);
+        Assert.True(EngineLoop.RunUntil(() => MatchFSM.state == MatchState.ENDED, 1800));
+        Assert.Equal("00:00", ui.timeCounter.text);
+        Assert.Equal(1, Kills());
+        Assert.True(ui.victoryPanel.activeSelf);
+    }
+
     static RoyaleResults Royale(GameObject manager)
     {
         manager.GetComponent<MultiplayerMatch>().respawnOnDeath = false;
