@@ -45,6 +45,7 @@ public class TouchDebitCoin : MonoBehaviour {
             return _debit;
         }
         set {
+            gameObject.GetPhotonView().RPC("RPCSetDebit", PhotonTargets.AllViaServer, value);
         }
     }
 
@@ -79,10 +80,10 @@ public class TouchDebitCoin : MonoBehaviour {
     }
 
     /// <summary>
-    /// Adds paidEvent with +=, so each call adds another subscription.
+    /// paidEvent replaces the one set before, so a stop set up again is paid once.
     /// </summary>
     public void SetupTouchDebit(int _team, Action paidEvent) {
-        onFullyPaid += paidEvent;
+        onFullyPaid = paidEvent;
         team = _team;
         priceLabel.text = price.ToString();
         debit = price;
@@ -93,8 +94,8 @@ public class TouchDebitCoin : MonoBehaviour {
         // full price is needed at once.
         if (isProgressive) {
             if (coinManager.currentCoin >= debit) {
-                debit -= coinManager.currentCoin;
                 coinManager.currentCoin -= debit;
+                debit = 0;
             } else {
                 debit -= coinManager.currentCoin;
                 coinManager.currentCoin = 0;
@@ -104,6 +105,7 @@ public class TouchDebitCoin : MonoBehaviour {
             if (coinManager.currentCoin >= price) {
                 coinManager.currentCoin -= price;
                 coinManager.UpdateTextCoin();
+                debit -= price;
             } else return;
         }
     }
