@@ -38,7 +38,7 @@ public class MatchmakingTests : EngineTest, System.IDisposable
     public void ASoloMatchListsEveryoneInOneTeam()
     {
         GameServer.Set("players.P0001.displayName", "Nina");
-        MatchScene.Open(3, false, "Solo");
+        MatchScene.Open(3, false);
         var formation = Object.FindObjectOfType<TeamFormationScreen>();
 
         Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<BotControl>().Length == 2, 60 * 12));
