@@ -35,6 +35,7 @@ public class BloodFadeUI : MonoBehaviour {
         
         charModel = hudManager.charModel;
         charModel.health.onDamageTaken += StartFadeBlood;
+        charModel.health.onDeath += FadeGreen;
 	}
 
     /// <summary>

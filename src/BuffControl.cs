@@ -60,7 +60,7 @@ public class BuffControl : MonoBehaviour
                 {
                     if (buffList[j].ID == buffsDestroyedList[i])
                     {
-                        DestroyBuff(buffList[j]);
+                        buffList[j].DestroyBuff();
                     }
                 }
             }

@@ -409,7 +409,7 @@ public class CharModel : MonoBehaviour
             charStatsModifiers.Remove(modifier);
         }
 
-        ResetStats();
+        ApplyStatsModifier();
     }
 
     /// <summary>

@@ -38,5 +38,6 @@ public class GameOverUI : MonoBehaviour {
     void SetUp() {
         coinManager = GetComponent<CoinManager>();
         playerAward = GetComponent<PlayerRewards>();
+        hudManager.gameFalied += playerAward.AddAward;
     }
 }

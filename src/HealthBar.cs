@@ -12,6 +12,7 @@ public class HealthBar : MonoBehaviour
     public GameObject liveBar;
     public float showHPBarTime;
     Camera my_camera;
+    Health health;
 
     // Use this for initialization
     void Start()
@@ -19,12 +20,16 @@ public class HealthBar : MonoBehaviour
         // Needs an object named exactly "Main Camera" with a Camera; otherwise HPLookToCamera
         // fails.
         my_camera = GameObject.Find("Main Camera").GetComponent<Camera>();
+        health = GetComponentInParent<Health>();
+        StartCoroutine(CallHealthBar());
     }
 
     IEnumerator CallHealthBar()
     {
         while (true)
         {
+            HealthBarcontrol(health.hp, health.maxHP);
+            HPLookToCamera();
             yield return new WaitForSeconds(showHPBarTime);
         }
     }

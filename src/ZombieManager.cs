@@ -189,6 +189,7 @@ public class ZombieManager : MonoBehaviour
 
     private void FindTarget()
     {
+        player = GameObject.FindGameObjectWithTag("Player");
     }
 
     private void ZombieAttack()
