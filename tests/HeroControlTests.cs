@@ -15,15 +15,15 @@ public class HeroControlTests : EngineTest, System.IDisposable
     public void Dispose() { Debug.rethrow = false; }
 
     // A signed-in player opens an offline level: the HUD, the spawner with the hero prefab and a zombie 8 m ahead.
-    // Returns the HUD once the countdown has ended and the hero has control.
-    internal static HudManager StartLevel(out Health zombie, int zombieHp = 100)
+    // Returns the HUD once the countdown has ended and the hero has control; build adds a job's own objects to the level.
+    internal static HudManager StartLevel(out Health zombie, int zombieHp = 100, System.Action build = null)
     {
         Random.InitState(1);
         StartToMainMenu();
 
         RegisterAssets();
         Health target = null;
-        EngineLoop.RegisterScene("Level", () => target = BuildLevel(zombieHp));
+        EngineLoop.RegisterScene("Level", () => { target = BuildLevel(zombieHp); build?.Invoke(); });
         SceneManager.LoadScene("Level");
         EngineLoop.Frame();
         var hud = Object.FindObjectOfType<HudManager>();
