@@ -17,6 +17,7 @@ public class CombatTests : EngineTest, System.IDisposable
             var hero = Resources.Load<GameObject>("Hero");
             hero.tag = "Player";
             hero.AddComponent<SphereCollider>().radius = 0.5f;
+            hero.GetComponent<BuffControl>().charModel = hero.GetComponent<CharModel>();
             GameObject.Find("Main Camera").AddComponent<CamShakeSimple>();
             build?.Invoke();
         });
@@ -70,5 +71,82 @@ public class CombatTests : EngineTest, System.IDisposable
         Assert.False(blood.greenFade.activeSelf);
         health.Damage(10);
         Assert.Equal(1, deaths);
+    }
+
+    [Fact]
+    public void TheSpecialHealsAndShieldsOncePerCooldownAndTheDroneChargedUltimateDropsOneTurretThatShoots()
+    {
+        SpecialUI ui = null;
+        var hud = Level(out var zombie, () =>
+        {
+            Resources.Load<GameObject>("Hero").GetComponent<CharModel>().ultimateCooldown = 3f;
+            Resources.Load<GameObject>("Ranger").GetComponent<CharCustomization>().ultimate = Prefab<BuffCharStats>("Shield", b =>
+                b.statsModifiers = new[] { new CharStatsModifiers { charStat = CharStatsModifiers.CharStatsType.RESISTENCE, valueIncrease = -0.5f } });
+            Scene.Object("UltimateHealth").AddComponent<UltimateHealth>().gameObject.AddComponent<PhotonView>();
+            GameObject.Find("Zombie").GetComponent<SphereCollider>().radius = 1.5f;
+            var turret = Prefab<Turret>("Turret", t =>
+            {
+                t.gameObject.AddComponent<PhotonView>();
+                t.gameObject.AddComponent<Health>().maxHP = 50;
+                t.gameObject.AddComponent<Ez.Pooly.PoolySpawner>();
+                t.m_rigidbody = t.gameObject.AddComponent<Rigidbody>();
+                t.capsuleAnimator = t.gameObject.AddComponent<Animator>();
+                t.capsule = Scene.Object("Capsule", t.gameObject);
+                t.openCapsuleHeight = 1f;
+                var gun = t.gameObject.AddComponent<TurretControl>().Also(c => { c.targetFind = true; c.rangeFoV = 10f; c.mask = ~0; c.bulletName = "Bullet_Pistol"; });
+                gun.bulletDamage = 10; gun.bulletSpeed = 1; gun.range = 20; gun.autoShootSpeed = 0.2f; gun.delayShot = 0.05f;
+                gun.headView = Scene.Object("Head", t.gameObject);
+                gun.muzzle = new[] { Scene.Object("Muzzle", gun.headView).transform };
+            });
+            Resources.Load<GameObject>("Weapon_Skins/Pistol/Gameplay/Pistol_Classic").GetComponent<WeaponVisual>().special =
+                Prefab<BuffCreateObject>("TurretDrop", b => { b.ID = 2; b.duration = 30f; b.heightModifier = 0f; b.objectToInstantiate = turret.gameObject; });
+
+            ui = Object.FindObjectOfType<SpecialUI>();
+            ui.buttonSpecial.onClick.AddListener(ui.InokeSpecial);
+            ui.buttonUltimate = Scene.Ui<Button>("Ultimate", ui.gameObject).Also(b => b.interactable = false);
+            ui.buttonUltimate.onClick.AddListener(ui.InokeUltimate);
+            ui.buttonUltimateReload = Scene.Ui<Image>("UltimateReload", ui.gameObject);
+
+            var handler = Scene.Object("SpawnHandler").AddComponent<SpawnHandler>();
+            handler.droneSpawns = new[] { Scene.Object("DroneSpawn").transform };
+            handler.droneDropPoints = new[] { Scene.Object("DropPoint").transform };
+            var drone = Scene.Object("CarePackage", null, false).AddComponent<CarePackageDrone>();
+            drone.gameObject.AddComponent<PhotonView>();
+            drone.autoStart = true; drone.timeToGo = 1f; drone.floatingHeight = 5f; drone.timeToNextPackage = 30f;
+            drone.drone = Scene.Object("Drone", drone.gameObject);
+            drone.drone.transform.position = new Vector3(10f, 5f, 0f);
+            drone.animator = drone.drone.AddComponent<Animator>();
+            drone.lightDrone = Scene.Object("Light", drone.drone);
+            drone.box = Scene.Object("Box", drone.drone);
+            drone.boxAnimator = drone.box.AddComponent<Animator>();
+            drone.boxCollider = drone.box.AddComponent<BoxCollider>().Also(c => c.isTrigger = true);
+            drone.zoneDetect = drone.box.AddComponent<ZoneDetect>().Also(z => z.isActivated = true);
+            Ez.Pooly.Pooly.Register("FX_droneBox_place", Scene.Object("Place", null, false).AddComponent<DisableParticles>().gameObject);
+            Scene.Activate(drone.gameObject);
+        });
+        var hero = hud.charModel;
+        hero.health.Damage(60);
+
+        ui.buttonSpecial.OnPointerClick(null);
+        Assert.Equal(90, hero.health.hp);
+        hero.health.Damage(20);
+        Assert.Equal(80, hero.health.hp);
+        ui.buttonSpecial.OnPointerClick(null);
+        Assert.Equal(80, hero.health.hp);
+        EngineLoop.RunFor(3.1f);
+        Assert.True(ui.buttonSpecial.interactable);
+
+        Assert.True(EngineLoop.RunUntil(() => ui.buttonUltimate.interactable, 300));
+        Assert.Equal(1f, hero.specialCharge);
+        ui.buttonUltimate.OnPointerClick(null);
+        Assert.Equal(0f, hero.specialCharge);
+        Assert.True(EngineLoop.RunUntil(() => zombie.hp < 100, 120));
+        Assert.Equal(90, zombie.hp);
+
+        hero.specialCharge = 1f;
+        ui.buttonUltimate.OnPointerClick(null);
+        EngineLoop.RunFor(0.5f);
+        Assert.Single(Object.FindObjectsOfType<Turret>());
+        Assert.Single(hero.buffController.buffList, b => b.ID == 2);
     }
 }
