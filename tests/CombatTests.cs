@@ -32,6 +32,40 @@ public class CombatTests : EngineTest, System.IDisposable
         return c;
     }
 
+    // The weapon's special: a buff that drops this turret at the hero (the turret's own parts added by set).
+    static void DroppedTurret(System.Action<Turret> set)
+    {
+        var turret = Prefab<Turret>("Turret", t =>
+        {
+            t.gameObject.AddComponent<PhotonView>();
+            t.gameObject.AddComponent<Health>().maxHP = 50;
+            t.gameObject.AddComponent<Ez.Pooly.PoolySpawner>();
+            t.m_rigidbody = t.gameObject.AddComponent<Rigidbody>();
+            t.capsuleAnimator = t.gameObject.AddComponent<Animator>();
+            t.capsule = Scene.Object("Capsule", t.gameObject);
+            t.openCapsuleHeight = 1f;
+            set(t);
+        });
+        Resources.Load<GameObject>("Weapon_Skins/Pistol/Gameplay/Pistol_Classic").GetComponent<WeaponVisual>().special =
+            Prefab<BuffCreateObject>("TurretDrop", b => { b.ID = 2; b.duration = 30f; b.heightModifier = 0f; b.objectToInstantiate = turret.gameObject; });
+    }
+
+    // The HUD's special and ultimate buttons, bound as the scene binds them.
+    static SpecialUI Buttons()
+    {
+        var ui = Object.FindObjectOfType<SpecialUI>();
+        ui.buttonSpecial.onClick.AddListener(ui.InokeSpecial);
+        ui.buttonUltimate = Scene.Ui<Button>("Ultimate", ui.gameObject).Also(b => b.interactable = false);
+        ui.buttonUltimate.onClick.AddListener(ui.InokeUltimate);
+        ui.buttonUltimateReload = Scene.Ui<Image>("UltimateReload", ui.gameObject);
+        return ui;
+    }
+
+    static CharStatsModifiers[] Plus(CharStatsModifiers.CharStatsType stat, float value)
+    {
+        return new[] { new CharStatsModifiers { charStat = stat, valueIncrease = value } };
+    }
+
     [Fact]
     public void HitsShowTheirNumbersTheBarsAndBloodFollowTheHeroAndItDiesOnce()
     {
@@ -81,31 +115,17 @@ public class CombatTests : EngineTest, System.IDisposable
         {
             Resources.Load<GameObject>("Hero").GetComponent<CharModel>().ultimateCooldown = 3f;
             Resources.Load<GameObject>("Ranger").GetComponent<CharCustomization>().ultimate = Prefab<BuffCharStats>("Shield", b =>
-                b.statsModifiers = new[] { new CharStatsModifiers { charStat = CharStatsModifiers.CharStatsType.RESISTENCE, valueIncrease = -0.5f } });
+                b.statsModifiers = Plus(CharStatsModifiers.CharStatsType.RESISTENCE, -0.5f));
             Scene.Object("UltimateHealth").AddComponent<UltimateHealth>().gameObject.AddComponent<PhotonView>();
             GameObject.Find("Zombie").GetComponent<SphereCollider>().radius = 1.5f;
-            var turret = Prefab<Turret>("Turret", t =>
+            DroppedTurret(t =>
             {
-                t.gameObject.AddComponent<PhotonView>();
-                t.gameObject.AddComponent<Health>().maxHP = 50;
-                t.gameObject.AddComponent<Ez.Pooly.PoolySpawner>();
-                t.m_rigidbody = t.gameObject.AddComponent<Rigidbody>();
-                t.capsuleAnimator = t.gameObject.AddComponent<Animator>();
-                t.capsule = Scene.Object("Capsule", t.gameObject);
-                t.openCapsuleHeight = 1f;
                 var gun = t.gameObject.AddComponent<TurretControl>().Also(c => { c.targetFind = true; c.rangeFoV = 10f; c.mask = ~0; c.bulletName = "Bullet_Pistol"; });
                 gun.bulletDamage = 10; gun.bulletSpeed = 1; gun.range = 20; gun.autoShootSpeed = 0.2f; gun.delayShot = 0.05f;
                 gun.headView = Scene.Object("Head", t.gameObject);
                 gun.muzzle = new[] { Scene.Object("Muzzle", gun.headView).transform };
             });
-            Resources.Load<GameObject>("Weapon_Skins/Pistol/Gameplay/Pistol_Classic").GetComponent<WeaponVisual>().special =
-                Prefab<BuffCreateObject>("TurretDrop", b => { b.ID = 2; b.duration = 30f; b.heightModifier = 0f; b.objectToInstantiate = turret.gameObject; });
-
-            ui = Object.FindObjectOfType<SpecialUI>();
-            ui.buttonSpecial.onClick.AddListener(ui.InokeSpecial);
-            ui.buttonUltimate = Scene.Ui<Button>("Ultimate", ui.gameObject).Also(b => b.interactable = false);
-            ui.buttonUltimate.onClick.AddListener(ui.InokeUltimate);
-            ui.buttonUltimateReload = Scene.Ui<Image>("UltimateReload", ui.gameObject);
+            ui = Buttons();
 
             var handler = Scene.Object("SpawnHandler").AddComponent<SpawnHandler>();
             handler.droneSpawns = new[] { Scene.Object("DroneSpawn").transform };
@@ -148,5 +168,41 @@ public class CombatTests : EngineTest, System.IDisposable
         EngineLoop.RunFor(0.5f);
         Assert.Single(Object.FindObjectsOfType<Turret>());
         Assert.Single(hero.buffController.buffList, b => b.ID == 2);
+    }
+
+    [Fact]
+    public void ABuffZoneBuffsTheHeroWhileInsideAndTheHealTurretHealsItNearby()
+    {
+        SpecialUI ui = null;
+        var hud = Level(out _, () =>
+        {
+            var zone = Scene.Object("SpeedZone", null, false).AddComponent<ZoneBuff>();
+            zone.transform.position = new Vector3(0f, 0f, -5f);
+            zone.zoneDetect = zone.gameObject.AddComponent<ZoneDetect>();
+            zone.gameObject.AddComponent<SphereCollider>().Also(c => { c.isTrigger = true; c.radius = 1f; });
+            zone.buffToApply = Prefab<BuffCharStats>("Speed", b => { b.ID = 3; b.duration = 60f; b.statsModifiers = Plus(CharStatsModifiers.CharStatsType.MOVESPEED, 2f); });
+            Scene.Activate(zone.gameObject);
+            DroppedTurret(t =>
+            {
+                t.gameObject.AddComponent<TurretBuff>().buffToApply = Prefab<BuffRegeneration>("Regen", b => { b.ID = 4; b.duration = 10f; b.amount = 5; b.timeBetweenRegen = 0.5f; });
+                Scene.Ui<ZoneDetect>("Range", t.gameObject).gameObject.AddComponent<SphereCollider>().Also(c => { c.isTrigger = true; c.radius = 3f; });
+            });
+            ui = Buttons();
+        });
+        var hero = hud.charModel;
+
+        hero.transform.position = new Vector3(0f, 0f, -5f);
+        EngineLoop.Frame();
+        Assert.Equal(7f, hero.moveSpeed);
+        hero.transform.position = Vector3.zero;
+        EngineLoop.Frame();
+        Assert.Equal(5f, hero.moveSpeed);
+        Assert.DoesNotContain(hero.buffController.buffList, b => b.ID == 3);
+
+        hero.health.Damage(50);
+        hero.specialCharge = 1f;
+        ui.buttonUltimate.OnPointerClick(null);
+        Assert.True(EngineLoop.RunUntil(() => hero.health.hp >= 70, 180));
+        Assert.Equal(70, hero.health.hp);
     }
 }
