@@ -205,4 +205,76 @@ public class CombatTests : EngineTest, System.IDisposable
         Assert.True(EngineLoop.RunUntil(() => hero.health.hp >= 70, 180));
         Assert.Equal(70, hero.health.hp);
     }
+
+    [Fact]
+    public void SpikesHurtAShotCrateDropsACoinTheHeroPicksUpTheBlastHurtsOnlyTheHeroAndItsRewardsArrive()
+    {
+        GameObject blast = null;
+        PlayerRewards rewards = null;
+        var hud = Level(out var zombie, () =>
+        {
+            var root = Object.FindObjectOfType<HudManager>();
+            root.gameObject.AddComponent<CoinManager>().textCoin = Scene.Ui<Text>("Coins", root.gameObject);
+            var over = root.gameOverUI = root.gameObject.AddComponent<GameOverUI>();
+            over.textTotalGold = Scene.Ui<Text>("TotalGold", root.gameObject);
+            over.textTotalGem = Scene.Ui<Text>("TotalGem", root.gameObject);
+            rewards = root.gameObject.AddComponent<PlayerRewards>().Also(r => { r.goldAward = 2; r.gemAward = 1; r.timeDelayRewards = 0.1f; });
+            var info = Scene.Object("InfoStatus", Scene.Object("Touch Controller", Scene.Object("Canvas")));
+            var kinds = new[] { CurrencyReward.COIN, CurrencyReward.GEM, CurrencyReward.ENERGY };
+            rewards.rewardsRef = new[] { "RefGold", "RefGem", "RefGas" }.Select(n => Scene.Object(n, info).transform).ToArray();
+            rewards.rewardsText = kinds.Select(k => Scene.Ui<Text>("Text" + k, info)).ToArray();
+            rewards.rewardsAnimation = kinds.Select(k => Scene.Ui<Animator>("Anim" + k, info)).ToArray();
+            rewards.rewardsPrefabs = kinds.Select(k => Prefab<RewardControl>("Reward" + k, r => r.reward = k).gameObject).ToArray();
+
+            var spikes = Scene.Object("Spikes", null, false).AddComponent<TrapSpike>().Also(t => { t.damage = 15; t.delayTimeOn = 0.5f; t.delayTimeOff = 0.5f; });
+            spikes.transform.position = new Vector3(5f, 0f, 0f);
+            spikes.gameObject.AddComponent<Animator>();
+            spikes.collider = Scene.Object("Blades", spikes.gameObject, false);
+            spikes.collider.AddComponent<SphereCollider>().isTrigger = true;
+            spikes.trapHit = spikes.collider.AddComponent<TrapHit>();
+            Scene.Activate(spikes.gameObject);
+
+            var crate = Scene.Object("Crate", null, false).AddComponent<InteractiveDrop>();
+            crate.transform.position = new Vector3(0f, 0f, -3f);
+            crate.gameObject.AddComponent<Health>().maxHP = 10;
+            crate.gameObject.AddComponent<BoxCollider>();
+            crate.gameObject.AddComponent<UnityEngine.AI.NavMeshObstacle>();
+            crate.gameObject.AddComponent<BulletDetect>().Also(d => { d.objInteractive = true; d.myTeam = 2; });
+            crate.meshRender = crate.gameObject.AddComponent<MeshRenderer>();
+            crate.spawnPoint = crate.transform;
+            crate.chanceCoinDrop = 1f;
+            crate.coin = Prefab<PickupCoin>("Coin", c => { c.value = 5; c.gameObject.AddComponent<PhotonView>(); c.gameObject.AddComponent<SphereCollider>().isTrigger = true; }).gameObject;
+            Scene.Activate(crate.gameObject);
+
+            blast = Scene.Object("Blast", null, false);
+            blast.AddComponent<AreaExplosion>().damage = 80;
+            blast.AddComponent<SphereCollider>().Also(c => { c.isTrigger = true; c.radius = 10f; });
+        });
+        var hero = hud.charModel;
+        var coins = Object.FindObjectOfType<CoinManager>();
+
+        HeroControlTests.Pad().SetAxis(CharControler.AimVertical, -1f);
+        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<PickupCoin>() != null, 120));
+        HeroControlTests.Pad().SetAxis(CharControler.AimVertical, 0f);
+        HeroControlTests.Pad().SetAxis(CharControler.MoveVertical, -1f);
+        Assert.True(EngineLoop.RunUntil(() => coins.currentCoin == 5, 120));
+        HeroControlTests.Pad().SetAxis(CharControler.MoveVertical, 0f);
+        EngineLoop.Frame();
+        Assert.Null(Object.FindObjectOfType<PickupCoin>());
+        Assert.Equal("5", coins.textCoin.text);
+
+        hero.transform.position = new Vector3(5f, 0f, 0f);
+        EngineLoop.RunFor(1.1f);
+        Assert.Equal(70, hero.health.hp);
+        hero.transform.position = Vector3.zero;
+        Scene.Activate(blast);
+        EngineLoop.Frame();
+        Assert.Equal(0, hero.health.hp);
+        Assert.Equal(100, zombie.hp);
+
+        EngineLoop.RunFor(1f);
+        Assert.Equal("2", hud.gameOverUI.textTotalGold.text);
+        Assert.Equal("1", hud.gameOverUI.textTotalGem.text);
+        Assert.True(rewards.endDelivery);
+    }
 }
