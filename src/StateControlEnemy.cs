@@ -79,10 +79,10 @@ public class StateControlEnemy : MonoBehaviour{
     [HideInInspector] public bool wallHit;
 
     /// <summary>
-    /// Start runs once per object, while OnEnable runs on every activation, so Setup and SetupAI
-    /// are one-time wiring and SetupBasic resets a reused zombie.
+    /// Awake runs once per object, before the first OnEnable, while OnEnable runs on every
+    /// activation, so Setup and SetupAI are one-time wiring and SetupBasic resets a reused zombie.
     /// </summary>
-    private void Start(){
+    private void Awake(){
         Setup();
         SetupAI();
     }

@@ -277,4 +277,82 @@ public class CombatTests : EngineTest, System.IDisposable
         Assert.Equal("1", hud.gameOverUI.textTotalGem.text);
         Assert.True(rewards.endDelivery);
     }
+
+    static StatesEnemy State(string name, EnemyAction[] actions, params TransitionEnemy[] transitions)
+    {
+        var state = ScriptableObject.CreateInstance<StatesEnemy>();
+        state.name = state.nameState = name;
+        state.actions = actions;
+        state.transitions = transitions;
+        return state;
+    }
+
+    // A pooled zombie as its prefab holds it: patrol until it sees a player, then chase and bite; death ends in the pool.
+    static void Walker()
+    {
+        var stats = ScriptableObject.CreateInstance<EnemyStats>();
+        stats.hp = 30; stats.minSpeed = stats.maxSpeed = 4f; stats.prioridadeMin = 1; stats.prioridadeMax = 2;
+        stats.damage = 10; stats.attackRate = 1f; stats.lookRange = 7f; stats.lookEyeRange = 1.5f; stats.deathTime = 1f; stats.idleSoundTime = 5f;
+        var remain = State("Remain", new EnemyAction[0]);
+        var death = State("Death", new EnemyAction[] { ScriptableObject.CreateInstance<DeathAction>() });
+        var dies = new TransitionEnemy { decision = ScriptableObject.CreateInstance<DeathDecision>(), trueState = death, falseState = remain };
+        var chase = State("Chase", new EnemyAction[] { ScriptableObject.CreateInstance<ChaseActionEnemy>(), ScriptableObject.CreateInstance<AttackActionEnemy>().Also(a => a.delayAttack = 0.2f) }, dies);
+        var look = ScriptableObject.CreateInstance<LookDecisionEnemy>().Also(l => l.mask = ~0);
+        var patrol = State("Patrol", new EnemyAction[] { ScriptableObject.CreateInstance<PatrolActionEnemy>().Also(a => a.stayInPatrol = true) },
+            new TransitionEnemy { decision = look, trueState = chase, falseState = remain }, dies);
+        var walker = Prefab<StateControlEnemy>("Walker", z =>
+        {
+            z.enemyStats = stats; z.remainState = remain; z.startState = patrol; z.states = new[] { death, patrol, chase };
+            z.stateNames = new[] { "", "Idle", "Patrol", "Investigate", "Chase", "NotFound", "Listen" };
+            z.eye = z.smokeDeathPivot = z.transform;
+            z.wayPointList = new System.Collections.Generic.List<Transform>();
+            z.gameObject.AddComponent<PhotonView>();
+            z.gameObject.AddComponent<Health>().maxHP = 30;
+            z.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            z.gameObject.AddComponent<UnityEngine.AI.NavMeshAgent>();
+            z.gameObject.AddComponent<EnemyAnimator>().Also(a => { a.animaZombie = z.gameObject.AddComponent<Animator>(); a.stateControl = z; a.animationParametersBools = new[] { "Attack", "Hit", "Death" }; a.animationParametersInt = new[] { "Base", "WhichAttack" }; });
+            z.gameObject.AddComponent<EnemySoundControl>();
+        });
+        Ez.Pooly.Pooly.Register("Walker", walker.gameObject);
+        foreach (var x in new[] { -20f, 20f }) Scene.Object("WayPoint").AddComponent<WayPoints>().transform.position = new Vector3(x, 0f, -10f);
+    }
+
+    [Fact]
+    public void AZombiePatrolsMissesTheStealthedHeroChasesAndBitesItWhenSeenThenDiesBackIntoThePool()
+    {
+        SpecialUI ui = null;
+        var hud = Level(out _, () =>
+        {
+            Resources.Load<GameObject>("Ranger").GetComponent<CharCustomization>().Also(c => c.aimIk.chest = c.rightHandPivot).ultimate = Prefab<BuffStealth>("Stealth", b => b.duration = 2f);
+            var view = Resources.Load<GameObject>("Hero").GetComponent<CharView>();
+            view.bonusDamageIcon = Scene.Object("BonusIcon", view.gameObject);
+            view.bonusDamageText = Scene.Ui<TMPro.TextMeshPro>("BonusText", view.gameObject);
+            Walker();
+            ui = Buttons();
+        });
+        var hero = hud.charModel;
+        var zombie = Ez.Pooly.Pooly.Spawn("Walker", new Vector3(0f, 0f, -10f), Quaternion.identity).GetComponent<StateControlEnemy>();
+        EngineLoop.RunFor(1f);
+        float x = zombie.transform.position.x;
+        Assert.NotEqual(0f, x);
+        Assert.Equal("Patrol", zombie.currentState.nameState);
+
+        ui.buttonSpecial.OnPointerClick(null);
+        Assert.True(hero.IsBuffStealth);
+        hero.transform.position = new Vector3(zombie.transform.position.x, 0f, -6f);
+        EngineLoop.RunFor(1f);
+        Assert.Equal("Patrol", zombie.currentState.nameState);
+        Assert.True(Mathf.Abs(zombie.transform.position.x) > Mathf.Abs(x));
+
+        Assert.True(EngineLoop.RunUntil(() => hero.health.hp < 100, 300));
+        Assert.False(hero.IsBuffStealth);
+        Assert.Equal("Chase", zombie.currentState.nameState);
+        Assert.Equal(90, hero.health.hp);
+
+        zombie.health.Damage(30, false, hero);
+        EngineLoop.Frame();
+        Assert.Equal("Death", zombie.currentState.nameState);
+        Assert.True(EngineLoop.RunUntil(() => !zombie.gameObject.activeSelf, 120));
+        Assert.Same(zombie.transform, Ez.Pooly.Pooly.Spawn("Walker", Vector3.zero, Quaternion.identity));
+    }
 }
