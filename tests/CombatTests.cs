@@ -355,4 +355,53 @@ public class CombatTests : EngineTest, System.IDisposable
         Assert.True(EngineLoop.RunUntil(() => !zombie.gameObject.activeSelf, 120));
         Assert.Same(zombie.transform, Ez.Pooly.Pooly.Spawn("Walker", Vector3.zero, Quaternion.identity));
     }
+
+    [Fact]
+    public void ARenewedBuffReplacesTheOldOneAndAnEndingBuffLeavesTheOthersApplied()
+    {
+        var hero = Level(out _).charModel;
+        var speed = Prefab<BuffCharStats>("Speed", b => { b.ID = 3; b.duration = 1f; b.statsModifiers = Plus(CharStatsModifiers.CharStatsType.MOVESPEED, 2f); });
+        var haste = Prefab<BuffCharStats>("Haste", b => { b.ID = 5; b.duration = 0.5f; b.statsModifiers = Plus(CharStatsModifiers.CharStatsType.MOVESPEED, 1f); });
+
+        hero.buffController.GainBuff(speed);
+        EngineLoop.RunFor(0.6f);
+        hero.buffController.GainBuff(speed);
+        EngineLoop.Frame();
+        Assert.Equal(7f, hero.moveSpeed);
+        Assert.Single(hero.GetComponentsInChildren<BuffCharStats>());
+
+        hero.buffController.GainBuff(haste);
+        Assert.Equal(8f, hero.moveSpeed);
+        EngineLoop.RunFor(0.6f);
+        Assert.Equal(7f, hero.moveSpeed);
+        EngineLoop.RunFor(0.5f);
+        Assert.Equal(5f, hero.moveSpeed);
+        Assert.Empty(hero.buffController.buffList);
+    }
+
+    [Fact]
+    public void ASurvivalZombieTargetsThePlayerWalksToItAndAttacks()
+    {
+        var hero = Level(out _).charModel;
+        hero.name = "Hero";
+        var zombie = Scene.Object("Survivor", null, false).AddComponent<ZombieManager>();
+        zombie.transform.position = new Vector3(6f, 0f, 0f);
+        zombie.gameObject.AddComponent<UnityEngine.AI.NavMeshAgent>();
+        zombie.gameObject.AddComponent<SphereCollider>().isTrigger = true;
+        zombie.speedZombie = 3f; zombie.delayAttacking = 0.5f;
+        zombie.hpObj = Scene.Object("Hp", zombie.gameObject);
+        zombie.zombieObj = Scene.Object("Body", zombie.gameObject);
+        zombie.zombieAttackObj = Scene.Object("Bite", zombie.gameObject, false);
+        zombie._animaZombie = zombie.gameObject.AddComponent<Animator>();
+        zombie.body = zombie.gameObject.AddComponent<SkinnedMeshRenderer>();
+        zombie.basicZombieTextures = new Texture[1];
+        zombie.idleAnimation = zombie.walkAnimation = zombie.attackAnimation = new[] { "Walk" };
+        Scene.Activate(zombie.gameObject);
+
+        EngineLoop.Frame();
+        Assert.Same(hero.gameObject, zombie.player);
+        Assert.True(EngineLoop.RunUntil(() => zombie.zombieAttacking, 180));
+        Assert.InRange(zombie.transform.position.x, 0f, 1.5f);
+        Assert.True(EngineLoop.RunUntil(() => zombie.zombieAttackObj.activeSelf, 60));
+    }
 }
