@@ -404,4 +404,55 @@ public class CombatTests : EngineTest, System.IDisposable
         Assert.InRange(zombie.transform.position.x, 0f, 1.5f);
         Assert.True(EngineLoop.RunUntil(() => zombie.zombieAttackObj.activeSelf, 60));
     }
+
+    [Fact]
+    public void ABotPatrolsFindsTheHeroShootsAtItAndDies()
+    {
+        BotControl bot = null;
+        var hud = Level(out _, () =>
+        {
+            var hero = Resources.Load<GameObject>("Hero");
+            hero.layer = LayerMask.NameToLayer("Player");
+            hero.AddComponent<BulletDetect>().zombies = new WichZombie();
+            var holder = Scene.Object("Bots", null, false);
+            var body = Object.Instantiate(hero, holder.transform);
+            body.transform.position = new Vector3(-4f, 0f, -6f);
+            body.GetComponent<CharModel>().isBot = body.GetComponent<WeaponData>().isBot = true;
+            body.GetComponent<BulletDetect>().myTeam = 1;
+            body.GetComponent<CharModel>().Also(m => { m.teamColors = new Color[3]; m.cursor.AddComponent<SpriteRenderer>(); });
+            body.GetComponent<CharView>().botSurvival = true;
+            body.GetComponentInChildren<CharPhysics>(true).rangeFoV = 15f;
+            body.AddComponent<BotLVL>().Also(l => { l.shotAmouts = new[] { 3, 5, 10 }; l.statusEasy = new StatusBot { minDelay = 1f, maxDelay = 2f }; });
+            body.AddComponent<BotSurvival>().Also(b => { b.enemybot = true; b.weaponID = new string[0]; });
+            var remain = ScriptableObject.CreateInstance<BotStates>().Also(st => { st.name = st.nameState = "Remain"; st.actions = new BotAction[0]; st.transitions = new TransitionBot[0]; });
+            var patrol = ScriptableObject.CreateInstance<BotStates>().Also(st => { st.name = st.nameState = "BotPatrolState"; st.actions = new BotAction[] { ScriptableObject.CreateInstance<BotPatrolAction>() }; });
+            var shot = ScriptableObject.CreateInstance<BotStates>().Also(st => { st.name = st.nameState = "BotShotState"; st.actions = new BotAction[] { ScriptableObject.CreateInstance<BotShotAction>() }; });
+            var death = ScriptableObject.CreateInstance<BotStates>().Also(st => { st.name = st.nameState = "BotDeathState"; st.actions = new BotAction[0]; st.transitions = new TransitionBot[0]; });
+            patrol.transitions = new[] { new TransitionBot { decision = ScriptableObject.CreateInstance<DecisionBotListenPlayer>(), trueState = shot, falseState = remain } };
+            shot.transitions = new[] { new TransitionBot { decision = ScriptableObject.CreateInstance<DecisionBotKill>(), trueState = patrol, falseState = remain } };
+            bot = body.AddComponent<BotControl>().Also(b =>
+            {
+                b.states = new[] { patrol, shot, remain, death };
+                b.currentState = patrol; b.remainState = remain; b.eyeRef = body.transform; b.onMove = b.botSurvival = true;
+                b.charControler = body.GetComponent<CharControler>();
+                b.wayPointList = new System.Collections.Generic.List<Transform>();
+            });
+            foreach (var x in new[] { -12f, 12f }) Scene.Object("WayPoint").AddComponent<WayPoints>().transform.position = new Vector3(x, 0f, -3f);
+            Scene.Activate(holder);
+            var pistol = ScriptableObject.CreateInstance<SurvivalWeapons>().Also(w => { w.WeaponName = "Pistol"; w.WeaponSkinName = "Pistol_Classic"; w.poolyName = w.BulletResourceName = "Bullet_Pistol"; w.SoundName = w.AnimationName = "Pistol"; });
+            pistol.Damage = 10; pistol.Range = 12; pistol.MagSize = 12; pistol.RateOfFire = 0.3f; pistol.ReloadSpeed = 1.2f; pistol.BulletSpeed = 1.5f; pistol.BulletsPerShot = 1;
+            bot.GetComponent<BotSurvival>().SetupWhichBot("Ranger", "Ranger_Classic", pistol);
+        });
+        var hero = hud.charModel;
+        Assert.True(EngineLoop.RunUntil(() => bot.targetEnemy != null, 600));
+        Assert.Same(hero.transform, bot.targetEnemy);
+        Assert.NotEqual(new Vector3(-4f, 0f, -6f), bot.transform.position);
+        Assert.Equal("BotShotState", bot.currentState.nameState);
+        Assert.True(EngineLoop.RunUntil(() => hero.health.hp < 100, 300));
+
+        bot.charModel.health.Damage(1000);
+        Assert.Equal("BotDeathState", bot.currentState.nameState);
+        EngineLoop.RunFor(1.1f);
+        Assert.True(bot == null);
+    }
 }
