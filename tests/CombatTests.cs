@@ -455,4 +455,31 @@ public class CombatTests : EngineTest, System.IDisposable
         EngineLoop.RunFor(1.1f);
         Assert.True(bot == null);
     }
+
+    [Fact]
+    public void ATurretBrokenByDamageGoesOnceAndItsBuffEndingLaterLeavesNothingBehind()
+    {
+        SpecialUI ui = null;
+        var hud = Level(out _, () =>
+        {
+            DroppedTurret(t => t.GetComponent<Ez.Pooly.PoolySpawner>().itemNames = new[] { "Debris" });
+            Ez.Pooly.Pooly.Register("Debris", Scene.Object("Debris", null, false).AddComponent<DisableParticles>().gameObject);
+            ((BuffCreateObject)Resources.Load<GameObject>("TurretDrop").GetComponent<Buff>()).duration = 2f;
+            ui = Buttons();
+        });
+        var hero = hud.charModel;
+        hero.specialCharge = 1f;
+        ui.buttonUltimate.OnPointerClick(null);
+        EngineLoop.RunFor(0.5f);
+        var turret = Object.FindObjectOfType<Turret>();
+
+        turret.health.Damage(50);
+        EngineLoop.RunFor(0.5f);
+        Assert.True(turret == null);
+        Assert.Single(Object.FindObjectsOfType<DisableParticles>());
+
+        EngineLoop.RunFor(2f);
+        Assert.Empty(hero.buffController.buffList);
+        Assert.Single(Object.FindObjectsOfType<DisableParticles>());
+    }
 }
