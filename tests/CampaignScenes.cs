@@ -77,6 +77,7 @@ internal static class CampaignScenes
                 var hud = root.GetComponent<HudManager>().Fill();
                 hud.soundScene = root.GetComponent<SoundScene>();
                 root.AddComponent<MissionUI>().Fill();
+                root.AddComponent<PlayerRewards>().Fill();
                 root.AddComponent<GameOverUI>().Fill();
                 root.AddComponent<CoinManager>().Fill();
                 hud.trialUI = root.AddComponent<TrialUI>().Fill();

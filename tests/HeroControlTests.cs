@@ -15,15 +15,16 @@ public class HeroControlTests : EngineTest, System.IDisposable
     public void Dispose() { Debug.rethrow = false; }
 
     // A signed-in player opens an offline level: the HUD, the spawner with the hero prefab and a zombie 8 m ahead.
-    // Returns the HUD once the countdown has ended and the hero has control. A mode passes its own level builder.
-    internal static HudManager StartLevel(out Health zombie, int zombieHp = 100, System.Func<Health> build = null)
+    // Returns the HUD once the countdown has ended and the hero has control. A mode passes its own level builder;
+    // build adds a job's own objects to the level.
+    internal static HudManager StartLevel(out Health zombie, int zombieHp = 100, System.Action build = null, System.Func<Health> level = null)
     {
         Random.InitState(1);
         StartToMainMenu();
 
         RegisterAssets();
         Health target = null;
-        EngineLoop.RegisterScene("Level", () => target = build != null ? build() : BuildLevel(zombieHp));
+        EngineLoop.RegisterScene("Level", () => { target = level != null ? level() : BuildLevel(zombieHp); build?.Invoke(); });
         SceneManager.LoadScene("Level");
         EngineLoop.Frame();
         var hud = Object.FindObjectOfType<HudManager>();
@@ -60,7 +61,8 @@ public class HeroControlTests : EngineTest, System.IDisposable
         zombie.AddComponent<BulletDetect>().Also(d => { d.myTeam = 1; d.zombies = new WichZombie { zombieNormal = true }; });
         Scene.Ui<DamageText>("DamageText", zombie).Set("health", health);
         // Its AI (job 21) stays off: only the health that a melee hit reaches.
-        zombie.AddComponent<StateControlEnemy>().Also(s => { s.enabled = false; s.health = health; });
+        zombie.AddComponent<EnemySoundControl>();
+        zombie.AddComponent<StateControlEnemy>().Also(s => { s.enabled = false; s.states = new StatesEnemy[0]; s.wayPointList = new System.Collections.Generic.List<Transform>(); });
         Scene.Activate(zombie);
         return health;
     }

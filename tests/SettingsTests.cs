@@ -77,11 +77,9 @@ public class SettingsTests : EngineTest, System.IDisposable
         EngineLoop.RegisterScene("MainMenu", () => BuildSettings());
         var hud = HeroControlTests.StartLevel(out _, build: () =>
         {
-            var zombie = HeroControlTests.BuildLevel(100);
             var options = Object.FindObjectOfType<HudManager>().optionsUI = Scene.Ui<OptionsUI>("Options", Scene.Object("OptionsPanel"));
             options.textoQualidade = Scene.Ui<Text>("QualityText", options.gameObject);
             Taps.Bind("Quality", options.gameObject, options.BtnQualidade);
-            return zombie;
         });
         var options = hud.optionsUI;
         Assert.Equal("LOW", options.textoQualidade.text);

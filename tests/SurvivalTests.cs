@@ -87,7 +87,7 @@ public class SurvivalTests : EngineTest, System.IDisposable
     // Survival started: the hero shoots the first wave's zombie and the shop opens.
     internal static HudManager ToTheShop()
     {
-        var hud = HeroControlTests.StartLevel(out _, build: BuildSurvival);
+        var hud = HeroControlTests.StartLevel(out _, level: BuildSurvival);
         var waves = hud.GetComponent<WaveUI>();
         Assert.Equal("1/1", waves.zombieNumberText.text);
         HeroControlTests.Pad().SetAxis(CharControler.AimVertical, 1f);

@@ -1,0 +1,485 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Jobs 18-23 in the offline level that HeroControlTests builds, with what each job adds to it.
+public class CombatTests : EngineTest, System.IDisposable
+{
+    public CombatTests() { Debug.rethrow = true; }
+    public void Dispose() { Debug.rethrow = false; }
+
+    // The level with the hero as the scene's prefab has it (tagged Player, with a body) and a shaking camera.
+    internal static HudManager Level(out Health zombie, System.Action build = null)
+    {
+        return HeroControlTests.StartLevel(out zombie, 100, () =>
+        {
+            var hero = Resources.Load<GameObject>("Hero");
+            hero.tag = "Player";
+            hero.AddComponent<SphereCollider>().radius = 0.5f;
+            hero.GetComponent<BuffControl>().charModel = hero.GetComponent<CharModel>();
+            GameObject.Find("Main Camera").AddComponent<CamShakeSimple>();
+            build?.Invoke();
+        });
+    }
+
+    // A prefab the level references: built inactive, then made an asset.
+    internal static T Prefab<T>(string name, System.Action<T> set = null) where T : Component
+    {
+        var c = Scene.Object(name, null, false).AddComponent<T>();
+        set?.Invoke(c);
+        EngineLoop.RegisterResource(name, c.gameObject);
+        return c;
+    }
+
+    // The weapon's special: a buff that drops this turret at the hero (the turret's own parts added by set).
+    static void DroppedTurret(System.Action<Turret> set)
+    {
+        var turret = Prefab<Turret>("Turret", t =>
+        {
+            t.gameObject.AddComponent<PhotonView>();
+            t.gameObject.AddComponent<Health>().maxHP = 50;
+            t.gameObject.AddComponent<Ez.Pooly.PoolySpawner>();
+            t.m_rigidbody = t.gameObject.AddComponent<Rigidbody>();
+            t.capsuleAnimator = t.gameObject.AddComponent<Animator>();
+            t.capsule = Scene.Object("Capsule", t.gameObject);
+            t.openCapsuleHeight = 1f;
+            set(t);
+        });
+        Resources.Load<GameObject>("Weapon_Skins/Pistol/Gameplay/Pistol_Classic").GetComponent<WeaponVisual>().special =
+            Prefab<BuffCreateObject>("TurretDrop", b => { b.ID = 2; b.duration = 30f; b.heightModifier = 0f; b.objectToInstantiate = turret.gameObject; });
+    }
+
+    // The HUD's special and ultimate buttons, bound as the scene binds them.
+    static SpecialUI Buttons()
+    {
+        var ui = Object.FindObjectOfType<SpecialUI>();
+        ui.buttonSpecial.onClick.AddListener(ui.InokeSpecial);
+        ui.buttonUltimate = Scene.Ui<Button>("Ultimate", ui.gameObject).Also(b => b.interactable = false);
+        ui.buttonUltimate.onClick.AddListener(ui.InokeUltimate);
+        ui.buttonUltimateReload = Scene.Ui<Image>("UltimateReload", ui.gameObject);
+        return ui;
+    }
+
+    static CharStatsModifiers[] Plus(CharStatsModifiers.CharStatsType stat, float value)
+    {
+        return new[] { new CharStatsModifiers { charStat = stat, valueIncrease = value } };
+    }
+
+    [Fact]
+    public void HitsShowTheirNumbersTheBarsAndBloodFollowTheHeroAndItDiesOnce()
+    {
+        BloodFadeUI blood = null;
+        var hud = Level(out _, () =>
+        {
+            var hero = Resources.Load<GameObject>("Hero");
+            Scene.Ui<DamageText>("HeroDamageText", hero).Set("health", hero.GetComponent<Health>());
+            var bar = Scene.Ui<HealthBar>("Bar", hero).Also(b => b.showHPBarTime = 0.1f);
+            bar.liveBarObj = bar.gameObject;
+            bar.liveBar = Scene.Object("Live", bar.gameObject);
+            var root = Object.FindObjectOfType<HudManager>();
+            blood = root.bloodFadeUI = Scene.Ui<BloodFadeUI>("Blood", root.gameObject).Also(b => b.fadeVelocity = 2f);
+            blood.imageLowHP = Scene.Ui<Image>("LowHP", blood.gameObject);
+            blood.redFade = Scene.Object("Red", blood.gameObject, false);
+            blood.greenFade = Scene.Object("Green", blood.gameObject);
+        });
+        var health = hud.charModel.health;
+        int deaths = 0;
+        health.onDeath += () => deaths++;
+        string Shown() => Object.FindObjectsOfType<DamageTextManager>().Select(t => t.damageText.text + (t.damageText.color == t.criticalColor ? "c" : "")).Last();
+
+        health.Damage(30);
+        Assert.Equal("30", Shown());
+        health.Damage(20, true);
+        Assert.Equal("20!c", Shown());
+        EngineLoop.RunFor(0.3f);
+        Assert.Equal(0.5f, hud.charModel.characterHealthBar._liveBar.fillAmount);
+        Assert.Equal(0.5f, hud.charModel.GetComponentInChildren<HealthBar>().liveBar.transform.localScale.x);
+        Assert.True(blood.imageLowHP.color.a > 0f);
+
+        health.Damage(60);
+        EngineLoop.RunFor(2f);
+        Assert.Equal(0f, hud.charModel.GetComponentInChildren<HealthBar>().liveBar.transform.localScale.x);
+        Assert.Equal(0f, blood.imageLowHP.color.a);
+        Assert.True(blood.redFade.activeSelf);
+        Assert.False(blood.greenFade.activeSelf);
+        health.Damage(10);
+        Assert.Equal(1, deaths);
+    }
+
+    [Fact]
+    public void TheSpecialHealsAndShieldsOncePerCooldownAndTheDroneChargedUltimateDropsOneTurretThatShoots()
+    {
+        SpecialUI ui = null;
+        var hud = Level(out var zombie, () =>
+        {
+            Resources.Load<GameObject>("Hero").GetComponent<CharModel>().ultimateCooldown = 3f;
+            Resources.Load<GameObject>("Ranger").GetComponent<CharCustomization>().ultimate = Prefab<BuffCharStats>("Shield", b =>
+                b.statsModifiers = Plus(CharStatsModifiers.CharStatsType.RESISTENCE, -0.5f));
+            Scene.Object("UltimateHealth").AddComponent<UltimateHealth>().gameObject.AddComponent<PhotonView>();
+            GameObject.Find("Zombie").GetComponent<SphereCollider>().radius = 1.5f;
+            DroppedTurret(t =>
+            {
+                var gun = t.gameObject.AddComponent<TurretControl>().Also(c => { c.targetFind = true; c.rangeFoV = 10f; c.mask = ~0; c.bulletName = "Bullet_Pistol"; });
+                gun.bulletDamage = 10; gun.bulletSpeed = 1; gun.range = 20; gun.autoShootSpeed = 0.2f; gun.delayShot = 0.05f;
+                gun.headView = Scene.Object("Head", t.gameObject);
+                gun.muzzle = new[] { Scene.Object("Muzzle", gun.headView).transform };
+            });
+            ui = Buttons();
+
+            var handler = Scene.Object("SpawnHandler").AddComponent<SpawnHandler>();
+            handler.droneSpawns = new[] { Scene.Object("DroneSpawn").transform };
+            handler.droneDropPoints = new[] { Scene.Object("DropPoint").transform };
+            var drone = Scene.Object("CarePackage", null, false).AddComponent<CarePackageDrone>();
+            drone.gameObject.AddComponent<PhotonView>();
+            drone.autoStart = true; drone.timeToGo = 1f; drone.floatingHeight = 5f; drone.timeToNextPackage = 30f;
+            drone.drone = Scene.Object("Drone", drone.gameObject);
+            drone.drone.transform.position = new Vector3(10f, 5f, 0f);
+            drone.animator = drone.drone.AddComponent<Animator>();
+            drone.lightDrone = Scene.Object("Light", drone.drone);
+            drone.box = Scene.Object("Box", drone.drone);
+            drone.boxAnimator = drone.box.AddComponent<Animator>();
+            drone.boxCollider = drone.box.AddComponent<BoxCollider>().Also(c => c.isTrigger = true);
+            drone.zoneDetect = drone.box.AddComponent<ZoneDetect>().Also(z => z.isActivated = true);
+            Ez.Pooly.Pooly.Register("FX_droneBox_place", Scene.Object("Place", null, false).AddComponent<DisableParticles>().gameObject);
+            Scene.Activate(drone.gameObject);
+        });
+        var hero = hud.charModel;
+        hero.health.Damage(60);
+
+        ui.buttonSpecial.OnPointerClick(null);
+        Assert.Equal(90, hero.health.hp);
+        hero.health.Damage(20);
+        Assert.Equal(80, hero.health.hp);
+        ui.buttonSpecial.OnPointerClick(null);
+        Assert.Equal(80, hero.health.hp);
+        EngineLoop.RunFor(3.1f);
+        Assert.True(ui.buttonSpecial.interactable);
+
+        Assert.True(EngineLoop.RunUntil(() => ui.buttonUltimate.interactable, 300));
+        Assert.Equal(1f, hero.specialCharge);
+        ui.buttonUltimate.OnPointerClick(null);
+        Assert.Equal(0f, hero.specialCharge);
+        Assert.True(EngineLoop.RunUntil(() => zombie.hp < 100, 120));
+        Assert.Equal(90, zombie.hp);
+
+        hero.specialCharge = 1f;
+        ui.buttonUltimate.OnPointerClick(null);
+        EngineLoop.RunFor(0.5f);
+        Assert.Single(Object.FindObjectsOfType<Turret>());
+        Assert.Single(hero.buffController.buffList, b => b.ID == 2);
+    }
+
+    [Fact]
+    public void ABuffZoneBuffsTheHeroWhileInsideAndTheHealTurretHealsItNearby()
+    {
+        SpecialUI ui = null;
+        var hud = Level(out _, () =>
+        {
+            var zone = Scene.Object("SpeedZone", null, false).AddComponent<ZoneBuff>();
+            zone.transform.position = new Vector3(0f, 0f, -5f);
+            zone.zoneDetect = zone.gameObject.AddComponent<ZoneDetect>();
+            zone.gameObject.AddComponent<SphereCollider>().Also(c => { c.isTrigger = true; c.radius = 1f; });
+            zone.buffToApply = Prefab<BuffCharStats>("Speed", b => { b.ID = 3; b.duration = 60f; b.statsModifiers = Plus(CharStatsModifiers.CharStatsType.MOVESPEED, 2f); });
+            Scene.Activate(zone.gameObject);
+            DroppedTurret(t =>
+            {
+                t.gameObject.AddComponent<TurretBuff>().buffToApply = Prefab<BuffRegeneration>("Regen", b => { b.ID = 4; b.duration = 10f; b.amount = 5; b.timeBetweenRegen = 0.5f; });
+                Scene.Ui<ZoneDetect>("Range", t.gameObject).gameObject.AddComponent<SphereCollider>().Also(c => { c.isTrigger = true; c.radius = 3f; });
+            });
+            ui = Buttons();
+        });
+        var hero = hud.charModel;
+
+        hero.transform.position = new Vector3(0f, 0f, -5f);
+        EngineLoop.Frame();
+        Assert.Equal(7f, hero.moveSpeed);
+        hero.transform.position = Vector3.zero;
+        EngineLoop.Frame();
+        Assert.Equal(5f, hero.moveSpeed);
+        Assert.DoesNotContain(hero.buffController.buffList, b => b.ID == 3);
+
+        hero.health.Damage(50);
+        hero.specialCharge = 1f;
+        ui.buttonUltimate.OnPointerClick(null);
+        Assert.True(EngineLoop.RunUntil(() => hero.health.hp >= 70, 180));
+        Assert.Equal(70, hero.health.hp);
+    }
+
+    [Fact]
+    public void SpikesHurtAShotCrateDropsACoinTheHeroPicksUpTheBlastHurtsOnlyTheHeroAndItsRewardsArrive()
+    {
+        GameObject blast = null;
+        PlayerRewards rewards = null;
+        var hud = Level(out var zombie, () =>
+        {
+            var root = Object.FindObjectOfType<HudManager>();
+            root.gameObject.AddComponent<CoinManager>().textCoin = Scene.Ui<Text>("Coins", root.gameObject);
+            var over = root.gameOverUI = root.gameObject.AddComponent<GameOverUI>();
+            over.textTotalGold = Scene.Ui<Text>("TotalGold", root.gameObject);
+            over.textTotalGem = Scene.Ui<Text>("TotalGem", root.gameObject);
+            rewards = root.gameObject.AddComponent<PlayerRewards>().Also(r => { r.goldAward = 2; r.gemAward = 1; r.timeDelayRewards = 0.1f; });
+            var info = Scene.Object("InfoStatus", Scene.Object("Touch Controller", Scene.Object("Canvas")));
+            var kinds = new[] { CurrencyReward.COIN, CurrencyReward.GEM, CurrencyReward.ENERGY };
+            rewards.rewardsRef = new[] { "RefGold", "RefGem", "RefGas" }.Select(n => Scene.Object(n, info).transform).ToArray();
+            rewards.rewardsText = kinds.Select(k => Scene.Ui<Text>("Text" + k, info)).ToArray();
+            rewards.rewardsAnimation = kinds.Select(k => Scene.Ui<Animator>("Anim" + k, info)).ToArray();
+            rewards.rewardsPrefabs = kinds.Select(k => Prefab<RewardControl>("Reward" + k, r => r.reward = k).gameObject).ToArray();
+
+            var spikes = Scene.Object("Spikes", null, false).AddComponent<TrapSpike>().Also(t => { t.damage = 15; t.delayTimeOn = 0.5f; t.delayTimeOff = 0.5f; });
+            spikes.transform.position = new Vector3(5f, 0f, 0f);
+            spikes.gameObject.AddComponent<Animator>();
+            spikes.collider = Scene.Object("Blades", spikes.gameObject, false);
+            spikes.collider.AddComponent<SphereCollider>().isTrigger = true;
+            spikes.trapHit = spikes.collider.AddComponent<TrapHit>();
+            Scene.Activate(spikes.gameObject);
+
+            var crate = Scene.Object("Crate", null, false).AddComponent<InteractiveDrop>();
+            crate.transform.position = new Vector3(0f, 0f, -3f);
+            crate.gameObject.AddComponent<Health>().maxHP = 10;
+            crate.gameObject.AddComponent<BoxCollider>();
+            crate.gameObject.AddComponent<UnityEngine.AI.NavMeshObstacle>();
+            crate.gameObject.AddComponent<BulletDetect>().Also(d => { d.objInteractive = true; d.myTeam = 2; });
+            crate.meshRender = crate.gameObject.AddComponent<MeshRenderer>();
+            crate.spawnPoint = crate.transform;
+            crate.chanceCoinDrop = 1f;
+            crate.coin = Prefab<PickupCoin>("Coin", c => { c.value = 5; c.gameObject.AddComponent<PhotonView>(); c.gameObject.AddComponent<SphereCollider>().isTrigger = true; }).gameObject;
+            Scene.Activate(crate.gameObject);
+
+            blast = Scene.Object("Blast", null, false);
+            blast.AddComponent<AreaExplosion>().damage = 80;
+            blast.AddComponent<SphereCollider>().Also(c => { c.isTrigger = true; c.radius = 10f; });
+        });
+        var hero = hud.charModel;
+        var coins = Object.FindObjectOfType<CoinManager>();
+
+        HeroControlTests.Pad().SetAxis(CharControler.AimVertical, -1f);
+        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<PickupCoin>() != null, 120));
+        HeroControlTests.Pad().SetAxis(CharControler.AimVertical, 0f);
+        HeroControlTests.Pad().SetAxis(CharControler.MoveVertical, -1f);
+        Assert.True(EngineLoop.RunUntil(() => coins.currentCoin == 5, 120));
+        HeroControlTests.Pad().SetAxis(CharControler.MoveVertical, 0f);
+        EngineLoop.Frame();
+        Assert.Null(Object.FindObjectOfType<PickupCoin>());
+        Assert.Equal("5", coins.textCoin.text);
+
+        hero.transform.position = new Vector3(5f, 0f, 0f);
+        EngineLoop.RunFor(1.1f);
+        Assert.Equal(70, hero.health.hp);
+        hero.transform.position = Vector3.zero;
+        Scene.Activate(blast);
+        EngineLoop.Frame();
+        Assert.Equal(0, hero.health.hp);
+        Assert.Equal(100, zombie.hp);
+
+        EngineLoop.RunFor(1f);
+        Assert.Equal("2", hud.gameOverUI.textTotalGold.text);
+        Assert.Equal("1", hud.gameOverUI.textTotalGem.text);
+        Assert.True(rewards.endDelivery);
+    }
+
+    static StatesEnemy State(string name, EnemyAction[] actions, params TransitionEnemy[] transitions)
+    {
+        var state = ScriptableObject.CreateInstance<StatesEnemy>();
+        state.name = state.nameState = name;
+        state.actions = actions;
+        state.transitions = transitions;
+        return state;
+    }
+
+    // A pooled zombie as its prefab holds it: patrol until it sees a player, then chase and bite; death ends in the pool.
+    static void Walker()
+    {
+        var stats = ScriptableObject.CreateInstance<EnemyStats>();
+        stats.hp = 30; stats.minSpeed = stats.maxSpeed = 4f; stats.prioridadeMin = 1; stats.prioridadeMax = 2;
+        stats.damage = 10; stats.attackRate = 1f; stats.lookRange = 7f; stats.lookEyeRange = 1.5f; stats.deathTime = 1f; stats.idleSoundTime = 5f;
+        var remain = State("Remain", new EnemyAction[0]);
+        var death = State("Death", new EnemyAction[] { ScriptableObject.CreateInstance<DeathAction>() });
+        var dies = new TransitionEnemy { decision = ScriptableObject.CreateInstance<DeathDecision>(), trueState = death, falseState = remain };
+        var chase = State("Chase", new EnemyAction[] { ScriptableObject.CreateInstance<ChaseActionEnemy>(), ScriptableObject.CreateInstance<AttackActionEnemy>().Also(a => a.delayAttack = 0.2f) }, dies);
+        var look = ScriptableObject.CreateInstance<LookDecisionEnemy>().Also(l => l.mask = ~0);
+        var patrol = State("Patrol", new EnemyAction[] { ScriptableObject.CreateInstance<PatrolActionEnemy>().Also(a => a.stayInPatrol = true) },
+            new TransitionEnemy { decision = look, trueState = chase, falseState = remain }, dies);
+        var walker = Prefab<StateControlEnemy>("Walker", z =>
+        {
+            z.enemyStats = stats; z.remainState = remain; z.startState = patrol; z.states = new[] { death, patrol, chase };
+            z.stateNames = new[] { "", "Idle", "Patrol", "Investigate", "Chase", "NotFound", "Listen" };
+            z.eye = z.smokeDeathPivot = z.transform;
+            z.wayPointList = new System.Collections.Generic.List<Transform>();
+            z.gameObject.AddComponent<PhotonView>();
+            z.gameObject.AddComponent<Health>().maxHP = 30;
+            z.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            z.gameObject.AddComponent<UnityEngine.AI.NavMeshAgent>();
+            z.gameObject.AddComponent<EnemyAnimator>().Also(a => { a.animaZombie = z.gameObject.AddComponent<Animator>(); a.stateControl = z; a.animationParametersBools = new[] { "Attack", "Hit", "Death" }; a.animationParametersInt = new[] { "Base", "WhichAttack" }; });
+            z.gameObject.AddComponent<EnemySoundControl>();
+        });
+        Ez.Pooly.Pooly.Register("Walker", walker.gameObject);
+        foreach (var x in new[] { -20f, 20f }) Scene.Object("WayPoint").AddComponent<WayPoints>().transform.position = new Vector3(x, 0f, -10f);
+    }
+
+    [Fact]
+    public void AZombiePatrolsMissesTheStealthedHeroChasesAndBitesItWhenSeenThenDiesBackIntoThePool()
+    {
+        SpecialUI ui = null;
+        var hud = Level(out _, () =>
+        {
+            Resources.Load<GameObject>("Ranger").GetComponent<CharCustomization>().Also(c => c.aimIk.chest = c.rightHandPivot).ultimate = Prefab<BuffStealth>("Stealth", b => b.duration = 2f);
+            var view = Resources.Load<GameObject>("Hero").GetComponent<CharView>();
+            view.bonusDamageIcon = Scene.Object("BonusIcon", view.gameObject);
+            view.bonusDamageText = Scene.Ui<TMPro.TextMeshPro>("BonusText", view.gameObject);
+            Walker();
+            ui = Buttons();
+        });
+        var hero = hud.charModel;
+        var zombie = Ez.Pooly.Pooly.Spawn("Walker", new Vector3(0f, 0f, -10f), Quaternion.identity).GetComponent<StateControlEnemy>();
+        EngineLoop.RunFor(1f);
+        float x = zombie.transform.position.x;
+        Assert.NotEqual(0f, x);
+        Assert.Equal("Patrol", zombie.currentState.nameState);
+
+        ui.buttonSpecial.OnPointerClick(null);
+        Assert.True(hero.IsBuffStealth);
+        hero.transform.position = new Vector3(zombie.transform.position.x, 0f, -6f);
+        EngineLoop.RunFor(1f);
+        Assert.Equal("Patrol", zombie.currentState.nameState);
+        Assert.True(Mathf.Abs(zombie.transform.position.x) > Mathf.Abs(x));
+
+        Assert.True(EngineLoop.RunUntil(() => hero.health.hp < 100, 300));
+        Assert.False(hero.IsBuffStealth);
+        Assert.Equal("Chase", zombie.currentState.nameState);
+        Assert.Equal(90, hero.health.hp);
+
+        zombie.health.Damage(30, false, hero);
+        EngineLoop.Frame();
+        Assert.Equal("Death", zombie.currentState.nameState);
+        Assert.True(EngineLoop.RunUntil(() => !zombie.gameObject.activeSelf, 120));
+        Assert.Same(zombie.transform, Ez.Pooly.Pooly.Spawn("Walker", Vector3.zero, Quaternion.identity));
+    }
+
+    [Fact]
+    public void ARenewedBuffReplacesTheOldOneAndAnEndingBuffLeavesTheOthersApplied()
+    {
+        var hero = Level(out _).charModel;
+        var speed = Prefab<BuffCharStats>("Speed", b => { b.ID = 3; b.duration = 1f; b.statsModifiers = Plus(CharStatsModifiers.CharStatsType.MOVESPEED, 2f); });
+        var haste = Prefab<BuffCharStats>("Haste", b => { b.ID = 5; b.duration = 0.5f; b.statsModifiers = Plus(CharStatsModifiers.CharStatsType.MOVESPEED, 1f); });
+
+        hero.buffController.GainBuff(speed);
+        EngineLoop.RunFor(0.6f);
+        hero.buffController.GainBuff(speed);
+        EngineLoop.Frame();
+        Assert.Equal(7f, hero.moveSpeed);
+        Assert.Single(hero.GetComponentsInChildren<BuffCharStats>());
+
+        hero.buffController.GainBuff(haste);
+        Assert.Equal(8f, hero.moveSpeed);
+        EngineLoop.RunFor(0.6f);
+        Assert.Equal(7f, hero.moveSpeed);
+        EngineLoop.RunFor(0.5f);
+        Assert.Equal(5f, hero.moveSpeed);
+        Assert.Empty(hero.buffController.buffList);
+    }
+
+    [Fact]
+    public void ASurvivalZombieTargetsThePlayerWalksToItAndAttacks()
+    {
+        var hero = Level(out _).charModel;
+        hero.name = "Hero";
+        var zombie = Scene.Object("Survivor", null, false).AddComponent<ZombieManager>();
+        zombie.transform.position = new Vector3(6f, 0f, 0f);
+        zombie.gameObject.AddComponent<UnityEngine.AI.NavMeshAgent>();
+        zombie.gameObject.AddComponent<SphereCollider>().isTrigger = true;
+        zombie.speedZombie = 3f; zombie.delayAttacking = 0.5f;
+        zombie.hpObj = Scene.Object("Hp", zombie.gameObject);
+        zombie.zombieObj = Scene.Object("Body", zombie.gameObject);
+        zombie.zombieAttackObj = Scene.Object("Bite", zombie.gameObject, false);
+        zombie._animaZombie = zombie.gameObject.AddComponent<Animator>();
+        zombie.body = zombie.gameObject.AddComponent<SkinnedMeshRenderer>();
+        zombie.basicZombieTextures = new Texture[1];
+        zombie.idleAnimation = zombie.walkAnimation = zombie.attackAnimation = new[] { "Walk" };
+        Scene.Activate(zombie.gameObject);
+
+        EngineLoop.Frame();
+        Assert.Same(hero.gameObject, zombie.player);
+        Assert.True(EngineLoop.RunUntil(() => zombie.zombieAttacking, 180));
+        Assert.InRange(zombie.transform.position.x, 0f, 1.5f);
+        Assert.True(EngineLoop.RunUntil(() => zombie.zombieAttackObj.activeSelf, 60));
+    }
+
+    [Fact]
+    public void ABotPatrolsFindsTheHeroShootsAtItAndDies()
+    {
+        BotControl bot = null;
+        var hud = Level(out _, () =>
+        {
+            var hero = Resources.Load<GameObject>("Hero");
+            hero.layer = LayerMask.NameToLayer("Player");
+            hero.AddComponent<BulletDetect>().zombies = new WichZombie();
+            var holder = Scene.Object("Bots", null, false);
+            var body = Object.Instantiate(hero, holder.transform);
+            body.transform.position = new Vector3(-4f, 0f, -6f);
+            body.GetComponent<CharModel>().isBot = body.GetComponent<WeaponData>().isBot = true;
+            body.GetComponent<BulletDetect>().myTeam = 1;
+            body.GetComponent<CharModel>().Also(m => { m.teamColors = new Color[3]; m.cursor.AddComponent<SpriteRenderer>(); });
+            body.GetComponent<CharView>().botSurvival = true;
+            body.GetComponentInChildren<CharPhysics>(true).rangeFoV = 15f;
+            body.AddComponent<BotLVL>().Also(l => { l.shotAmouts = new[] { 3, 5, 10 }; l.statusEasy = new StatusBot { minDelay = 1f, maxDelay = 2f }; });
+            body.AddComponent<BotSurvival>().Also(b => { b.enemybot = true; b.weaponID = new string[0]; });
+            var remain = ScriptableObject.CreateInstance<BotStates>().Also(st => { st.name = st.nameState = "Remain"; st.actions = new BotAction[0]; st.transitions = new TransitionBot[0]; });
+            var patrol = ScriptableObject.CreateInstance<BotStates>().Also(st => { st.name = st.nameState = "BotPatrolState"; st.actions = new BotAction[] { ScriptableObject.CreateInstance<BotPatrolAction>() }; });
+            var shot = ScriptableObject.CreateInstance<BotStates>().Also(st => { st.name = st.nameState = "BotShotState"; st.actions = new BotAction[] { ScriptableObject.CreateInstance<BotShotAction>() }; });
+            var death = ScriptableObject.CreateInstance<BotStates>().Also(st => { st.name = st.nameState = "BotDeathState"; st.actions = new BotAction[0]; st.transitions = new TransitionBot[0]; });
+            patrol.transitions = new[] { new TransitionBot { decision = ScriptableObject.CreateInstance<DecisionBotListenPlayer>(), trueState = shot, falseState = remain } };
+            shot.transitions = new[] { new TransitionBot { decision = ScriptableObject.CreateInstance<DecisionBotKill>(), trueState = patrol, falseState = remain } };
+            bot = body.AddComponent<BotControl>().Also(b =>
+            {
+                b.states = new[] { patrol, shot, remain, death };
+                b.currentState = patrol; b.remainState = remain; b.eyeRef = body.transform; b.onMove = b.botSurvival = true;
+                b.charControler = body.GetComponent<CharControler>();
+                b.wayPointList = new System.Collections.Generic.List<Transform>();
+            });
+            foreach (var x in new[] { -12f, 12f }) Scene.Object("WayPoint").AddComponent<WayPoints>().transform.position = new Vector3(x, 0f, -3f);
+            Scene.Activate(holder);
+            var pistol = ScriptableObject.CreateInstance<SurvivalWeapons>().Also(w => { w.WeaponName = "Pistol"; w.WeaponSkinName = "Pistol_Classic"; w.poolyName = w.BulletResourceName = "Bullet_Pistol"; w.SoundName = w.AnimationName = "Pistol"; });
+            pistol.Damage = 10; pistol.Range = 12; pistol.MagSize = 12; pistol.RateOfFire = 0.3f; pistol.ReloadSpeed = 1.2f; pistol.BulletSpeed = 1.5f; pistol.BulletsPerShot = 1;
+            bot.GetComponent<BotSurvival>().SetupWhichBot("Ranger", "Ranger_Classic", pistol);
+        });
+        var hero = hud.charModel;
+        Assert.True(EngineLoop.RunUntil(() => bot.targetEnemy != null, 600));
+        Assert.Same(hero.transform, bot.targetEnemy);
+        Assert.NotEqual(new Vector3(-4f, 0f, -6f), bot.transform.position);
+        Assert.Equal("BotShotState", bot.currentState.nameState);
+        Assert.True(EngineLoop.RunUntil(() => hero.health.hp < 100, 300));
+
+        bot.charModel.health.Damage(1000);
+        Assert.Equal("BotDeathState", bot.currentState.nameState);
+        EngineLoop.RunFor(1.1f);
+        Assert.True(bot == null);
+    }
+
+    [Fact]
+    public void ATurretBrokenByDamageGoesOnceAndItsBuffEndingLaterLeavesNothingBehind()
+    {
+        SpecialUI ui = null;
+        var hud = Level(out _, () =>
+        {
+            DroppedTurret(t => t.GetComponent<Ez.Pooly.PoolySpawner>().itemNames = new[] { "Debris" });
+            Ez.Pooly.Pooly.Register("Debris", Scene.Object("Debris", null, false).AddComponent<DisableParticles>().gameObject);
+            ((BuffCreateObject)Resources.Load<GameObject>("TurretDrop").GetComponent<Buff>()).duration = 2f;
+            ui = Buttons();
+        });
+        var hero = hud.charModel;
+        hero.specialCharge = 1f;
+        ui.buttonUltimate.OnPointerClick(null);
+        EngineLoop.RunFor(0.5f);
+        var turret = Object.FindObjectOfType<Turret>();
+
+        turret.health.Damage(50);
+        EngineLoop.RunFor(0.5f);
+        Assert.True(turret == null);
+        Assert.Single(Object.FindObjectsOfType<DisableParticles>());
+
+        EngineLoop.RunFor(2f);
+        Assert.Empty(hero.buffController.buffList);
+        Assert.Single(Object.FindObjectsOfType<DisableParticles>());
+    }
+}
