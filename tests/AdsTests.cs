@@ -32,4 +32,31 @@ public class AdsTests : EngineTest, System.IDisposable
         Assert.Equal(50, shop.coinManager.currentCoin);
         Assert.Equal("50", shop.textCoinShop.text);
     }
+
+    [Fact]
+    public void ClosingTheResultsShowsNoInterstitialWhileNoneIsLoadedAndShowsAReadyOne()
+    {
+        HeroControlTests.StartToMainMenu();
+        var results = Scene.Object("RoyaleResults", null, false).AddComponent<RoyaleResults>();
+        results.panel = Scene.Object("Panel", results.gameObject);
+        results.panelRewards = Scene.Object("Rewards", results.gameObject, false);
+        Taps.Bind("Close", results.gameObject, results.CloseMatch);
+        Scene.Activate(results.gameObject);
+        var ads = Singleton<AdsManager>.Instance;
+        int shown = 0;
+        System.EventHandler<System.EventArgs> opened = (sender, args) => shown++;
+
+        var fetched = ads.interstitial;
+        fetched.OnAdOpening += opened;
+        Taps.Tap(results, "Close");
+        Assert.Equal(0, shown);
+        Assert.True(results.panelRewards.activeSelf);
+        Assert.NotSame(fetched, ads.interstitial);
+
+        ads.interstitial.OnAdOpening += opened;
+        ads.interstitial.MakeReady();
+        Taps.Tap(results, "Close");
+        Assert.Equal(1, shown);
+        Assert.False(ads.interstitial.IsLoaded());
+    }
 }

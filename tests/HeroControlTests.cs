@@ -83,6 +83,8 @@ public class HeroControlTests : EngineTest, System.IDisposable
         hud.iconTurret = Scene.Ui<IconChanger>("IconTurret", root).Also(i => i.iconStructs = new InterfaceIconStruct[0]);
         special.buttonSpecial = Scene.Ui<Button>("Special", root);
         special.buttonSpecialReload = Scene.Ui<Image>("SpecialReload", root);
+        special.reloadDashFeedback = Scene.Ui<Image>("DashReload", root);
+        Taps.Bind("Dash", root, special.ButtonDash);
         start.soundScene = root.AddComponent<SoundScene>();
         start.timeScreen = Scene.Object("TimeScreen", root, false);
         start.fakeLoading = Scene.Object("FakeLoading", root);
@@ -303,5 +305,30 @@ public class HeroControlTests : EngineTest, System.IDisposable
         EngineLoop.RunFor(0.7f);
         Pad().SetAxis(CharControler.AimVertical, 1f);
         Assert.True(EngineLoop.RunUntil(() => shots == 1, 60));
+    }
+
+    [Fact]
+    public void ADashTapPushesTheHeroBackFromItsFacingAndASecondWaitsForTheReload()
+    {
+        var hud = StartLevel(out _, build: () => Resources.Load<KnockbackAction>("Hero").addForceDash = 0.1f);
+        var hero = hud.charModel.transform;
+        var reload = hud.specialUI.reloadDashFeedback;
+        float z = hero.position.z;
+
+        Taps.Tap(hud, "Dash");
+        EngineLoop.RunFor(0.5f);
+        Assert.InRange(z - hero.position.z, 1.7f, 1.9f);
+
+        z = hero.position.z;
+        Taps.Tap(hud, "Dash");
+        EngineLoop.RunFor(0.5f);
+        Assert.Equal(z, hero.position.z);
+        Assert.InRange(reload.fillAmount, 0.2f, 0.3f);
+
+        Assert.True(EngineLoop.RunUntil(() => !hud.charModel.canDash, 300));
+        Assert.InRange(reload.fillAmount, 1f, 1.03f);
+        Taps.Tap(hud, "Dash");
+        EngineLoop.RunFor(0.5f);
+        Assert.InRange(z - hero.position.z, 1.7f, 1.9f);
     }
 }
