@@ -70,7 +70,7 @@ public class CampaignTests : EngineTest, System.IDisposable
         Assert.NotEqual(hud.missionUI.starComplete, hud.missionUI.stars[1].sprite);
         Assert.Equal("40", hud.gameOverUI.textEndGold.text);
         Assert.True(EngineLoop.RunUntil(() => hud.coinManager.currentCoin == 0, 60));
-        Assert.Equal(540L, GameServer.Get("players.P0001.currencies.COIN"));
+        Assert.Equal(540, MenuScene.Balance("COIN"));
         Assert.Equal("True,False,False", Score(0));
         Assert.False(Modals.Instance.loadingPopup.gameObject.activeSelf);
         Assert.False(hud.faliedScreen.activeSelf);
@@ -127,7 +127,7 @@ public class CampaignTests : EngineTest, System.IDisposable
         Assert.True(EngineLoop.RunUntil(() => hud.faliedScreen.activeSelf, 300));
         EngineLoop.RunFor(6f);
         Assert.False(hud.endingScreen.activeSelf);
-        Assert.Equal(500L, GameServer.Get("players.P0001.currencies.COIN"));
+        Assert.Equal(500, MenuScene.Balance("COIN"));
         Assert.Equal("True,True,True", Score(0));
     }
 }

@@ -278,27 +278,18 @@ public class CombatTests : EngineTest, System.IDisposable
         Assert.True(rewards.endDelivery);
     }
 
-    static StatesEnemy State(string name, EnemyAction[] actions, params TransitionEnemy[] transitions)
-    {
-        var state = ScriptableObject.CreateInstance<StatesEnemy>();
-        state.name = state.nameState = name;
-        state.actions = actions;
-        state.transitions = transitions;
-        return state;
-    }
-
     // A pooled zombie as its prefab holds it: patrol until it sees a player, then chase and bite; death ends in the pool.
     static void Walker()
     {
         var stats = ScriptableObject.CreateInstance<EnemyStats>();
         stats.hp = 30; stats.minSpeed = stats.maxSpeed = 4f; stats.prioridadeMin = 1; stats.prioridadeMax = 2;
         stats.damage = 10; stats.attackRate = 1f; stats.lookRange = 7f; stats.lookEyeRange = 1.5f; stats.deathTime = 1f; stats.idleSoundTime = 5f;
-        var remain = State("Remain", new EnemyAction[0]);
-        var death = State("Death", new EnemyAction[] { ScriptableObject.CreateInstance<DeathAction>() });
+        var remain = Zombies.State("Remain", new EnemyAction[0]);
+        var death = Zombies.State("Death", new EnemyAction[] { ScriptableObject.CreateInstance<DeathAction>() });
         var dies = new TransitionEnemy { decision = ScriptableObject.CreateInstance<DeathDecision>(), trueState = death, falseState = remain };
-        var chase = State("Chase", new EnemyAction[] { ScriptableObject.CreateInstance<ChaseActionEnemy>(), ScriptableObject.CreateInstance<AttackActionEnemy>().Also(a => a.delayAttack = 0.2f) }, dies);
+        var chase = Zombies.State("Chase", new EnemyAction[] { ScriptableObject.CreateInstance<ChaseActionEnemy>(), ScriptableObject.CreateInstance<AttackActionEnemy>().Also(a => a.delayAttack = 0.2f) }, dies);
         var look = ScriptableObject.CreateInstance<LookDecisionEnemy>().Also(l => l.mask = ~0);
-        var patrol = State("Patrol", new EnemyAction[] { ScriptableObject.CreateInstance<PatrolActionEnemy>().Also(a => a.stayInPatrol = true) },
+        var patrol = Zombies.State("Patrol", new EnemyAction[] { ScriptableObject.CreateInstance<PatrolActionEnemy>().Also(a => a.stayInPatrol = true) },
             new TransitionEnemy { decision = look, trueState = chase, falseState = remain }, dies);
         var walker = Prefab<StateControlEnemy>("Walker", z =>
         {

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using GameSparks.Server;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -46,8 +45,6 @@ internal static class MainMenuScene
     }
 
     internal static T Find<T>() where T : Component { return control.menus.Select(m => m.GetComponent<T>()).First(c => c != null); }
-
-    internal static long Server(string path) { return Convert.ToInt64(GameServer.Get("players.P0001." + path)); }
 
     internal static Button Btn(string name, GameObject parent, UnityAction onClick) { return On(Scene.Object(name, parent), onClick); }
 

@@ -39,8 +39,8 @@ public class MatchTests : EngineTest, System.IDisposable
         var results = Object.FindObjectOfType<ResultsScreen>();
         Assert.True(results.winnerLabel[1].activeSelf);
         Assert.Equal(new[] { "Ana", "2", bot.NickName, "0" }, new[] { results.playersNameT1[0].text, results.killTextT1[0].text, results.playersNameT2[0].text, results.killTextT2[0].text });
-        Assert.Equal(550, System.Convert.ToInt32(GameServer.Get("players.P0001.currencies.COIN")));
-        Assert.Equal(25, System.Convert.ToInt32(GameServer.Get("players.P0001.currencies.FAME")));
+        Assert.Equal(550, MenuScene.Balance("COIN"));
+        Assert.Equal(25, MenuScene.Balance("FAME"));
     }
 
     // Tilts a stick from one point toward another, as the player would.
@@ -162,8 +162,8 @@ public class MatchTests : EngineTest, System.IDisposable
         EngineLoop.RunFor(2f);
         Assert.Equal("70", results.expReward.text);
         Assert.Equal("120", results.goldReward.text);
-        Assert.Equal(620, System.Convert.ToInt32(GameServer.Get("players.P0001.currencies.COIN")));
-        Assert.Equal(70, System.Convert.ToInt32(GameServer.Get("players.P0001.currencies.FAME")));
+        Assert.Equal(620, MenuScene.Balance("COIN"));
+        Assert.Equal(70, MenuScene.Balance("FAME"));
     }
 
     [Fact]

@@ -38,7 +38,7 @@ public class ShopTests : EngineTest, System.IDisposable
         control.OpenMenu("LojaMenu");
         Child(cheats.panel, "GiveGold").Tap();
         Child(cheats.panel, "GiveCartridge").Tap();
-        Assert.Equal(1500, Server("currencies.COIN"));
+        Assert.Equal(1500, MenuScene.Balance("COIN"));
         Assert.Equal(new[] { "1500", "520", "3", "0" }, Bar());
         Assert.Equal("1500", store.coinLabel.text.text);
         Assert.Equal("520", store.tapeLabel.text.text);
@@ -49,7 +49,7 @@ public class ShopTests : EngineTest, System.IDisposable
         Assert.Equal("1100", Bar()[0]);
         Singleton<CurrencyManager>.Instance.ConsumeCurrency(5000, CurrencyType.COIN);
         EngineLoop.RunFor(0.5f);
-        Assert.Equal(1100, Server("currencies.COIN"));
+        Assert.Equal(1100, MenuScene.Balance("COIN"));
         Assert.Equal("1100", store.coinLabel.text.text);
         Assert.Equal("1100", Bar()[0]);
     }
@@ -69,7 +69,7 @@ public class ShopTests : EngineTest, System.IDisposable
         shop.equipButton.Tap();
         Assert.Equal("Do you want to buy Ranger skin \nDesert for: 15 tapes?", Asked(Question));
         Answer(Question, true);
-        Assert.Equal(5, Server("currencies.CARTRIDGE"));
+        Assert.Equal(5, MenuScene.Balance("CARTRIDGE"));
         Assert.Equal(skins[1].id, Equipped("hero_skin"));
         Assert.Equal("Equipped", shop.equipButtonText.text);
 
@@ -83,7 +83,7 @@ public class ShopTests : EngineTest, System.IDisposable
         Assert.Equal("You do not have enough resources.", Asked(Question));
         Answer(Question, true);
         Assert.Equal(new[] { false, true }, new[] { "CharMenu", "LojaMenu" }.Select(m => control.menus.First(g => g.name == m).activeSelf));
-        Assert.Equal(500, Server("currencies.COIN"));
+        Assert.Equal(500, MenuScene.Balance("COIN"));
 
         Child(cheats.panel, "GiveGold").Tap();
         control.OpenMenu("CharMenu");
@@ -92,7 +92,7 @@ public class ShopTests : EngineTest, System.IDisposable
         shop.equipButton.Tap();
         Assert.Equal("Do you want to buy Medic skin \nClassic for: 800 coins?", Asked(Question));
         Answer(Question, true);
-        Assert.Equal(200, Server("currencies.COIN"));
+        Assert.Equal(200, MenuScene.Balance("COIN"));
         Assert.Equal(new object[] { MainMenuScene.Medic, skins[0].id }, new[] { Equipped("hero"), Equipped("hero_skin") });
         Assert.Equal("Equipped", shop.equipButtonText.text);
         Assert.Equal("Buy", Pick(skins[1], shop.equipButtonText));
@@ -121,14 +121,14 @@ public class ShopTests : EngineTest, System.IDisposable
         shop.equipButton.Tap();
         Assert.Equal("Do you want to buy Shotgun skin \nClassic for: 400 coins?", Asked(Question));
         Answer(Question, true);
-        Assert.Equal(100, Server("currencies.COIN"));
+        Assert.Equal(100, MenuScene.Balance("COIN"));
         Assert.Equal(new object[] { MainMenuScene.Shotgun, skins[0].id }, new[] { Equipped("weapon"), Equipped("weapon_skin") });
 
         Assert.Equal("Buy", Pick(skins[1], shop.equipButtonText));
         shop.equipButton.Tap();
         Assert.Equal("Do you want to buy Shotgun skin \nCamo for: 12 tapes?", Asked(Question));
         Answer(Question, true);
-        Assert.Equal(8, Server("currencies.CARTRIDGE"));
+        Assert.Equal(8, MenuScene.Balance("CARTRIDGE"));
         Assert.Equal(skins[1].id, Equipped("weapon_skin"));
         Assert.Equal("Equip", Pick(skins[0], shop.equipButtonText));
         shop.equipButton.Tap();
@@ -139,7 +139,7 @@ public class ShopTests : EngineTest, System.IDisposable
         Assert.Equal("Level required: 4", Pick(skins[1], shop.equipButtonText));
         shop.equipButton.Tap();
         Assert.Null(Asked(Question));
-        Assert.Equal(8, Server("currencies.CARTRIDGE"));
+        Assert.Equal(8, MenuScene.Balance("CARTRIDGE"));
         Assert.DoesNotContain(skins[1].id, (System.Collections.Generic.List<object>)GameServer.Get("players.P0001.inventory.WEAPONSKIN"));
     }
 
@@ -159,12 +159,12 @@ public class ShopTests : EngineTest, System.IDisposable
         Answer(buy, false);
         Assert.Equal("You do not have enough resources.", Asked(Question));
         Answer(Question, false);
-        Assert.Equal(20, Server("currencies.CARTRIDGE"));
+        Assert.Equal(20, MenuScene.Balance("CARTRIDGE"));
 
         Child(cheats.panel, "GiveCartridge").Tap();
         shop.bgButtom.Tap();
         Answer(buy, false);
-        Assert.Equal(420, Server("currencies.CARTRIDGE"));
+        Assert.Equal(420, MenuScene.Balance("CARTRIDGE"));
         Assert.Equal("FX_portal_fire", GameServer.Get("players.P0001.scriptData.portalEquipped"));
         Assert.Equal("Equipped", shop.textButtom.text);
 
@@ -172,7 +172,7 @@ public class ShopTests : EngineTest, System.IDisposable
         shop.bgButtom.Tap();
         Assert.Equal("Buy the smoke Smoke_Red", Asked(buy));
         Answer(buy, false);
-        Assert.Equal(320, Server("currencies.CARTRIDGE"));
+        Assert.Equal(320, MenuScene.Balance("CARTRIDGE"));
         Assert.Equal("Smoke_Red", GameServer.Get("players.P0001.scriptData.smokeEquipped"));
         Assert.Equal("Equipped", shop.textButtom.text);
 
@@ -194,13 +194,13 @@ public class ShopTests : EngineTest, System.IDisposable
         Assert.Equal("Free", store.transform.Find("FreeCoinText").GetComponent<Text>().text);
 
         Child(store.gameObject, "TapePack0").Tap();
-        Assert.Equal(100, Server("currencies.CARTRIDGE"));
+        Assert.Equal(100, MenuScene.Balance("CARTRIDGE"));
         Assert.Equal("100", store.tapeLabel.text.text);
 
         Child(store.gameObject, "CoinPack0").Tap();
         Assert.Equal("Do you want to exchange\n\n<size=60>50</size> tapes for<size=60>500</size> coins?", Asked(Question));
         Answer(Question, true);
-        Assert.Equal(new[] { 1000L, 50L }, new[] { Server("currencies.COIN"), Server("currencies.CARTRIDGE") });
+        Assert.Equal(new[] { 1000L, 50L }, new[] { MenuScene.Balance("COIN"), MenuScene.Balance("CARTRIDGE") });
         Assert.Equal(new[] { "1000", "50" }, new[] { store.coinLabel.text.text, store.tapeLabel.text.text });
         Assert.Equal(new[] { "1000", "50" }, Bar().Take(2));
 
@@ -222,7 +222,7 @@ public class ShopTests : EngineTest, System.IDisposable
 
         Child(store.gameObject, "CoinPack0").Tap();
         Answer(Question, true);
-        Assert.Equal(new[] { 500L, 20L }, new[] { Server("currencies.COIN"), Server("currencies.CARTRIDGE") });
+        Assert.Equal(new[] { 500L, 20L }, new[] { MenuScene.Balance("COIN"), MenuScene.Balance("CARTRIDGE") });
 
         store.starterPack1.transform.Tap();
         Assert.True(store.starterPack1.activeSelf);
@@ -231,7 +231,7 @@ public class ShopTests : EngineTest, System.IDisposable
 
         UnityEngine.Purchasing.UnityPurchasing.nextPurchaseSucceeds = true;
         Child(store.gameObject, "TapePack0").Tap();
-        Assert.Equal(120, Server("currencies.CARTRIDGE"));
+        Assert.Equal(120, MenuScene.Balance("CARTRIDGE"));
         Assert.Equal(new[] { "120", "120" }, new[] { store.tapeLabel.text.text, Bar()[1] });
         Assert.True(store.starterPack1.activeSelf);
         Assert.True(Singleton<AccountData>.Instance.premiumUser);
@@ -260,7 +260,7 @@ public class ShopTests : EngineTest, System.IDisposable
         Assert.Equal("FX_portal_fire", GameServer.Get("players.P0001.scriptData.portalEquipped"));
         Assert.Equal("Equipped", shop.textButtom.text);
         Assert.True(shop.cosmeticButtomsPortal[1].hasPurchase);
-        Assert.Equal(20, Server("currencies.CARTRIDGE"));
+        Assert.Equal(20, MenuScene.Balance("CARTRIDGE"));
     }
 
     static string Preview(CharMenu shop) { return string.Join(",", Enumerable.Range(0, shop.characterParent.childCount).Select(i => shop.characterParent.GetChild(i).name)); }

@@ -117,7 +117,7 @@ public class SurvivalTests : EngineTest, System.IDisposable
         Assert.Equal("Shotgun", hud.charModel.weapon.weaponData.WeaponName);
         Assert.Equal("20", shop.textCoinShop.text);
 
-        long before = (long)GameServer.Get("players.P0001.currencies.COIN");
+        long before = MenuScene.Balance("COIN");
         hud.charModel.health.Damage(150);
         Assert.True(hud.faliedScreen.activeSelf);
         Taps.Tap(hud, "Revive");
@@ -132,6 +132,6 @@ public class SurvivalTests : EngineTest, System.IDisposable
         hud.charModel.health.Damage(150);
         Assert.True(hud.panelFinalGameOver.activeSelf);
         EngineLoop.RunFor(3f);
-        Assert.Equal(before + 3 * 50, (long)GameServer.Get("players.P0001.currencies.COIN"));
+        Assert.Equal(before + 3 * 50, MenuScene.Balance("COIN"));
     }
 }

@@ -25,7 +25,7 @@ internal static class Zombies
         control.wayPointList = new System.Collections.Generic.List<Transform>();
         control.smokeDeathPivot = zombie.transform;
         control.enemyStats = ScriptableObject.CreateInstance<EnemyStats>().Also(s => { s.startHP = s.hp = hp; s.minSpeed = s.maxSpeed = 2f; });
-        control.states = new[] { "Patrol", "Death" }.Select(State).ToArray();
+        control.states = new[] { "Patrol", "Death" }.Select(n => State(n, new EnemyAction[0])).ToArray();
         control.startState = control.states[0];
         control.stateNames = new[] { "", "Idle", "Patrol", "Investigate", "Chase", "NotFound", "Listen" };
         zombie.AddComponent<ZombieGameServices>().basic = true;
@@ -33,13 +33,14 @@ internal static class Zombies
         return zombie;
     }
 
-    static StatesEnemy State(string name)
+    // An enemy state with its actions and transitions, as a state asset holds them.
+    internal static StatesEnemy State(string name, EnemyAction[] actions, params TransitionEnemy[] transitions)
     {
         return ScriptableObject.CreateInstance<StatesEnemy>().Also(s =>
         {
             s.name = s.nameState = name;
-            s.actions = new EnemyAction[0];
-            s.transitions = new TransitionEnemy[0];
+            s.actions = actions;
+            s.transitions = transitions;
         });
     }
 }

@@ -367,7 +367,7 @@ namespace GameSparks.Server
                     // The player's "campaign" list keeps one entry per campaign level; a new save replaces its score.
                     string campaign = q.GetString("CAMPAIGN_ID"), score = q.GetString("SCORE");
                     long level = q.GetLong("LEVEL_ID") ?? -1;
-                    var levels = Item("Campaign", campaign) == null ? null : Item("Campaign", campaign).GetGSDataList("level");
+                    var levels = Item("Campaign", campaign)?.GetGSDataList("level");
                     if (levels == null || level < 0 || level >= levels.Count || score == null) throw new Refusal("unknown level " + campaign + " " + level);
                     var entries = Ids(playerData, "campaign");
                     var saved = entries.Select(e => new GSData((IDictionary<string, object>)e)).FirstOrDefault(e => e.GetString("campaignID") == campaign && e.GetLong("levelID") == level);
