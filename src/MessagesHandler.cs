@@ -84,10 +84,9 @@ public class MessagesHandler : Singleton<MessagesHandler>
             case "friendAcceptedMessage":
                 string acceptedDisplayName = message.Data.GetString("senderDisplayName");
 
-                // The refresh callback runs whether or not the player is in a room; only the toast
+                // The list is reloaded whether or not the player is in a room; only the toast
                 // text is suppressed in a room.
-                if (Singleton<PlayerData>.Instance.onFriendListRefreshed != null)
-                    Singleton<PlayerData>.Instance.onFriendListRefreshed();
+                Singleton<PlayerData>.Instance.LoadFriendList();
 
                 if (onFriendMessage != null && PhotonNetwork.inRoom == false)
                     onFriendMessage(acceptedDisplayName + ScriptLocalization.Get("aceitouamizade"));

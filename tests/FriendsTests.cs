@@ -183,6 +183,7 @@ public class FriendsTests : EngineTest, System.IDisposable
         Assert.True(EngineLoop.RunUntil(() => Notices().Contains("Marta accepted your friend request."), 30));
         Assert.True(Has("players.P0001.friends", "P0002"));
         EngineLoop.RunFor(0.2f);
+        Assert.NotNull(RowOf("Marta"));
 
         RowOf("Jonas").InviteFriend();
         Assert.True(list.waitingResponsePopup.activeSelf);
