@@ -329,7 +329,7 @@ public class CharView : MonoBehaviour
         SetupAppearence();
         StartCoroutine(IESetGun());
 
-        if (PhotonNetwork.offlineMode)
+        if (PhotonNetwork.offlineMode && !charModel.isBot)
         {
             RPCSetupSkins(Singleton<PlayerData>.Instance.equippedHero, Singleton<PlayerData>.Instance.equippedHeroSkin);
         }

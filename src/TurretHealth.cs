@@ -39,7 +39,6 @@ public class TurretHealth : MonoBehaviour
     void HealPlayer()
     {
         currentTimeHeal = 0f;
-        targePlayer = null;
 
         if(targePlayer != null && targePlayer.Count > 0)
         {

@@ -396,45 +396,44 @@ public class CombatTests : EngineTest, System.IDisposable
         Assert.True(EngineLoop.RunUntil(() => zombie.zombieAttackObj.activeSelf, 60));
     }
 
-    [Fact]
-    public void ABotPatrolsFindsTheHeroShootsAtItAndDies()
+    // An enemy bot as a scene places one: the hero prefab as a bot of team 1 (easy BotLVL, patrol, shot and death
+    // states, two waypoints); loadout adds what dresses and arms it.
+    static BotControl EnemyBot(bool survival, System.Action<GameObject> loadout)
     {
-        BotControl bot = null;
-        var hud = Level(out _, () =>
+        var hero = Resources.Load<GameObject>("Hero");
+        hero.layer = LayerMask.NameToLayer("Player");
+        hero.AddComponent<BulletDetect>().zombies = new WichZombie();
+        var holder = Scene.Object("Bots", null, false);
+        var body = Object.Instantiate(hero, holder.transform);
+        body.transform.position = new Vector3(-4f, 0f, -6f);
+        body.GetComponent<CharModel>().isBot = body.GetComponent<WeaponData>().isBot = true;
+        body.GetComponent<BulletDetect>().myTeam = 1;
+        body.GetComponent<CharModel>().Also(m => { m.teamColors = new Color[3]; m.cursor.AddComponent<SpriteRenderer>(); });
+        body.GetComponent<CharView>().botSurvival = survival;
+        body.GetComponentInChildren<CharPhysics>(true).rangeFoV = 15f;
+        body.AddComponent<BotLVL>().Also(l => { l.shotAmouts = new[] { 3, 5, 10 }; l.statusEasy = new StatusBot { minDelay = 1f, maxDelay = 2f }; });
+        loadout(body);
+        var remain = ScriptableObject.CreateInstance<BotStates>().Also(st => { st.name = st.nameState = "Remain"; st.actions = new BotAction[0]; st.transitions = new TransitionBot[0]; });
+        var patrol = ScriptableObject.CreateInstance<BotStates>().Also(st => { st.name = st.nameState = "BotPatrolState"; st.actions = new BotAction[] { ScriptableObject.CreateInstance<BotPatrolAction>() }; });
+        var shot = ScriptableObject.CreateInstance<BotStates>().Also(st => { st.name = st.nameState = "BotShotState"; st.actions = new BotAction[] { ScriptableObject.CreateInstance<BotShotAction>() }; });
+        var death = ScriptableObject.CreateInstance<BotStates>().Also(st => { st.name = st.nameState = "BotDeathState"; st.actions = new BotAction[0]; st.transitions = new TransitionBot[0]; });
+        patrol.transitions = new[] { new TransitionBot { decision = ScriptableObject.CreateInstance<DecisionBotListenPlayer>(), trueState = shot, falseState = remain } };
+        shot.transitions = new[] { new TransitionBot { decision = ScriptableObject.CreateInstance<DecisionBotKill>(), trueState = patrol, falseState = remain } };
+        var bot = body.AddComponent<BotControl>().Also(b =>
         {
-            var hero = Resources.Load<GameObject>("Hero");
-            hero.layer = LayerMask.NameToLayer("Player");
-            hero.AddComponent<BulletDetect>().zombies = new WichZombie();
-            var holder = Scene.Object("Bots", null, false);
-            var body = Object.Instantiate(hero, holder.transform);
-            body.transform.position = new Vector3(-4f, 0f, -6f);
-            body.GetComponent<CharModel>().isBot = body.GetComponent<WeaponData>().isBot = true;
-            body.GetComponent<BulletDetect>().myTeam = 1;
-            body.GetComponent<CharModel>().Also(m => { m.teamColors = new Color[3]; m.cursor.AddComponent<SpriteRenderer>(); });
-            body.GetComponent<CharView>().botSurvival = true;
-            body.GetComponentInChildren<CharPhysics>(true).rangeFoV = 15f;
-            body.AddComponent<BotLVL>().Also(l => { l.shotAmouts = new[] { 3, 5, 10 }; l.statusEasy = new StatusBot { minDelay = 1f, maxDelay = 2f }; });
-            body.AddComponent<BotSurvival>().Also(b => { b.enemybot = true; b.weaponID = new string[0]; });
-            var remain = ScriptableObject.CreateInstance<BotStates>().Also(st => { st.name = st.nameState = "Remain"; st.actions = new BotAction[0]; st.transitions = new TransitionBot[0]; });
-            var patrol = ScriptableObject.CreateInstance<BotStates>().Also(st => { st.name = st.nameState = "BotPatrolState"; st.actions = new BotAction[] { ScriptableObject.CreateInstance<BotPatrolAction>() }; });
-            var shot = ScriptableObject.CreateInstance<BotStates>().Also(st => { st.name = st.nameState = "BotShotState"; st.actions = new BotAction[] { ScriptableObject.CreateInstance<BotShotAction>() }; });
-            var death = ScriptableObject.CreateInstance<BotStates>().Also(st => { st.name = st.nameState = "BotDeathState"; st.actions = new BotAction[0]; st.transitions = new TransitionBot[0]; });
-            patrol.transitions = new[] { new TransitionBot { decision = ScriptableObject.CreateInstance<DecisionBotListenPlayer>(), trueState = shot, falseState = remain } };
-            shot.transitions = new[] { new TransitionBot { decision = ScriptableObject.CreateInstance<DecisionBotKill>(), trueState = patrol, falseState = remain } };
-            bot = body.AddComponent<BotControl>().Also(b =>
-            {
-                b.states = new[] { patrol, shot, remain, death };
-                b.currentState = patrol; b.remainState = remain; b.eyeRef = body.transform; b.onMove = b.botSurvival = true;
-                b.charControler = body.GetComponent<CharControler>();
-                b.wayPointList = new System.Collections.Generic.List<Transform>();
-            });
-            foreach (var x in new[] { -12f, 12f }) Scene.Object("WayPoint").AddComponent<WayPoints>().transform.position = new Vector3(x, 0f, -3f);
-            Scene.Activate(holder);
-            var pistol = ScriptableObject.CreateInstance<SurvivalWeapons>().Also(w => { w.WeaponName = "Pistol"; w.WeaponSkinName = "Pistol_Classic"; w.poolyName = w.BulletResourceName = "Bullet_Pistol"; w.SoundName = w.AnimationName = "Pistol"; });
-            pistol.Damage = 10; pistol.Range = 12; pistol.MagSize = 12; pistol.RateOfFire = 0.3f; pistol.ReloadSpeed = 1.2f; pistol.BulletSpeed = 1.5f; pistol.BulletsPerShot = 1;
-            bot.GetComponent<BotSurvival>().SetupWhichBot("Ranger", "Ranger_Classic", pistol);
+            b.states = new[] { patrol, shot, remain, death };
+            b.currentState = patrol; b.remainState = remain; b.eyeRef = body.transform; b.onMove = true; b.botSurvival = survival;
+            b.charControler = body.GetComponent<CharControler>();
+            b.wayPointList = new System.Collections.Generic.List<Transform>();
         });
-        var hero = hud.charModel;
+        foreach (var x in new[] { -12f, 12f }) Scene.Object("WayPoint").AddComponent<WayPoints>().transform.position = new Vector3(x, 0f, -3f);
+        Scene.Activate(holder);
+        return bot;
+    }
+
+    // The bot finds the hero, hurts it and dies once, its body gone a second later.
+    static void FindsHurtsAndDies(BotControl bot, CharModel hero)
+    {
         Assert.True(EngineLoop.RunUntil(() => bot.targetEnemy != null, 600));
         Assert.Same(hero.transform, bot.targetEnemy);
         Assert.NotEqual(new Vector3(-4f, 0f, -6f), bot.transform.position);
@@ -448,12 +447,42 @@ public class CombatTests : EngineTest, System.IDisposable
     }
 
     [Fact]
-    public void ATurretBrokenByDamageGoesOnceAndItsBuffEndingLaterLeavesNothingBehind()
+    public void ABotPatrolsFindsTheHeroShootsAtItAndDies()
+    {
+        BotControl bot = null;
+        var hud = Level(out _, () =>
+        {
+            bot = EnemyBot(true, body => body.AddComponent<BotSurvival>().Also(b => { b.enemybot = true; b.weaponID = new string[0]; }));
+            var pistol = ScriptableObject.CreateInstance<SurvivalWeapons>().Also(w => { w.WeaponName = "Pistol"; w.WeaponSkinName = "Pistol_Classic"; w.poolyName = w.BulletResourceName = "Bullet_Pistol"; w.SoundName = w.AnimationName = "Pistol"; });
+            pistol.Damage = 10; pistol.Range = 12; pistol.MagSize = 12; pistol.RateOfFire = 0.3f; pistol.ReloadSpeed = 1.2f; pistol.BulletSpeed = 1.5f; pistol.BulletsPerShot = 1;
+            bot.GetComponent<BotSurvival>().SetupWhichBot("Ranger", "Ranger_Classic", pistol);
+        });
+        FindsHurtsAndDies(bot, hud.charModel);
+    }
+
+    [Fact]
+    public void AnOfflineBotDressedAndArmedByBotShuffleFindsTheHeroHurtsItAndDies()
+    {
+        BotControl bot = null;
+        var hud = Level(out _, () => bot = EnemyBot(false, body => MatchScene.Shuffle(body)));
+        Assert.Same(Resources.Load<Material>("Ranger/Ranger_Classic_Skin"), bot.charModel.textureChange.matSkin);
+        Assert.Equal(("Pistol", "5c20000000000000000000a1"), (bot.charModel.weapon.weaponData.WeaponName, bot.charModel.weapon.weaponData.EquippedWeaponSkin));
+        // The game's pistol gives the bot a short reach, so the hero waits on its way.
+        hud.charModel.transform.position = new Vector3(4f, 0f, -4.5f);
+        FindsHurtsAndDies(bot, hud.charModel);
+    }
+
+    [Fact]
+    public void ATurretHealsTheHeroItListsOnceItsDelayPassesThenBrokenByDamageGoesOnceAndItsBuffEndingLaterLeavesNothingBehind()
     {
         SpecialUI ui = null;
         var hud = Level(out _, () =>
         {
-            DroppedTurret(t => t.GetComponent<Ez.Pooly.PoolySpawner>().itemNames = new[] { "Debris" });
+            DroppedTurret(t =>
+            {
+                t.GetComponent<Ez.Pooly.PoolySpawner>().itemNames = new[] { "Debris" };
+                t.gameObject.AddComponent<TurretHealth>().Also(h => { h.healValor = 15; h.delayHeal = 1f; });
+            });
             Ez.Pooly.Pooly.Register("Debris", Scene.Object("Debris", null, false).AddComponent<DisableParticles>().gameObject);
             ((BuffCreateObject)Resources.Load<GameObject>("TurretDrop").GetComponent<Buff>()).duration = 2f;
             ui = Buttons();
@@ -463,6 +492,10 @@ public class CombatTests : EngineTest, System.IDisposable
         ui.buttonUltimate.OnPointerClick(null);
         EngineLoop.RunFor(0.5f);
         var turret = Object.FindObjectOfType<Turret>();
+        turret.GetComponent<TurretHealth>().targePlayer = new System.Collections.Generic.List<Transform> { hero.transform };
+        hero.health.Damage(40);
+        EngineLoop.RunFor(0.6f);
+        Assert.Equal(75, hero.health.hp);
 
         turret.health.Damage(50);
         EngineLoop.RunFor(0.5f);

@@ -171,14 +171,21 @@ internal static class MatchScene
             s.transitions = new TransitionBot[0];
         })).ToArray();
         control.currentState = control.states[0];
+        Shuffle(bot);
+        bot.AddComponent<BotLVL>().Also(l => { l.statusEasy = new StatusBot(); l.shotAmouts = new[] { 3, 5, 10 }; });
+        EngineLoop.RegisterResource("HeroBot", bot);
+        bot.transform.SetParent(null);
+    }
+
+    /// <summary>BotShuffle dressing a bot from the game's skins.</summary>
+    internal static BotShuffle Shuffle(GameObject bot)
+    {
         var shuffle = bot.AddComponent<BotShuffle>();
         shuffle.heroesNames = new[] { "Ranger" };
         shuffle.skinMike = new[] { "5c10000000000000000000a1", "5c10000000000000000000a1", "5c10000000000000000000a1" };
         // Only the pistol's art is registered, so both weapons an easy bot draws are the pistol.
         shuffle.weaponID = new[] { "5ac7af81023aeb73f8bab4b2", "5ac7af81023aeb73f8bab4b2" };
         shuffle.skinPistol = shuffle.skinAssault = new[] { "5c20000000000000000000a1", "5c20000000000000000000a1", "5c20000000000000000000a1" };
-        bot.AddComponent<BotLVL>().Also(l => { l.statusEasy = new StatusBot(); l.shotAmouts = new[] { 3, 5, 10 }; });
-        EngineLoop.RegisterResource("HeroBot", bot);
-        bot.transform.SetParent(null);
+        return shuffle;
     }
 }
