@@ -23,12 +23,6 @@ public class BattleRoyale : Photon.PunBehaviour {
     GasCloud gasCloud;
 
     bool gameOver;
-    void Awake()
-    {
-        // Clears start handlers left over from an earlier scene before Start subscribes its own.
-        MatchFSM.OnMatchStarted = null;
-    }
-
     void OnDestroy()
     {
         MatchFSM.OnMatchStarted = null;

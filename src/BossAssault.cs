@@ -36,12 +36,10 @@ public class BossAssault : MonoBehaviour
     int[] neutralKill = new int[2];
 
     /// <summary>
-    /// Clearing the event first drops every earlier subscriber, and Start then adds StartMatch
-    /// after this handler.
+    /// Start adds StartMatch after this handler.
     /// </summary>
     void Awake()
     {
-        MatchFSM.OnMatchStarted = null;
         MatchFSM.OnMatchStarted += OnPhotonPlayerDisconnected;
     }
 

@@ -29,7 +29,6 @@ public class DeathMatch : PunBehaviour
 
     private void Awake()
     {
-        MatchFSM.OnMatchStarted = null;
         MatchFSM.OnMatchStarted += OnPhotonPlayerDisconnected;
     }
 

@@ -107,7 +107,7 @@ internal static class MatchScene
         bots.spawnHandler = spawn;
         bots.bots = new BotControl[0];
 
-        Scene.Object("ConnectAndJoinRandom").AddComponent<ConnectAndJoinRandom>();
+        Scene.Object("ConnectAndJoinRandom").AddComponent<ConnectAndJoinRandom>().MaxPlayers = (byte)players;
         var manager = Scene.Object("MultiplayerMatch", null, false);
         manager.AddComponent<PhotonView>();
         manager.AddComponent<MultiplayerMatch>().Also(m =>

@@ -64,20 +64,31 @@ public class MatchTests : EngineTest, System.IDisposable
     }
 
     [Fact]
-    public void ABossAssaultIsWonByTheTeamThatDestroysTheOtherTeamsBoss()
+    public void ABossAssaultIsWonByTheTeamThatDestroysTheOtherTeamsBossWhichMarksTheWinnersAndStopsTheBot()
     {
         Health[] bosses = null;
-        MatchScene.Open(2, true, m => m.AddComponent<BossAssault>().Also(b =>
+        var match = MatchScene.Open(2, true, m => m.AddComponent<BossAssault>().Also(b =>
         {
             b.ui = Object.FindObjectOfType<MultiplayerUI>();
             b.bossHealth = bosses = new[] { Boss(1, -5f), Boss(2, 4f) };
+            foreach (var x in new[] { -12f, 12f }) Scene.Object("WayPoint").AddComponent<WayPoints>().transform.position = new Vector3(x, 0f, 8f);
         }), Ahead);
+        // The bot patrols between the waypoints.
+        var bot = match.multiplayerBotHandler.bots[0];
+        bot.currentState.actions = new BotAction[] { ScriptableObject.CreateInstance<BotPatrolAction>() };
+        bot.onMove = true;
 
         HeroControlTests.Pad().SetAxis(CharControler.AimVertical, 1f);
         Assert.True(EngineLoop.RunUntil(() => MatchFSM.state == MatchState.ENDED, 1200));
         Assert.Equal(0, bosses[1].hp);
         Assert.Equal(30, bosses[0].hp);
         Assert.True(Object.FindObjectOfType<MultiplayerUI>().victoryPanel.activeSelf);
+        Assert.True(match.charModel.winner);
+        Assert.False(bot.charModel.winner);
+        var at = bot.transform.position;
+        Assert.NotEqual(0f, at.x);
+        EngineLoop.RunFor(3f);
+        Assert.Equal(at, bot.transform.position);
     }
 
     // A stage trap that kills whoever walks in.
@@ -167,26 +178,27 @@ public class MatchTests : EngineTest, System.IDisposable
     }
 
     [Fact]
-    public void ABattleRoyaleIsLostWhenTheHeroDiesWhichCountsItDeadAndShowsItsPosition()
+    public void ABattleRoyaleIsLostWhenTheHeroDiesInItsFirstSecondsWhichCountsItDeadAndPlacesItByTheRoomsSize()
     {
         RoyaleResults results = null;
-        var trap = new Vector3(-6f, 0f, -6f);
-        var match = MatchScene.Open(3, false, m =>
-        {
-            results = Royale(m);
-            Trap(trap);
-        }, Vector3.zero, new Vector3(0f, 0f, 8f), new Vector3(8f, 0f, 8f), new Vector3(8f, 0f, 0f));
+        var match = MatchScene.Open(2, false, m => results = Royale(m), Vector3.zero, new Vector3(0f, 0f, 8f), new Vector3(8f, 0f, 8f), new Vector3(8f, 0f, 0f));
         var hero = match.charModel;
+        var trap = hero.transform.position - new Vector3(3f, 0f, 3f);
+        Trap(trap);
 
+        // Dead before the first 3 s recount, so placed by the room's 2 places.
         Stick(CharControler.MoveHorizontal, CharControler.MoveVertical, hero.transform.position, trap);
-        Assert.True(EngineLoop.RunUntil(() => hero.health.hp == 0, 600));
+        Assert.True(EngineLoop.RunUntil(() => hero.health.hp == 0, 120));
         Assert.True(EngineLoop.RunUntil(() => results.panel.activeSelf, 600));
         var ui = Object.FindObjectOfType<MultiplayerUI>();
-        Assert.Equal(" Remaining players: 2", ui.cornerText.text);
-        Assert.Equal("MatchPosition: 3", results.matchName.text);
+        Assert.True(ui.defeatPanel.activeSelf);
+        Assert.Equal(" Remaining players: 1", ui.cornerText.text);
+        Assert.Equal("MatchPosition: 2", results.matchName.text);
         EngineLoop.RunFor(2f);
-        Assert.Equal("20", results.expReward.text);
-        Assert.Equal("40", results.goldReward.text);
+        Assert.Equal("30", results.expReward.text);
+        Assert.Equal("60", results.goldReward.text);
+        Assert.Equal(560, MenuScene.Balance("COIN"));
+        Assert.Equal(30, MenuScene.Balance("FAME"));
     }
 
     static Transform[] Points(params Vector3[] at)

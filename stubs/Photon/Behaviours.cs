@@ -21,13 +21,14 @@ public class PunBehaviour : Photon.PunBehaviour { }
 
 /// <summary>
 /// PUN's utility, as the game extends it: with AutoConnect it connects if need be and joins a random room, creating
-/// one when none is open; the menus call it to create a room or join a friend's.
+/// one of MaxPlayers places when none is open; the menus call it to create a room or join a friend's.
 /// </summary>
 public class ConnectAndJoinRandom : Photon.MonoBehaviour
 {
     public bool AutoConnect = true;
     public bool isSearching;
     public float timeToFailSearch;
+    public byte MaxPlayers;
 
     void Start()
     {
@@ -41,7 +42,7 @@ public class ConnectAndJoinRandom : Photon.MonoBehaviour
 
     void OnPhotonRandomJoinFailed() { CreateRandomRoom(); }
 
-    public void CreateRandomRoom() { PhotonNetwork.CreateRoom(null); }
+    public void CreateRandomRoom() { PhotonNetwork.CreateRoom(null, new RoomOptions { MaxPlayers = MaxPlayers }); }
 
     public void JoinFriendRoom(string roomName) { PhotonNetwork.JoinRoom(roomName); }
 
