@@ -41,10 +41,10 @@ public class CampaignButton : MonoBehaviour {
 
         for (int i = 0; i < Singleton<PlayerData>.Instance.campaignData.Length; i++)
         {
-            // Every campaign is loaded into the same CampaignData. Each call fires DataLoaded, so
-            // the button ends up on the last campaign, and each campaign's stars are added to the
-            // menu total.
-            data.SetupCampaign(i);
+            // Only this button's campaign (its data's campaignNumber) is loaded, so DataLoaded
+            // fires once and adds that campaign's stars to the menu total.
+            if (i == data.campaignNumber)
+                data.SetupCampaign(i);
         }
     }
 

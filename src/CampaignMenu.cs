@@ -12,8 +12,8 @@ public class CampaignMenu : MonoBehaviour
 
     private void OnDisable()
     {
-        // Clears every back-button handler, not only Close.
-        Singleton<PhoneBackButton>.Instance.onBackPressed = null;
+        // Removes only Close; other back-button handlers stay.
+        Singleton<PhoneBackButton>.Instance.onBackPressed -= Close;
     }
 
     private void Close()

@@ -50,9 +50,9 @@ public class CharFindEnd : MonoBehaviour
     private void LocalizeEndLevel()
     {
         Vector3 point = missionsManager.completePoint.position;
-        // LookRotation uses the point's world position as a direction, not the offset from the
-        // indicator. The extra 90 degrees on X then tilts the pointer.
-        findEndObj.transform.rotation = Quaternion.LookRotation(point);
+        // LookRotation uses the offset from the indicator to the point as the direction. The extra
+        // 90 degrees on X then tilts the pointer.
+        findEndObj.transform.rotation = Quaternion.LookRotation(point - findEndObj.transform.position);
         findEndObj.transform.Rotate(90, 0, 0);
     }
 }

@@ -141,8 +141,6 @@ public class MissionsManager : MonoBehaviour
             if (mainMission == ObjectiveType.FINISH_TIME && startMission || secondaryMission1 == ObjectiveType.FINISH_TIME && startMission ||
             secondaryMission2 == ObjectiveType.FINISH_TIME && startMission)
             {
-                // TimeCount also runs inside the mission text getters, so each text refresh lowers
-                // the timer further.
                 CheckTimeFailed();
                 TimeCount();
             }
@@ -243,9 +241,7 @@ public class MissionsManager : MonoBehaviour
         {
             if (trialMission == ObjectiveType.KILL_ALL)
             {
-                // The handler is the OnTickTrial field as it stands now. Handlers added to that
-                // field later are not picked up.
-                objective.OnTick += OnTickTrial;
+                objective.OnTick += TickTrial;
             }
         }
     }
@@ -400,11 +396,11 @@ public class MissionsManager : MonoBehaviour
         }
         else if (mainMission == ObjectiveType.FINISH_TIME)
         {
-            return TimeCount() + "s";
+            return seconds.ToString("00") + "s";
         }
         else if (mainMission == ObjectiveType.SURVIVE_TIME)
         {
-            return TimeCount() + "s";
+            return seconds.ToString("00") + "s";
         }
         else if (mainMission == ObjectiveType.RESCUE_SURVIVOR)
         {
@@ -440,11 +436,11 @@ public class MissionsManager : MonoBehaviour
         }
         else if (secondaryMission1 == ObjectiveType.FINISH_TIME)
         {
-            return TimeCount() + "s";
+            return seconds.ToString("00") + "s";
         }
         else if (secondaryMission1 == ObjectiveType.SURVIVE_TIME)
         {
-            return TimeCount() + "s";
+            return seconds.ToString("00") + "s";
         }
         else if (secondaryMission1 == ObjectiveType.RESCUE_SURVIVOR)
         {
@@ -624,9 +620,9 @@ public class MissionsManager : MonoBehaviour
     {
         if (startMission)
         {
-            // The % binds before -=, so the timer drops at 0.3 times real time. For example, at 60
-            // fps it drops 0.005 per frame.
-            seconds -= Time.deltaTime * 0.3f % 60;
+            // The % binds before +=, so the timer moves at 0.3 times real time. For example, at 60
+            // fps it moves 0.005 per frame. A SURVIVE_TIME timer counts up toward timeRequired.
+            seconds += (mainMission == ObjectiveType.SURVIVE_TIME || secondaryMission1 == ObjectiveType.SURVIVE_TIME || secondaryMission2 == ObjectiveType.SURVIVE_TIME ? 1 : -1) * Time.deltaTime * 0.3f % 60;
         }
 
         // The display is rounded to two digits with no minutes field.
@@ -730,6 +726,11 @@ public class MissionsManager : MonoBehaviour
         else if (mainMission == ObjectiveType.WALK_METERS)
         {
             missionUI.iconMission.sprite = iconMissions[2];
+        }
+        else if (mainMission == ObjectiveType.FINISH_TIME)
+        {
+            // As for secondary 1, the countdown starts from timeRequired.
+            seconds = timeRequired;
         }
         else if (mainMission == ObjectiveType.SURVIVE_TIME)
         {

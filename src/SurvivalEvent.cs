@@ -270,7 +270,9 @@ public class SurvivalEvent : MonoBehaviour
     void SpawnFatBoss()
     {
         Transform bot = Pooly.Spawn("FatZombieBoss", survivalShop.botStartPoint.position, Quaternion.identity);
-        // Killing the boss is the win condition for this event.
+        // Killing the boss is the win condition for this event. A pooled boss spawned again keeps
+        // one handler.
+        bot.GetComponent<Health>().onDeath -= WinBadEvent;
         bot.GetComponent<Health>().onDeath += WinBadEvent;
         waveUI.panelTime.SetActive(false);
         waveUI.panelCountZombies.SetActive(false);

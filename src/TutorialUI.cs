@@ -242,8 +242,8 @@ public class TutorialUI : MonoBehaviour
 
         if (!charControl.activeChar)
         {
-            BacktoPlay();
             charControl.activeChar = true;
+            BacktoPlay();
         }
     }
 

@@ -223,7 +223,7 @@ public class WaveUI : MonoBehaviour
 
     /// <summary>
     /// Saves under "BestStar" and "BestWave" only when the saved best is beaten. The best texts
-    /// still show this run's values.
+    /// show the saved records.
     /// </summary>
     void Record()
     {
@@ -239,7 +239,7 @@ public class WaveUI : MonoBehaviour
             GameServicesCheck.SendBestSurvival("Waves", lastWave); 
         }
 
-            textBestStar.text = currentStarts.ToString();
-            textBestWave.text = lastWave.ToString();
+            textBestStar.text = PlayerPrefs.GetInt("BestStar", 0).ToString();
+            textBestWave.text = PlayerPrefs.GetInt("BestWave", 0).ToString();
     }
 }

@@ -30,8 +30,9 @@ internal static class CampaignScenes
     }
 
     /// <summary>
-    /// The main menu: its tutorial host, the campaign button, the map screen with the Harbour map's three level
-    /// buttons, and the pre-level screen whose play and night buttons open the "Level" scene offline.
+    /// The main menu: its tutorial host, the Harbour and Mall campaign buttons (Harbour found first), the map screen
+    /// with the Harbour map's three level buttons, and the pre-level screen whose play and night buttons open the
+    /// "Level" scene offline.
     /// </summary>
     internal static void RegisterMainMenu()
     {
@@ -55,17 +56,20 @@ internal static class CampaignScenes
             screen.prelevelScreen = pre.gameObject;
             screen.mapScreen = screen.gameObject;
             screen.Fill();
-            var button = Scene.Object("CampaignButton", root).AddComponent<CampaignButton>().Fill();
-            button.data = button.gameObject.AddComponent<CampaignData>();
-            button.mapScreen = screen;
-            button.gameObject.AddComponent<Button>().onClick.AddListener(button.OnClick);
+            foreach (int number in new[] { 1, 0 })
+            {
+                var button = Scene.Object("CampaignButton" + number, root).AddComponent<CampaignButton>().Fill();
+                button.data = button.gameObject.AddComponent<CampaignData>().Also(d => d.campaignNumber = number);
+                button.mapScreen = screen;
+                button.gameObject.AddComponent<Button>().onClick.AddListener(button.OnClick);
+            }
             Scene.Activate(root);
         });
     }
 
     /// <summary>
     /// The campaign level: the hero level with the mission HUD, the end, trial and death screens, the missions
-    /// (a one-kill time trial at night) and the zombie as a main objective.
+    /// (a one-kill time trial at night, 2 s for a timed mission) and the zombie as a main objective.
     /// </summary>
     internal static void RegisterLevel()
     {
@@ -85,7 +89,7 @@ internal static class CampaignScenes
             });
             var missions = Scene.Object("Missions", null, false);
             missions.AddComponent<DailyMissionManager>().missionNames = new[] { "none", "finishLevel", "playMatch", "killZombies", "killBoss", "collectCoins" };
-            missions.AddComponent<MissionsManager>().Fill().Also(m => { m.trialMission = ObjectiveType.KILL_ALL; m.tickRequiredTrial = 1; });
+            missions.AddComponent<MissionsManager>().Fill().Also(m => { m.trialMission = ObjectiveType.KILL_ALL; m.tickRequiredTrial = 1; m.timeRequired = 2f; });
             Scene.Activate(missions);
             zombie.gameObject.AddComponent<MissionObjective>().Also(o => { o.objectiveType = MissionObjectiveType.DEATH; o.missionType = MissionType.MAIN; o.autoSetup = true; });
         });
@@ -99,10 +103,10 @@ internal static class CampaignScenes
         return Object.FindObjectOfType<MainMapStars>().buttons;
     }
 
-    /// <summary>Chooses the map's first level and taps the play or night button; returns the level's HUD once the hero has control.</summary>
-    internal static HudManager PlayFirstLevel(bool night)
+    /// <summary>Chooses the map's first (or given) level and taps the play or night button; returns the level's HUD once the hero has control.</summary>
+    internal static HudManager PlayFirstLevel(bool night, int level = 0)
     {
-        OpenMap()[0].ButtonEnter();
+        OpenMap()[level].ButtonEnter();
         var pre = Object.FindObjectOfType<PreLevelMenu>();
         (night ? pre.buttonNight : pre.transform.Find("Play").GetComponent<Button>()).OnPointerClick(null);
         HudManager hud = null;

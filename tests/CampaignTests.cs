@@ -1,3 +1,4 @@
+using System.Linq;
 using GameSparks.Server;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -45,6 +46,8 @@ public class CampaignTests : EngineTest, System.IDisposable
         EngineLoop.Reset();
         Start();
         Assert.Equal("2/9", Object.FindObjectOfType<CampaignButton>().stars.text);
+        Assert.Equal("Mall", GameObject.Find("CampaignButton0").GetComponent<CampaignButton>().campaignName.text);
+        Assert.Equal(2, Object.FindObjectOfType<MainMenuControl>().totalStarts);
         levels = OpenMap();
         Assert.False(levels[1].lockIcon.activeSelf);
         Assert.True(levels[2].lockIcon.activeSelf);
@@ -90,6 +93,11 @@ public class CampaignTests : EngineTest, System.IDisposable
         var hud = PlayFirstLevel(true);
         Assert.Equal(1, hud.missionManager.night);
         Assert.True(hud.missionUI.timeTrialTextObj.activeSelf);
+        hud.missionManager.tickRequiredTrial = 2;
+        var survivor = Scene.Object("Survivor", null, false).AddComponent<MissionObjective>();
+        hud.missionManager.AddObjective(survivor);
+        survivor.OnTick();
+        Assert.Equal("1/2", hud.missionUI.missionText.text);
         HeroControlTests.Pad().SetAxis(CharControler.AimVertical, 1f);
         Assert.True(EngineLoop.RunUntil(() => hud.trialScreen.activeSelf, 600));
         Assert.False(hud.endingScreen.activeSelf);
@@ -129,5 +137,57 @@ public class CampaignTests : EngineTest, System.IDisposable
         Assert.False(hud.endingScreen.activeSelf);
         Assert.Equal(500, MenuScene.Balance("COIN"));
         Assert.Equal("True,True,True", Score(0));
+    }
+
+    // Timed main missions: survive counts up to timeRequired (text refreshes leave it alone), finish counts down from it.
+    [Fact]
+    public void ASurviveMissionEndsAfterItsTimeAndAFinishMissionCountsDownFromItsTime()
+    {
+        GameServer.Set("metadata.Campaign.1.level.2.main_mission.type", "FINISH_TIME");
+        GameServer.Set("players.P0001.playerData.campaign", new[] { 0L, 1L }.Select(l => new System.Collections.Generic.Dictionary<string, object>
+            { { "campaignID", Harbour }, { "levelID", l }, { "Score", "True,False,False" } }).ToArray());
+        Start();
+        var hud = PlayFirstLevel(false, 1);
+        var missions = hud.missionManager;
+        Assert.Equal(ObjectiveType.SURVIVE_TIME, missions.mainMission);
+        EngineLoop.RunFor(1f);
+        float seconds = missions.seconds;
+        Assert.InRange(seconds, 0.1f, 1f);
+        for (int i = 0; i < 5; i++) hud.missionUI.UpdateMissionText();
+        Assert.Equal(seconds, missions.seconds);
+        Assert.False(missions.star1Complete);
+        Assert.True(EngineLoop.RunUntil(() => missions.star1Complete, 600));
+        Assert.InRange(missions.seconds, 2f, 2.1f);
+
+        SceneManager.LoadScene("MainMenu");
+        EngineLoop.Frame();
+        missions = PlayFirstLevel(false, 2).missionManager;
+        Assert.Equal(ObjectiveType.FINISH_TIME, missions.mainMission);
+        EngineLoop.RunFor(1f);
+        Assert.InRange(missions.seconds, 1f, 1.95f);
+    }
+
+    [Fact]
+    public void TheWalkIndicatorPointsFromItselfToTheCompletePoint()
+    {
+        var missions = Scene.Object("Missions", null, false).AddComponent<MissionsManager>()
+            .Also(m => { m.mainMission = ObjectiveType.WALK_METERS; m.startMission = true; m.completePoint = Scene.Object("CompletePoint").transform; });
+        missions.completePoint.position = new Vector3(10f, 0f, 0f);
+        var finder = Scene.Object("FindEnd", null, false).AddComponent<CharFindEnd>().Also(f => { f.missionsManager = missions; f.findEndObj = Scene.Object("Arrow"); });
+        finder.findEndObj.transform.position = new Vector3(10f, 0f, -10f);
+        Scene.Activate(finder.gameObject);
+        EngineLoop.Frame();
+        Assert.True(Quaternion.Angle(Quaternion.LookRotation(Vector3.forward) * Quaternion.Euler(90f, 0f, 0f), finder.findEndObj.transform.rotation) < 1f);
+    }
+
+    [Fact]
+    public void ADisabledCampaignMenuKeepsTheOtherBackButtonHandlers()
+    {
+        var menu = Scene.Object("CampaignMenu").AddComponent<CampaignMenu>();
+        bool back = false;
+        PhoneBackButton.Instance.onBackPressed += () => back = true;
+        menu.gameObject.SetActive(false);
+        PhoneBackButton.Instance.onBackPressed();
+        Assert.True(back);
     }
 }

@@ -99,6 +99,8 @@ public class SurvivalTests : EngineTest, System.IDisposable
     [Fact]
     public void AWaveClearedTheShopSellsAWeaponForCoinsAReviveNeedsAnAdAndTheSecondDeathPaysTheStars()
     {
+        PlayerPrefs.SetInt("BestStar", 5);
+        PlayerPrefs.SetInt("BestWave", 9);
         var hud = ToTheShop();
         var waves = hud.GetComponent<WaveUI>();
         var shop = hud.GetComponent<SurvivalShop>();
@@ -133,5 +135,7 @@ public class SurvivalTests : EngineTest, System.IDisposable
         Assert.True(hud.panelFinalGameOver.activeSelf);
         EngineLoop.RunFor(3f);
         Assert.Equal(before + 3 * 50, MenuScene.Balance("COIN"));
+        Assert.Equal("5", waves.textBestStar.text);
+        Assert.Equal("9", waves.textBestWave.text);
     }
 }
