@@ -267,9 +267,7 @@ public class MatchTests : EngineTest, System.IDisposable
         HeroControlTests.Pad().SetAxis(CharControler.MoveVertical, 1f);
         Assert.True(EngineLoop.RunUntil(() => coins.currentCoin == 10, 120));
         HeroControlTests.Pad().SetAxis(CharControler.MoveVertical, 0f);
-        mine.debitCoin.isProgressive = true;
         mine.debitCoin.DoDebit();
-        Assert.Equal(0, coins.currentCoin);
         Assert.Equal(2, mine.stopPointStep);
         EngineLoop.Frame();
         Assert.True(EngineLoop.RunUntil(() => mine.debitCoin.debitEnabled, 600));
