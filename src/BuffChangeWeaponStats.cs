@@ -28,12 +28,14 @@ public class BuffChangeWeaponStats : Buff
 
     /// <summary>
     /// target is set before base.DoBuff, so EndStats later undoes the change on the same weapon.
+    /// An inactive character gets nothing: base.DoBuff then leaves controller unset.
     /// </summary>
     public override void DoBuff(BuffControl _controller)
     {
         target = _controller.GetComponent<CharModel>().weapon;
 
         base.DoBuff(_controller);
+        if (controller == null) return;
         target.AddStatsModifier(statsModifiers);
         onBuffEnded += EndStats;
     }

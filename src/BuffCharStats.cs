@@ -25,13 +25,15 @@ public class BuffCharStats : Buff
     public CharModel target;
 
     /// <summary>
-    /// The same modifier array is added now and removed when the buff ends.
+    /// The same modifier array is added now and removed when the buff ends. An inactive character
+    /// gets nothing: base.DoBuff then leaves controller unset.
     /// </summary>
     public override void DoBuff(BuffControl _controller)
     {
         target = _controller.GetComponent<CharModel>();
 
         base.DoBuff(_controller);
+        if (controller == null) return;
         target.AddStatsModifier(statsModifiers);
         onBuffEnded += EndStats;
     }

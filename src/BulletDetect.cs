@@ -63,12 +63,12 @@ public class BulletDetect : MonoBehaviour
     }
 
     /// <summary>
-    /// The check uses the shooter stored by the previous hit; the new shooter is recorded before the
+    /// Only the client owning the shooter applies its hit; the new shooter is recorded before the
     /// damage, so a death it causes reads it.
     /// </summary>
     public void Hit(int damage, bool isCritical, CharModel _shooter)
     {
-        if (shooter != null && !shooter.photonView.isMine)
+        if (_shooter != null && !_shooter.photonView.isMine)
         {
             return;
         }

@@ -197,16 +197,9 @@ public class CharModel : MonoBehaviour
         }
         set
         {
-            // Owner applies the value locally first because OthersBuffered never delivers the RPC
-            // back to the sender; the buffer lets players who join later receive the latest count.
-            if (photonView.isMine)
-            {
-                _coin = value;
-                if (onCoinChanged != null)
-                {
-                    onCoinChanged();
-                }
-            }
+            // The caller applies the value locally first because OthersBuffered never delivers the
+            // RPC back to the sender; the buffer lets players who join later receive the latest count.
+            RPCSetCoin(value);
             // Sent from every caller, not only the owner, so remote copies are overwritten even
             // when this client does not own the view.
             photonView.RPC("RPCSetCoin", PhotonTargets.OthersBuffered, value);
@@ -261,6 +254,7 @@ public class CharModel : MonoBehaviour
             else
             {
                 _team = value;
+                if (GetComponent<BulletDetect>() != null) GetComponent<BulletDetect>().myTeam = value;
             }
         }
     }
@@ -380,6 +374,8 @@ public class CharModel : MonoBehaviour
 
 
     private List<CharStatsModifiers> charStatsModifiers;
+    private float baseMoveSpeed;
+    private int baseMaxHP;
 
     public Weapon weapon;
     public MeleeWeapon melee;
@@ -392,6 +388,8 @@ public class CharModel : MonoBehaviour
         if (charStatsModifiers == null)
         {
             charStatsModifiers = new List<CharStatsModifiers>();
+            baseMoveSpeed = moveSpeed;
+            baseMaxHP = health.maxHP;
         }
 
         foreach (CharStatsModifiers modifier in modifiers)
@@ -400,6 +398,14 @@ public class CharModel : MonoBehaviour
         }
 
         ApplyStatsModifier();
+
+        // HEALTH modifiers heal once, when they are added, and fractional values are floored, so
+        // 2.9 heals 2.
+        foreach (CharStatsModifiers modifier in modifiers)
+        {
+            if (modifier.charStat == CharStatsModifiers.CharStatsType.HEALTH)
+                health.Heal(Mathf.FloorToInt(modifier.valueIncrease));
+        }
     }
 
     public void RemoveStatsModifier(CharStatsModifiers[] modifiers)
@@ -419,35 +425,44 @@ public class CharModel : MonoBehaviour
     private void ApplyStatsModifier()
     {
         ResetStats();
+        // Resistance is summed here and sent once: online the reset's RPC may not have come back
+        // yet, so the local value can still be the old one.
+        float resistence = 1f;
 
         foreach (CharStatsModifiers modifier in charStatsModifiers)
         {
             switch (modifier.charStat)
             {
                 case CharStatsModifiers.CharStatsType.HEALTH:
-                    // HEALTH modifiers heal immediately, and fractional values are floored, so 2.9
-                    // heals 2.
-                    health.Heal(Mathf.FloorToInt(modifier.valueIncrease));
+                    // HEALTH modifiers heal in AddStatsModifier, once.
                     break;
                 case CharStatsModifiers.CharStatsType.MOVESPEED:
                     moveSpeed += modifier.valueIncrease;
                     break;
                 case CharStatsModifiers.CharStatsType.RESISTENCE:
-                    // This goes through the DamageReduction setter, so online each modifier sends
-                    // its own buffered RPC built from the local resistance value.
-                    DamageReduction += modifier.valueIncrease;
+                    resistence += modifier.valueIncrease;
                     break;
                 case CharStatsModifiers.CharStatsType.MAX_HEALTH:
                     health.maxHP += Mathf.FloorToInt(modifier.valueIncrease);
                     break;
             }
         }
+
+        DamageReduction = resistence;
     }
 
     private void ResetStats()
     {
         DamageReduction = 1f;
-        // Base speed and max HP come from the equipped hero's metadata entry.
+        // The local player's hero takes base speed and max HP from the equipped hero's metadata
+        // entry; bots and other players' characters go back to what they had before their first
+        // modifier.
+        if (isBot || !photonView.isMine)
+        {
+            moveSpeed = baseMoveSpeed;
+            health.maxHP = baseMaxHP;
+            return;
+        }
         moveSpeed = MetaData.Instance.heroes[PlayerData.Instance.equippedHero].GetFloat("speed").Value;
         health.maxHP = MetaData.Instance.heroes[PlayerData.Instance.equippedHero].GetInt("max_hp").Value;
 

@@ -199,9 +199,8 @@ public class Health : MonoBehaviour
     {
         if (onDeath!=null)
         onDeath();
-        // onDeathHealth is raised only on the owning client, and it reads photonView, so it
-        // expects one.
-        if (onDeathHealth!=null&&photonView.isMine)
+        // onDeathHealth is raised only on the owning client, or locally without a PhotonView.
+        if (onDeathHealth!=null&&(photonView==null||photonView.isMine))
         {
             onDeathHealth (this,shooter,isStagedDeath);
         }

@@ -529,9 +529,7 @@ public class Weapon : MonoBehaviour, IWeapon
             weaponStatsModifiers.Remove(modifier);
         }
 
-        // Resetting alone drops every remaining modifier as well, not only the removed ones, until
-        // modifiers are applied again.
-        ResetStats(weaponData);
+        ApplyStatsModifier();
     }
 
     /// <summary>

@@ -371,6 +371,64 @@ public class CombatTests : EngineTest, System.IDisposable
     }
 
     [Fact]
+    public void AHealingBuffHealsOnceAnEndingWeaponBuffLeavesTheOtherAppliedAndAnInactiveHeroGainsNoStats()
+    {
+        var hero = Level(out _).charModel;
+        var mend = Prefab<BuffCharStats>("Mend", b => { b.ID = 6; b.duration = 5f; b.statsModifiers = Plus(CharStatsModifiers.CharStatsType.HEALTH, 10f); });
+        var speed = Prefab<BuffCharStats>("Speed", b => { b.ID = 3; b.duration = 0.5f; b.statsModifiers = Plus(CharStatsModifiers.CharStatsType.MOVESPEED, 2f); });
+        WeaponStatsModifiers[] More(int damage) => new[] { new WeaponStatsModifiers { weaponStat = WeaponStatsModifiers.WeaponStats.DAMAGE, multiplier = 1f, valueIncrease = damage } };
+        var power = Prefab<BuffChangeWeaponStats>("Power", b => { b.ID = 7; b.duration = 0.5f; b.statsModifiers = More(5); });
+        var rage = Prefab<BuffChangeWeaponStats>("Rage", b => { b.ID = 8; b.duration = 5f; b.statsModifiers = More(2); });
+
+        hero.health.Damage(50);
+        hero.buffController.GainBuff(mend);
+        Assert.Equal(60, hero.health.hp);
+        hero.buffController.GainBuff(speed);
+        EngineLoop.RunFor(0.6f);
+        Assert.Equal(60, hero.health.hp);
+
+        hero.buffController.GainBuff(rage);
+        hero.buffController.GainBuff(power);
+        Assert.Equal(17, hero.weapon.Damage(false));
+        EngineLoop.RunFor(0.6f);
+        Assert.Equal(12, hero.weapon.Damage(false));
+
+        hero.CharControler.activeChar = false;
+        hero.buffController.GainBuff(speed);
+        hero.buffController.GainBuff(power);
+        Assert.Equal(5f, hero.moveSpeed);
+        Assert.Equal(12, hero.weapon.Damage(false));
+    }
+
+    [Fact]
+    public void ABotsStatBuffKeepsItsOwnMaxHealthAndAnOfflineTeamReachesBulletDetection()
+    {
+        BotControl bot = null;
+        var hud = Level(out _, () => bot = EnemyBot(false, body => MatchScene.Shuffle(body)));
+        var speed = Prefab<BuffCharStats>("Speed", b => { b.ID = 3; b.duration = 0.5f; b.statsModifiers = Plus(CharStatsModifiers.CharStatsType.MOVESPEED, 2f); });
+        // As SpawnBot and the survival shop set a bot's health.
+        bot.charModel.health.maxHP = 800;
+        bot.charModel.buffController.GainBuff(speed);
+        Assert.Equal((7f, 800), (bot.charModel.moveSpeed, bot.charModel.health.maxHP));
+        EngineLoop.RunFor(0.6f);
+        Assert.Equal((5f, 800), (bot.charModel.moveSpeed, bot.charModel.health.maxHP));
+
+        hud.charModel.team = 1;
+        Assert.Equal(1, hud.charModel.GetComponent<BulletDetect>().myTeam);
+    }
+
+    [Fact]
+    public void AnObjectWithoutAPhotonViewTellsItsDeathHandler()
+    {
+        var crate = Scene.Object("Crate").AddComponent<Health>().Also(h => h.maxHP = 10);
+        EngineLoop.Frame();
+        bool staged = false;
+        crate.onDeathHealth += (health, shooter, isStaged) => staged = isStaged;
+        crate.Damage(10);
+        Assert.True(staged);
+    }
+
+    [Fact]
     public void ASurvivalZombieTargetsThePlayerWalksToItAndAttacks()
     {
         var hero = Level(out _).charModel;
