@@ -27,10 +27,10 @@ public class AnalyzeAction : EnemyAction
         // a full attackRate wait.
         if (!controller.dash && controller.stateTimeElapsed < controller.enemyStats.attackRate)
         {
-            Dash = false;
+            controller.analyzeDash = false;
         }
 
-        if (Dash && !controller.dash)
+        if (controller.analyzeDash && !controller.dash)
         {
             // Dashes toward the stored snapshot, not the live target, so the target can sidestep
             // it.
@@ -45,7 +45,7 @@ public class AnalyzeAction : EnemyAction
             // AnalyzeDecision reads as the exit signal.
             if (dist < 2)
             {
-                Dash = false;
+                controller.analyzeDash = false;
                 controller.dash = true;
                 controller.mystery = false;
             }
@@ -68,7 +68,7 @@ public class AnalyzeAction : EnemyAction
                 // Copies the target position once here; the dash never updates it while moving.
                 controller.misteryTarget = new Vector3(controller.chaseTarget.transform.position.x, controller.chaseTarget.transform.position.y, controller.chaseTarget.transform.position.z);
 
-                Dash = true;
+                controller.analyzeDash = true;
             }
         }
     }

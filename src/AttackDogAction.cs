@@ -39,7 +39,7 @@ public class AttackDogAction : EnemyAction
             controller.stateTimeElapsed2 = 0;
             controller.enemyAnimator.animaZombie.SetBool(controller.enemyAnimator.animationParametersBools[0], false);
             // Leaving range re-arms the first-contact step for the next approach.
-            firtContact = 0;
+            controller.firtContact = 0;
 
             if (controller.CheckifCountDownElapsed(controller.enemyStats.attackRate))
             {
@@ -51,9 +51,9 @@ public class AttackDogAction : EnemyAction
         }
         // On first entering range, timer 2 is preset to attackRate so the next frame attacks at
         // once instead of waiting a full interval.
-        if (distance < controller.enemyStats.lookEyeRange + 1 && firtContact == 0)
+        if (distance < controller.enemyStats.lookEyeRange + 1 && controller.firtContact == 0)
         {
-            firtContact = 1;
+            controller.firtContact = 1;
             controller.stateTimeElapsed2 = controller.enemyStats.attackRate;
             controller.agent.speed = 0;
         }

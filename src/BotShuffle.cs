@@ -275,7 +275,7 @@ public class BotShuffle : MonoBehaviour
     }
 
     /// <summary>
-    /// On easy, index 1 maps to skinAssault, while medium and hard map index 1 to skinShotgun.
+    /// Maps weapon index 1 to the shotgun skins and index 2 to the assault skins, as weaponID does.
     /// </summary>
     void ShuffleWeapoEasy(int randomWeapons, int randomSkinsWeapons)
     {
@@ -287,12 +287,12 @@ public class BotShuffle : MonoBehaviour
 
         if (randomWeapons == 1)
         {
-            charControl.charModel.weapon.weaponData.EquippedWeaponSkin = skinAssault[randomSkinsWeapons];
+            charControl.charModel.weapon.weaponData.EquippedWeaponSkin = skinShotgun[randomSkinsWeapons];
         }
 
         if (randomWeapons == 2)
         {
-            charControl.charModel.weapon.weaponData.EquippedWeaponSkin = skinShotgun[randomSkinsWeapons];
+            charControl.charModel.weapon.weaponData.EquippedWeaponSkin = skinAssault[randomSkinsWeapons];
         }
 
         if (randomWeapons == 3)

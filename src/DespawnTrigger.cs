@@ -15,6 +15,7 @@ public class DespawnTrigger : MonoBehaviour
     private void Awake()
     {
         hudManager = FindObjectOfType<HudManager>();
+        StartCoroutine(IEDespawn());
     }
 
     /// <summary>

@@ -80,13 +80,13 @@ public class EnemySpawner : Photon.PunBehaviour
                 {
                     if (creature[tick].isRandom)
                     {
-                        PhotonNetwork.InstantiateSceneObject(creature[tick].enemies[UnityEngine.Random.Range(0, creature[tick].enemies.Length - 1)].ToString(), this.transform.position, Quaternion.identity, 0, null);
+                        PhotonNetwork.InstantiateSceneObject(creature[tick].enemies[UnityEngine.Random.Range(0, creature[tick].enemies.Length)].ToString(), this.transform.position, Quaternion.identity, 0, null);
                     }
                     else
                     {
                         PhotonNetwork.InstantiateSceneObject(creature[tick].enemies[lastCreatureIndex].ToString(), this.transform.position, Quaternion.identity, 0, null);
 
-                        if (lastCreatureIndex + 1 < creature[tick].enemies.Length - 1)
+                        if (lastCreatureIndex + 1 < creature[tick].enemies.Length)
                         {
                             lastCreatureIndex++;
                         }
@@ -95,7 +95,6 @@ public class EnemySpawner : Photon.PunBehaviour
                             lastCreatureIndex = 0;
                         }
                     }
-                    tick++;
                     yield return new WaitForSeconds(creature[tick].delayToNextSpawn);
                 }
             }
@@ -114,7 +113,7 @@ public class EnemySpawner : Photon.PunBehaviour
         {
             if (creature[i].timeFactor == time)
             {
-                StartSpawnCycle(creatureTick);
+                StartCoroutine(StartSpawnCycle(i));
             }
         }
     }
@@ -162,7 +161,7 @@ public class EnemySpawner : Photon.PunBehaviour
                             {
                                 go = PhotonNetwork.InstantiateSceneObject(creature[0].enemies[lastCreatureIndex].ToString(), this.transform.position, Quaternion.identity, 0, null);
 
-                                if (lastCreatureIndex + 1 < creature[0].enemies.Length - 1)
+                                if (lastCreatureIndex + 1 < creature[0].enemies.Length)
                                 {
                                     lastCreatureIndex++;
                                 }

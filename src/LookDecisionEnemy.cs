@@ -24,9 +24,9 @@ public class LookDecisionEnemy : DecisionEnemy
         {
             if (detected.CompareTag("Player"))
             {
-                // A stealthed player makes the check fail even if other players are in range.
+                // A stealthed player is skipped, so another player in range can still be seen.
                 if (detected.transform.GetComponent<CharModel>().IsBuffStealth)
-                    return false;
+                    continue;
                 controller.chaseTarget = detected.transform;
                 controller.enemyTarget = detected.transform;
                 controller.misteryTarget = new Vector3(detected.transform.position.x, detected.transform.position.y, detected.transform.position.z);

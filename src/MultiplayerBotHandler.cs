@@ -19,6 +19,11 @@ public class MultiplayerBotHandler : MonoBehaviour
         MatchFSM.OnMatchStarted += RefreshBots;
     }
 
+    private void OnDestroy()
+    {
+        MatchFSM.OnMatchStarted -= RefreshBots;
+    }
+
     #region Public   
 
     public GameObject CreateBot()

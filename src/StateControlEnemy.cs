@@ -58,6 +58,7 @@ public class StateControlEnemy : MonoBehaviour{
 
     [HideInInspector] public bool attacking;
     [HideInInspector] public bool dash;
+    [HideInInspector] public bool analyzeDash;
     [HideInInspector] public bool holding;
     [HideInInspector] public bool death;
     [HideInInspector] public int firtContact;
@@ -420,8 +421,8 @@ public class StateControlEnemy : MonoBehaviour{
 
 			if (objDetect != null){
 				objDetect.SetActive(false);
-				// chaseTarget must be set whenever objDetect exists, or this throws.
-				chaseTarget.GetComponent<BuffControl>().DestroyBuffByID(13);
+				// A zombie killed before it ever chased has no target to free.
+				if (chaseTarget != null) chaseTarget.GetComponent<BuffControl>().DestroyBuffByID(13);
 			}
 			TransitionToState(statesDictionary["Death"]);
 

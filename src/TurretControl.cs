@@ -198,6 +198,7 @@ public class TurretControl : MonoBehaviour
 
                 // A target is dropped only past rangeFoV plus 1 and after delayFind; being back in
                 // range resets the timer.
+                TimerEnemyFind();
                 if (dist > rangeFoV + 1 && timerDelayFind > delayFind)
                 {
                     ResetAllSelect();
@@ -229,8 +230,7 @@ public class TurretControl : MonoBehaviour
 
     void TimerEnemyFind()
     {
-        // timerDelayFind only grows here, and nothing shown calls this, so the delayFind condition
-        // above stays unmet unless delayFind is negative.
+        // timerDelayFind grows each frame a target is tracked, so one out of range is dropped after delayFind.
         timerDelayFind += Time.deltaTime;
     }
 

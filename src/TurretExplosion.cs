@@ -63,13 +63,14 @@ public class TurretExplosion : Turret
         }
         else
         {
-            // Online this destroys the object with no ownership check, unlike Turret.
+            // Online only the owner gets here, as StartExplode checks.
             PhotonNetwork.Destroy(gameObject);
         }
     }
 
     void StartExplode()
     {
-        StartCoroutine(Explode());
+        if (PhotonNetwork.offlineMode || gameObject.GetPhotonView().isMine)
+            StartCoroutine(Explode());
     }
 }

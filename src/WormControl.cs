@@ -132,6 +132,7 @@ public class WormControl : MonoBehaviour {
     /// </summary>
     public void Death()
     {
+        CancelInvoke("Death");
         Ez.Pooly.Pooly.Spawn("FX_GenericExplosionSmall", transform.position, Quaternion.identity);
         Ez.Pooly.Pooly.Despawn(transform);
     }

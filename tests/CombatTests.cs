@@ -162,6 +162,10 @@ public class CombatTests : EngineTest, System.IDisposable
         Assert.Equal(0f, hero.specialCharge);
         Assert.True(EngineLoop.RunUntil(() => zombie.hp < 100, 120));
         Assert.Equal(90, zombie.hp);
+        var gun = Object.FindObjectOfType<TurretControl>();
+        zombie.transform.position = new Vector3(0f, 0f, 30f);
+        EngineLoop.RunFor(0.2f);
+        Assert.False(gun.lookEnemy);
 
         hero.specialCharge = 1f;
         ui.buttonUltimate.OnPointerClick(null);
@@ -345,6 +349,135 @@ public class CombatTests : EngineTest, System.IDisposable
         Assert.Equal("Death", zombie.currentState.nameState);
         Assert.True(EngineLoop.RunUntil(() => !zombie.gameObject.activeSelf, 120));
         Assert.Same(zombie.transform, Ez.Pooly.Pooly.Spawn("Walker", Vector3.zero, Quaternion.identity));
+    }
+
+    [Fact]
+    public void ZombiesSharingBiteAndDashAssetsKeepTheirOwnStepsOneSeesPastAStealthedHeroAndOneKilledUnseenDies()
+    {
+        var hero = Level(out _, Walker).charModel;
+        var z = Enumerable.Range(0, 3).Select(i => Ez.Pooly.Pooly.Spawn("Walker", new Vector3(0f, 0f, -10f), Quaternion.identity).GetComponent<StateControlEnemy>()).ToArray();
+        z[0].objDetect = Scene.Object("Grab", z[0].gameObject);
+        EngineLoop.RunFor(1f);
+        z[0].health.Damage(30);
+        Assert.Equal("Death", z[0].currentState.nameState);
+        Assert.False(z[0].objDetect.activeSelf);
+        var a = z[1]; var b = z[2];
+
+        // One bite asset: b reaching the hero after a still bites at once, restarting its bite timer.
+        var dog = ScriptableObject.CreateInstance<AttackDogAction>();
+        foreach (var c in new[] { a, b }) { c.chaseTarget = hero.transform; c.transform.position = new Vector3(0f, 0f, -2f); c.stateTimeElapsed2 = 0f; }
+        dog.Act(a); dog.Act(a);
+        dog.Act(b); dog.Act(b);
+        Assert.Equal(0f, b.stateTimeElapsed2);
+
+        // One dash asset: a, done analysing, dashes though b still waits.
+        var analyze = ScriptableObject.CreateInstance<AnalyzeAction>().Also(x => x.dashSpeed = 8f);
+        a.transform.position = b.transform.position = new Vector3(0f, 0f, -4f);
+        a.stateTimeElapsed = 1f; b.stateTimeElapsed = 0f;
+        for (int i = 0; i < 2; i++) { analyze.Act(a); analyze.Act(b); }
+        Assert.Equal((8f, true), (a.agent.speed, a.mystery));
+        Assert.Equal(0f, b.agent.speed);
+
+        hero.IsBuffStealth = true;
+        var ally = Scene.Object("Ally").Also(o => o.tag = "Player");
+        ally.AddComponent<SphereCollider>();
+        ally.AddComponent<CharModel>();
+        Assert.True(ScriptableObject.CreateInstance<LookDecisionEnemy>().Also(l => l.mask = ~0).Decide(b));
+        Assert.Same(ally.transform, b.chaseTarget);
+    }
+
+    [Fact]
+    public void AShotWormRespawnedLivesItsWholeTimeAndADespawnTriggerKillsTheZombiesAndGoesAfterItsDelay()
+    {
+        var hud = Level(out _);
+        var worm = Scene.Object("Worm", null, false).AddComponent<WormControl>().Also(w => { w.delayDeath = 2f; w.minSpeed = w.maxSpeed = 1f; });
+        worm.animaWorm = worm.gameObject.AddComponent<Animator>();
+        worm.agent = worm.gameObject.AddComponent<UnityEngine.AI.NavMeshAgent>();
+        worm.boxCollider = worm.gameObject.AddComponent<BoxCollider>();
+        worm.shadowmSprite = Scene.Object("Shadow", worm.gameObject);
+        Ez.Pooly.Pooly.Register("Worm", worm.gameObject);
+        var first = Ez.Pooly.Pooly.Spawn("Worm", new Vector3(0f, 0f, -20f), Quaternion.identity);
+        EngineLoop.RunFor(0.5f);
+        var shot = Scene.Object("Shot").Also(o => { o.tag = "Bullet"; o.transform.position = first.position; });
+        shot.AddComponent<SphereCollider>().isTrigger = true;
+        EngineLoop.Frame();
+        Assert.False(first.gameObject.activeSelf);
+        Object.Destroy(shot);
+        Assert.Same(first, Ez.Pooly.Pooly.Spawn("Worm", new Vector3(0f, 0f, -20f), Quaternion.identity));
+        EngineLoop.RunFor(1.7f);
+        Assert.True(first.gameObject.activeSelf);
+        EngineLoop.RunFor(0.5f);
+        Assert.False(first.gameObject.activeSelf);
+
+        int kills = 0;
+        hud.onKillZombies += () => kills++;
+        var trigger = Scene.Object("Despawn").AddComponent<DespawnTrigger>().Also(d => d.delayStart = 0.5f);
+        EngineLoop.RunFor(0.6f);
+        Assert.Equal(1, kills);
+        Assert.True(trigger == null);
+    }
+
+    [Fact]
+    public void AnEasyBotDrawingItsSecondWeaponGetsThatWeaponsSkin()
+    {
+        BotControl bot = null;
+        Level(out _, () => bot = EnemyBot(false, body => MatchScene.Shuffle(body)));
+        var shuffle = bot.GetComponent<BotShuffle>();
+        // The game's pistol and shotgun, each with a skin of its own; the assault entry holds the pistol's other skin.
+        var skins = new System.Collections.Generic.Dictionary<string, string> { ["5ac7af81023aeb73f8bab4b2"] = "5c20000000000000000000a1", ["5ac7af62023aeb73f8bab4a9"] = "5c20000000000000000000b2" };
+        shuffle.weaponID = skins.Keys.ToArray();
+        shuffle.skinPistol = Enumerable.Repeat(skins[shuffle.weaponID[0]], 3).ToArray();
+        shuffle.skinShotgun = Enumerable.Repeat(skins[shuffle.weaponID[1]], 3).ToArray();
+        shuffle.skinAssault = Enumerable.Repeat("5c20000000000000000000a2", 3).ToArray();
+        var weapon = bot.charModel.weapon.weaponData;
+        Random.InitState(1);
+        for (int i = 0; i < 20; i++)
+        {
+            shuffle.SetUp();
+            Assert.Equal(skins[weapon.id], weapon.EquippedWeaponSkin);
+        }
+    }
+
+    // Online spawners as a zombie match places them: a progressive one starts its group when the match clock reaches
+    // the group's time, a repeated one when the match starts; in turn or at random, every enemy type comes.
+    [Fact]
+    public void OnlineSpawnersBringEveryEnemyTypeAndAGoneBotHandlerLeavesTheMatchStart()
+    {
+        MatchFSM.OnMatchStarted = null;
+        MatchFSM.onGameTimeCount = null;
+        PhotonNetwork.ConnectUsingSettings("1");
+        PhotonNetwork.CreateRoom("Zombies");
+        foreach (var n in new[] { "Slow", "Fast" }) Prefab<PhotonView>(n);
+        int Fast() => Object.FindObjectsOfType<PhotonView>().Count(v => v.name == "Fast(Clone)");
+        EnemySpawner Spawner(SpawnerType type, bool random)
+        {
+            var s = Scene.Object("Spawner", null, false).AddComponent<EnemySpawner>().Also(e => { e.type = type; e.countZombiesToSpawn = 4; });
+            s.gameObject.AddComponent<PhotonView>();
+            s.creature = new[] { new SpawnMode { timeFactor = 5, amount = 2, isRandom = random, delayToNextSpawn = 0.2f, enemies = new[] { "Slow", "Fast" } } };
+            Scene.Activate(s.gameObject);
+            EngineLoop.Frame();
+            return s;
+        }
+
+        var progressive = Spawner(SpawnerType.PROGRESSIVE, false);
+        MatchFSM.onGameTimeCount(5);
+        EngineLoop.RunFor(0.3f);
+        Assert.Equal(1, Fast());
+        Object.Destroy(progressive.gameObject);
+        Spawner(SpawnerType.REPEATED, false);
+        var handler = Scene.Object("BotHandler").AddComponent<MultiplayerBotHandler>().Also(h => h.bots = new BotControl[0]);
+        EngineLoop.Frame();
+        Object.Destroy(handler.gameObject);
+        EngineLoop.Frame();
+        Assert.DoesNotContain(MatchFSM.OnMatchStarted.GetInvocationList(), d => d.Target == (object)handler);
+        MatchFSM.OnMatchStarted();
+        EngineLoop.RunFor(1f);
+        Assert.Equal(3, Fast());
+        Random.InitState(1);
+        Spawner(SpawnerType.PROGRESSIVE, true);
+        MatchFSM.onGameTimeCount(5);
+        EngineLoop.RunFor(2f);
+        Assert.True(Fast() > 3);
     }
 
     [Fact]

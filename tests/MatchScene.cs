@@ -185,7 +185,7 @@ internal static class MatchScene
         shuffle.skinMike = new[] { "5c10000000000000000000a1", "5c10000000000000000000a1", "5c10000000000000000000a1" };
         // Only the pistol's art is registered, so both weapons an easy bot draws are the pistol.
         shuffle.weaponID = new[] { "5ac7af81023aeb73f8bab4b2", "5ac7af81023aeb73f8bab4b2" };
-        shuffle.skinPistol = shuffle.skinAssault = new[] { "5c20000000000000000000a1", "5c20000000000000000000a1", "5c20000000000000000000a1" };
+        shuffle.skinPistol = shuffle.skinShotgun = shuffle.skinAssault = new[] { "5c20000000000000000000a1", "5c20000000000000000000a1", "5c20000000000000000000a1" };
         return shuffle;
     }
 }
