@@ -361,12 +361,12 @@ public class MultiplayerMatch : Photon.PunBehaviour
             if (t1Players[i] == playerID)
             {
                 Debug.Log("Player team already set");
-                return i;
+                return isTeamGame ? 1 : i + 1;
             }
             if (isTeamGame && t2Players[i] == playerID)
             {
                 Debug.Log("Player team already set");
-                return i;
+                return 2;
             }
         }
 

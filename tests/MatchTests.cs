@@ -143,6 +143,18 @@ public class MatchTests : EngineTest, System.IDisposable
         Assert.True(ui.victoryPanel.activeSelf);
     }
 
+    [Theory, InlineData(true), InlineData(false)]
+    public void APlayerOrBotAskingForATeamAgainKeepsTheTeamItHas(bool teams)
+    {
+        var match = MatchScene.Open(2, teams, m => { if (teams) Deathmatch(m); else Royale(m); }, Ahead);
+        var players = new[] { match.charModel, match.multiplayerBotHandler.bots[0].charModel };
+        var had = players.Select(p => p.team).ToArray();
+        Assert.Equal(new[] { 1, 2 }, had.OrderBy(t => t));
+        foreach (var p in players) match.photonView.RPC("RPCRequestTeam", PhotonTargets.MasterClient, p.photonView.viewID);
+        EngineLoop.RunFor(0.5f);
+        Assert.Equal(had, players.Select(p => p.team));
+    }
+
     static RoyaleResults Royale(GameObject manager)
     {
         manager.GetComponent<MultiplayerMatch>().Also(m => { m.respawnOnDeath = false; m.modeName = "Match"; });
