@@ -56,20 +56,23 @@ public class PickupSoda : MonoBehaviour
     void RPCPickupSoda(int playerID)
     {
         // The first claim to arrive through the server wins; any later pickup only removes the
-        // local copy.
+        // local copy, but on the master.
         if (sodaPlayerID == 99)
         {
             sodaPlayerID = playerID;
         }
         else
         {
-            Destroy(gameObject);
+            if (!PhotonNetwork.isMasterClient)
+                Destroy(gameObject);
             return;
         }
 
+        // The master keeps its copy until the winner's DestroyCan removes it for the room.
         if (playerID != PhotonNetwork.player.ID)
         {
-            Destroy(gameObject);
+            if (!PhotonNetwork.isMasterClient)
+                Destroy(gameObject);
             return;
         }
         MatchFSM.localPlayer.Coins++;

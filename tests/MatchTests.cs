@@ -155,6 +155,23 @@ public class MatchTests : EngineTest, System.IDisposable
         Assert.Equal(had, players.Select(p => p.team));
     }
 
+    [Fact]
+    public void ASodaCanWonByOtherPlayersStaysOnTheMasterUntilTheWinnerHasItRemovedForTheRoom()
+    {
+        MatchScene.Open(2, true, m => Deathmatch(m), Ahead);
+        var can = Scene.Object("Soda", null, false);
+        var view = can.AddComponent<PhotonView>();
+        can.AddComponent<PickupSoda>();
+        Scene.Activate(can);
+        view.RPC("RPCPickupSoda", PhotonTargets.AllViaServer, 2);
+        view.RPC("RPCPickupSoda", PhotonTargets.AllViaServer, 3);
+        EngineLoop.Frame();
+        Assert.True(can != null);
+        view.RPC("DestroyCan", PhotonTargets.MasterClient);
+        EngineLoop.Frame();
+        Assert.True(can == null);
+    }
+
     static RoyaleResults Royale(GameObject manager)
     {
         manager.GetComponent<MultiplayerMatch>().Also(m => { m.respawnOnDeath = false; m.modeName = "Match"; });
