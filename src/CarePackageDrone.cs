@@ -60,6 +60,11 @@ public class CarePackageDrone : MonoBehaviour
         }
     }
 
+    void OnDestroy()
+    {
+        MatchFSM.OnMatchStarted -= StartDrone;
+    }
+
     void StartDrone()
     {
         animator.SetBool("Release", false);

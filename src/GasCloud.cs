@@ -24,6 +24,12 @@ public class GasCloud : MonoBehaviour
         currentSpeed = colliderObj.transform.localScale.x;
     }
 
+    private void OnDestroy()
+    {
+        MatchFSM.OnMatchStarted -= StartGas;
+        MatchFSM.OnMatchPause -= PauseGas;
+    }
+
     public void StartGas()
     {
         photonView.RPC("GasStart", PhotonTargets.All);

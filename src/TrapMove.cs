@@ -115,10 +115,10 @@ public class TrapMove : MonoBehaviour
         if (collision.gameObject.CompareTag("TrapChange"))
         {
             // Online, only the master client broadcasts the reversal, through the server, so all
-            // clients flip together; other clients flip locally.
+            // clients flip together; offline the trap flips locally.
             if (!PhotonNetwork.offlineMode && PhotonNetwork.isMasterClient)
                 photonView.RPC("RPCChangeMovement", PhotonTargets.AllViaServer);
-            else
+            else if (PhotonNetwork.offlineMode)
                 RPCChangeMovement();
         }
     }

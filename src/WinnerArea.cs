@@ -15,6 +15,7 @@ public class WinnerArea : MonoBehaviour
 
     private void Start()
     {
+        hudManager = FindObjectOfType<HudManager>();
     }
 
     void Setup()
