@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Linq;
 using UnityEngine;
 using static DataModels;
 
@@ -56,9 +57,9 @@ public class CargoMatch : MonoBehaviour {
 			PhotonNetwork.InstantiateSceneObject ("Cargo", cargosSpawn [1].position, Quaternion.identity, 0, null);
 		}
 
-		// Sent to all clients, buffered, and each one waits for both trains to exist before wiring
-		// them.
-		multiplayerMatch.photonView.RPC ("SetupCargoPosition", PhotonTargets.AllBuffered);
+		// Sent once, by the master, to all clients, buffered, and each one waits for both trains to
+		// exist before wiring them.
+		if (PhotonNetwork.isMasterClient) multiplayerMatch.photonView.RPC ("SetupCargoPosition", PhotonTargets.AllBuffered);
 	}
 
 	[PunRPC]
@@ -74,9 +75,9 @@ public class CargoMatch : MonoBehaviour {
             yield return new WaitForSeconds(0.2f);
         }
 
-        // FindObjectsOfType gives no set order, so which train gets line 1 and team 1 is not
-        // fixed.
-        cargos = FindObjectsOfType<TrainPath>();
+        // FindObjectsOfType gives no set order, so the trains are taken by view ID, which every
+        // client shares: the master's first train gets line 1 and team 1.
+        cargos = FindObjectsOfType<TrainPath>().OrderBy(c => c.gameObject.GetPhotonView().viewID).ToArray();
 
         cargos[0].transform.parent = cargosSpawn [0];
         cargos [0].transform.localPosition = Vector3.zero;
