@@ -83,14 +83,14 @@ public class StealthGrassZone : ZoneBuff
     }
 
     /// <summary>
-    /// Any remaining member of the leaving player's team keeps the grass revealed; if none is left,
-    /// everyone without a stealth buff is hidden again.
+    /// Any remaining member of the local team keeps the grass revealed; if none is left, everyone
+    /// without a stealth buff is hidden again.
     /// </summary>
     private void RefreshGrassToTeam(CharModel charModel)
     {
         for (int i = 0; i < playersInRange.Count; i++)
         {
-            if (playersInRange[i].team == charModel.team && !charModel.IsBuffStealth)
+            if (playersInRange[i].team == TeamExtensions.GetTeam(PhotonNetwork.player) && !charModel.IsBuffStealth)
             {
                 return;
             }

@@ -172,6 +172,35 @@ public class MatchTests : EngineTest, System.IDisposable
         Assert.True(can == null);
     }
 
+    [Fact]
+    public void AnEnemyLeavingTheGrassKeepsTheHeroShownWhileItsTeamIsStillInIt()
+    {
+        StealthGrassZone grass = null;
+        var match = MatchScene.Open(4, true, m =>
+        {
+            Deathmatch(m);
+            grass = Scene.Object("Grass", null, false).AddComponent<StealthGrassZone>();
+            grass.transform.position = new Vector3(0f, 0f, -20f);
+            grass.zoneDetect = grass.gameObject.AddComponent<ZoneDetect>();
+            grass.gameObject.AddComponent<SphereCollider>().Also(c => { c.isTrigger = true; c.radius = 3f; });
+            Scene.Activate(grass.gameObject);
+        });
+        var hero = match.charModel;
+        var bots = match.multiplayerBotHandler.bots.Select(b => b.charModel).ToArray();
+        var enemy = bots.First(b => b.team != hero.team);
+        // A team-mate walks in first, so the hero that follows is shown, and so is the enemy behind it.
+        foreach (var c in new[] { bots.First(b => b.team == hero.team), hero, enemy })
+        {
+            c.transform.position = grass.transform.position;
+            EngineLoop.Frame();
+        }
+        Assert.False(hero.IsStealth);
+        enemy.transform.position = Vector3.zero;
+        EngineLoop.Frame();
+        Assert.Contains(hero, grass.playersInRange);
+        Assert.False(hero.IsStealth);
+    }
+
     static RoyaleResults Royale(GameObject manager)
     {
         manager.GetComponent<MultiplayerMatch>().Also(m => { m.respawnOnDeath = false; m.modeName = "Match"; });
