@@ -73,7 +73,7 @@ public class PickupCoin : Photon.MonoBehaviour
             }
         }
 
-        if (other.gameObject.CompareTag("Player") && PickupCoinOffline == true || other.gameObject.CompareTag("Player") && CoinPurple == true)
+        if (other.gameObject.CompareTag("Player") && PickupCoinOffline == true || other.gameObject.CompareTag("Player") && CoinPurple == true && otherPV != null && otherPV.isMine)
         {
             Ez.Pooly.Pooly.Spawn("TakeCoin",transform.position,Quaternion.identity);
 
