@@ -143,6 +143,64 @@ public class MatchTests : EngineTest, System.IDisposable
         Assert.True(ui.victoryPanel.activeSelf);
     }
 
+    [Theory, InlineData(true), InlineData(false)]
+    public void APlayerOrBotAskingForATeamAgainKeepsTheTeamItHas(bool teams)
+    {
+        var match = MatchScene.Open(2, teams, m => { if (teams) Deathmatch(m); else Royale(m); }, Ahead);
+        var players = new[] { match.charModel, match.multiplayerBotHandler.bots[0].charModel };
+        var had = players.Select(p => p.team).ToArray();
+        Assert.Equal(new[] { 1, 2 }, had.OrderBy(t => t));
+        foreach (var p in players) match.photonView.RPC("RPCRequestTeam", PhotonTargets.MasterClient, p.photonView.viewID);
+        EngineLoop.RunFor(0.5f);
+        Assert.Equal(had, players.Select(p => p.team));
+    }
+
+    [Fact]
+    public void ASodaCanWonByOtherPlayersStaysOnTheMasterUntilTheWinnerHasItRemovedForTheRoom()
+    {
+        MatchScene.Open(2, true, m => Deathmatch(m), Ahead);
+        var can = Scene.Object("Soda", null, false);
+        var view = can.AddComponent<PhotonView>();
+        can.AddComponent<PickupSoda>();
+        Scene.Activate(can);
+        view.RPC("RPCPickupSoda", PhotonTargets.AllViaServer, 2);
+        view.RPC("RPCPickupSoda", PhotonTargets.AllViaServer, 3);
+        EngineLoop.Frame();
+        Assert.True(can != null);
+        view.RPC("DestroyCan", PhotonTargets.MasterClient);
+        EngineLoop.Frame();
+        Assert.True(can == null);
+    }
+
+    [Fact]
+    public void AnEnemyLeavingTheGrassKeepsTheHeroShownWhileItsTeamIsStillInIt()
+    {
+        StealthGrassZone grass = null;
+        var match = MatchScene.Open(4, true, m =>
+        {
+            Deathmatch(m);
+            grass = Scene.Object("Grass", null, false).AddComponent<StealthGrassZone>();
+            grass.transform.position = new Vector3(0f, 0f, -20f);
+            grass.zoneDetect = grass.gameObject.AddComponent<ZoneDetect>();
+            grass.gameObject.AddComponent<SphereCollider>().Also(c => { c.isTrigger = true; c.radius = 3f; });
+            Scene.Activate(grass.gameObject);
+        });
+        var hero = match.charModel;
+        var bots = match.multiplayerBotHandler.bots.Select(b => b.charModel).ToArray();
+        var enemy = bots.First(b => b.team != hero.team);
+        // A team-mate walks in first, so the hero that follows is shown, and so is the enemy behind it.
+        foreach (var c in new[] { bots.First(b => b.team == hero.team), hero, enemy })
+        {
+            c.transform.position = grass.transform.position;
+            EngineLoop.Frame();
+        }
+        Assert.False(hero.IsStealth);
+        enemy.transform.position = Vector3.zero;
+        EngineLoop.Frame();
+        Assert.Contains(hero, grass.playersInRange);
+        Assert.False(hero.IsStealth);
+    }
+
     static RoyaleResults Royale(GameObject manager)
     {
         manager.GetComponent<MultiplayerMatch>().Also(m => { m.respawnOnDeath = false; m.modeName = "Match"; });
