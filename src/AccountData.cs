@@ -33,10 +33,12 @@ public class AccountData : Singleton<AccountData>
 
     public void LoadData(bool isRefresh = false)
     {
-        // The response is used without checking HasErrors, and level is read with .Value, so a
-        // missing "level" value throws.
+        // A failed request changes nothing; a player with no stored level is at level 1.
         new AccountDetailsRequest().Send((response) =>
         {
+            if (response.HasErrors)
+                return;
+
             displayName = response.DisplayName;
 
             if (PhotonNetwork.connected)
@@ -46,7 +48,7 @@ public class AccountData : Singleton<AccountData>
 
             location = response.Location;
 
-            level = response.ScriptData.GetInt("level").Value;
+            level = response.ScriptData.GetInt("level") ?? 1;
             GSUserID = response.UserId;
             // Optional string fields keep their previous values when the server omits them.
             if (response.ScriptData.GetString("portalEquipped") != null){

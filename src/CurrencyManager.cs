@@ -45,7 +45,7 @@ public class CurrencyManager : Singleton<CurrencyManager>
                 m_cartridge = (int)response.Currencies.GetLong("CARTRIDGE").Value;
                 m_soda = (int)response.Currencies.GetLong("SODA").Value;
                 m_fame = (int)response.Currencies.GetLong("FAME").Value;
-                AccountData.Instance.level = response.ScriptData.GetInt("level").Value;
+                AccountData.Instance.level = response.ScriptData.GetInt("level") ?? 1;
 
                 if (onCurrencyUpdated != null)
                     onCurrencyUpdated();

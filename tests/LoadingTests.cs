@@ -41,6 +41,25 @@ public class LoadingTests : EngineTest
     }
 
     [Fact]
+    public void AnAccountWithNoStoredLevelLoadsAtLevelOneAndAFailedReloadKeepsItsData()
+    {
+        PlayerPrefs.SetInt("Terms", 1);
+        GameServer.Set("players.P0001.scriptData.tutorialCompleted", "true");
+        GameServer.Set("players.P0001.displayName", "Ana");
+        GameServer.Set("players.P0001.level", null);
+        StartGame();
+
+        Assert.True(EngineLoop.RunUntil(SceneChanged, 3000));
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+        Assert.Equal(1, Singleton<AccountData>.Instance.level);
+
+        GameServer.Online = false;
+        Singleton<AccountData>.Instance.Refresh();
+        EngineLoop.RunFor(0.5f);
+        Assert.Equal("Ana", Singleton<AccountData>.Instance.displayName);
+    }
+
+    [Fact]
     public void WithoutAcceptedTermsTheChainStopsAtThePanel()
     {
         var loading = StartGame();
