@@ -413,6 +413,7 @@ public class CharMenu : MonoBehaviour
     /// </summary>
     void OnSkinEquipped()
     {
+        Singleton<PlayerData>.Instance.OnDataLoaded -= OnSkinEquipped;
         chosenSkin.Refresh(true);
         chosenChar.Refresh(true);
 

@@ -63,6 +63,9 @@ public class CosmeticsMenu : MonoBehaviour
 
     void OnEnable()
     {
+        // Button state is rebuilt whenever account data reloads while the menu is open, for
+        // example after a purchase calls LoadData.
+        Singleton<AccountData>.Instance.onDataLoaded += StartRefresh;
         StartRefresh();
         if (smokeSelect)
         {
@@ -78,10 +81,6 @@ public class CosmeticsMenu : MonoBehaviour
         SetupHero();
         StartRefreshSelectPortal();
         StartRefreshSelectSmoke();
-
-        // Button state is rebuilt whenever account data reloads, for example after a purchase
-        // calls LoadData.
-        Singleton<AccountData>.Instance.onDataLoaded += StartRefresh;
 
         Debug.Log(Singleton<IAPManager>.Instance.CosmeticsPacks);
     }
@@ -131,6 +130,7 @@ public class CosmeticsMenu : MonoBehaviour
             if (cosmeticButtomsPortal[i].hasEquip)
             {
                 lastSelectPortal = cosmeticButtomsPortal[i];
+                newSelectPortal = cosmeticButtomsPortal[i];
                 lastIDPortal = cosmeticButtomsPortal[i].ID;
                 SetEquipButtom(CharMenu.ButtonMode.ALREADY_EQUIPPED, lastIDPortal);
                 ShowCosmetic(cosmeticButtomsPortal[i].fxName);
@@ -145,6 +145,7 @@ public class CosmeticsMenu : MonoBehaviour
             if (cosmeticButtomsSmoke[i].hasEquip)
             {
                 lastSelectSmoke = cosmeticButtomsSmoke[i];
+                newSelectSmoke = cosmeticButtomsSmoke[i];
                 lastIDSmoke = cosmeticButtomsSmoke[i].ID;
             }
         }

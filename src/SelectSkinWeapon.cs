@@ -90,9 +90,9 @@ public class SelectSkinWeapon : MonoBehaviour {
 		// Buttons flagged first take their level from weapon metadata keyed by weapon id. All
 		// others use skin metadata keyed by skin id.
 		if(!first){
-			lvl = Singleton<MetaData>.Instance.weaponSkin[_skinID].GetInt("requirement").Value;
+			lvl = Singleton<MetaData>.Instance.weaponSkin[_skinID].GetInt("requirement").GetValueOrDefault();
 		}else{
-			lvl = Singleton<MetaData>.Instance.weapons[_weaponID].GetInt("requirement").Value;
+			lvl = Singleton<MetaData>.Instance.weapons[_weaponID].GetInt("requirement").GetValueOrDefault();
 		}
 		buttonText.text = ScriptLocalization.Get(buttonName);
 		starText.text = lvl.ToString();

@@ -223,11 +223,9 @@ public class WeaponMenu : MonoBehaviour
 
         bool defaultEquip = true;
 
-        // This compares the weapon's skins against the equipped hero skin, not the equipped weapon
-        // skin.
         for (int i = 0; i < weapon.skins.Count; i++)
         {
-            if (weapon.skins[i] == PlayerData.Instance.equippedHeroSkin)
+            if (weapon.skins[i] == PlayerData.Instance.equippedWeaponSkin)
             {
                 defaultEquip = false;
             }
@@ -274,12 +272,12 @@ public class WeaponMenu : MonoBehaviour
                 equipButton.color = equipButtonBlocked;
                equipButtonText.text = ScriptLocalization.Get("Blocked");
                 break;
-            // The level shown comes from the skin when the chosen skin is not the first, else from
-            // the weapon; GetInt must not be null.
+            // The level shown comes from the skin when the chosen skin is not the first and has its
+            // own requirement, else from the weapon.
             case EquipButtonMode.NOT_UNLOCKED:
                 if (!chosenSkin.first)
                 {
-                    requirementLevel = MetaData.Instance.weaponSkin[chosenSkin.id].GetInt("requirement").Value;
+                    requirementLevel = MetaData.Instance.weaponSkin[chosenSkin.id].GetInt("requirement") ?? MetaData.Instance.weapons[chosenWeapon.id].GetInt("requirement").Value;
                 }
                 else
                 {
@@ -396,6 +394,7 @@ public class WeaponMenu : MonoBehaviour
                 {
 
                     SetEquipButton(EquipButtonMode.EQUIPPED);
+                    selectSkin.AcceptSkinPurchase();
 
                     if (soundPurchase != null)
                         AudioManager.PlaySFX(soundPurchase);
@@ -404,9 +403,8 @@ public class WeaponMenu : MonoBehaviour
                     eventParam.Add("WEAPON_SKIN", MetaData.Instance.weaponSkin[chosenSkin.id].GetString("skin_name"));
                     AnalyticsHandler.Instance.RegisterEvent("WEAPON_SKIN_PURCHASE", eventParam);
 
-                    // Plain assignment replaces every other OnDataLoaded handler, so the reload
-                    // after equipping calls only OnSkinEquipped.
-                    PlayerData.Instance.OnDataLoaded = OnSkinEquipped;
+                    // OnSkinEquipped removes itself, so it runs once, on the reload after equipping.
+                    PlayerData.Instance.OnDataLoaded += OnSkinEquipped;
 
 
                     PlayerData.Instance.EquipItem(chosenWeapon.id, chosenSkin.id, "NULL", "NULL");
@@ -441,9 +439,6 @@ public class WeaponMenu : MonoBehaviour
                 if (Modals.Instance.onLoadEnded != null)
                                 Modals.Instance.onLoadEnded();
             });
-        // This runs at once, before the server has answered, so it also runs when the purchase
-        // fails.
-        selectSkin.AcceptSkinPurchase();
     }
 
     private void OpenStore()
@@ -458,6 +453,7 @@ public class WeaponMenu : MonoBehaviour
     private void OnSkinEquipped()
     {
         Debug.Log("SKIN EQUIPED");
+        PlayerData.Instance.OnDataLoaded -= OnSkinEquipped;
         chosenSkin.Refresh(true);
         chosenWeapon.Refresh(true);
         // Stays a no-op while the weapon is still chosen, because SelectWeapon returns early for

@@ -144,6 +144,62 @@ public class ShopTests : EngineTest, System.IDisposable
     }
 
     [Fact]
+    public void ARefusedSkinPurchaseLeavesTheSkinUnboughtAndALockedWeaponsSkinWithoutItsOwnLevelShowsTheWeapons()
+    {
+        GameServer.Set("players.P0001.currencies.COIN", 100);
+        GameServer.Set("metadata.FameLevel.0.weapon_skin", new System.Collections.Generic.List<object> { "5c20000000000000000000b2" });
+        Start();
+        var shop = Find<WeaponMenu>();
+        var skins = shop.weaponSkinButtons;
+        control.OpenMenu("WeaponMenu");
+        EngineLoop.RunFor(0.25f);
+
+        shop.weapons[1].Tap();
+        skins[0].Tap();
+        shop.equipButton.Tap();
+        Answer(Question, true);
+        Assert.Equal("You do not have enough resources.", Asked(Question));
+        Answer(Question, false);
+        Assert.True(skins[0].GetComponent<SelectSkinWeapon>().pricePanel.activeSelf);
+
+        shop.weapons[2].Tap();
+        Assert.Equal("Snow", skins[1].GetComponent<SelectSkinWeapon>().buttonText.text);
+        Assert.Equal("Level required: 2", Pick(skins[1], shop.equipButtonText));
+    }
+
+    [Fact]
+    public void EachSkinPurchaseRefreshesItsShopOnceAndLaterReloadsLeaveTheShopsAlone()
+    {
+        Start();
+        var shop = Find<WeaponMenu>();
+        control.OpenMenu("WeaponMenu");
+        EngineLoop.RunFor(0.25f);
+        shop.weapons[1].Tap();
+        shop.weaponSkinButtons[0].Tap();
+        shop.equipButton.Tap();
+        Answer(Question, true);
+        Assert.Equal(100, MenuScene.Balance("COIN"));
+        shop.weapons[2].Tap();
+        var rifleLevel = shop.weapons[2].GetComponent<SelectWeaponButton>().levelObj;
+        Assert.True(rifleLevel.activeSelf);
+
+        var heroes = Find<CharMenu>();
+        control.OpenMenu("CharMenu");
+        EngineLoop.RunFor(0.25f);
+        heroes.charSkinsButtons[1].Tap();
+        heroes.equipButton.Tap();
+        Answer(Question, true);
+        Assert.Equal(5, MenuScene.Balance("CARTRIDGE"));
+        Assert.True(rifleLevel.activeSelf);
+
+        heroes.charSkinsButtons[0].Tap();
+        EngineLoop.RunFor(1.5f);
+        heroes.equipButton.Tap();
+        Assert.Equal(heroes.charSkinsButtons[0].id, Equipped("hero_skin"));
+        Assert.True(heroes.renderHERO.activeSelf);
+    }
+
+    [Fact]
     public void CosmeticsSellAndEquipAPortalAndASmokeForCartridgesAndReequipTheFirst()
     {
         Start();
@@ -181,6 +237,33 @@ public class ShopTests : EngineTest, System.IDisposable
         Assert.Equal("FX_revive_respawn", GameServer.Get("players.P0001.scriptData.portalEquipped"));
         Assert.Equal("Equipped", shop.textButtom.text);
         Assert.Equal(new[] { "FX_revive_respawn", "WalkSmoke", "FX_portal_fire", "Smoke_Red" }, Singleton<AccountData>.Instance.cosmeticList);
+    }
+
+    [Fact]
+    public void CosmeticsKeepTheEquippedPortalBeforeAnyPickAndFollowAPurchaseAfterReopening()
+    {
+        GameServer.Set("players.P0001.scriptData.cosmeticList", new System.Collections.Generic.List<object> { "FX_revive_respawn", "WalkSmoke", "FX_portal_fire" });
+        GameServer.Set("players.P0001.scriptData.portalEquipped", "FX_portal_fire");
+        GameServer.Set("players.P0001.scriptData.smokeEquipped", "WalkSmoke");
+        GameServer.Set("players.P0001.currencies.CARTRIDGE", 200);
+        Start();
+        var shop = Find<CosmeticsMenu>();
+        var buy = Singleton<Modals>.Instance.questionPopupBuy;
+        control.OpenMenu("CosmeticsMenu");
+        EngineLoop.RunFor(0.25f);
+        shop.bgButtom.Tap();
+        Assert.Equal("Equipped", shop.textButtom.text);
+        Assert.Equal("FX_portal_fire", GameServer.Get("players.P0001.scriptData.portalEquipped"));
+
+        control.OpenMenu("LojaMenu");
+        control.OpenMenu("CosmeticsMenu");
+        EngineLoop.RunFor(0.25f);
+        Assert.Equal("Buy", Pick(shop.cosmeticButtomsSmoke[1], shop.textButtom));
+        shop.bgButtom.Tap();
+        Answer(buy, false);
+        Assert.Equal(100, MenuScene.Balance("CARTRIDGE"));
+        Assert.Equal("Equip", Pick(shop.cosmeticButtomsSmoke[0], shop.textButtom));
+        Assert.Equal("Equipped", Pick(shop.cosmeticButtomsSmoke[1], shop.textButtom));
     }
 
     [Fact]
