@@ -79,13 +79,14 @@ public class CratePanel : MonoBehaviour
                     Singleton<PlayerData>.Instance.UpdateData();
 
                     // SetupLoot runs only after PlayerData reports weapons loaded, so weapon data
-                    // is ready. On an error response it is never hooked and the loading modal
-                    // stays open.
+                    // is ready.
                     Singleton<PlayerData>.Instance.onWeaponsLoaded += SetupLoot;
                 }
                 else
                 {
                     Debug.Log("Error Loading Crate Data...");
+                    if (Singleton<Modals>.Instance.onLoadEnded != null)
+                        Singleton<Modals>.Instance.onLoadEnded();
                 }
             });
     }

@@ -9,13 +9,18 @@ public class DailyQuestsData {
     public Quest[] Quests { get; private set; }
     
     /// <summary>
-    /// On error the loading modal stays open and onRefresh is not called.
+    /// On error the quests stay as they were; the loading modal closes and onRefresh is called
+    /// either way.
     /// </summary>
     public void CollectQuestRequest(int index, Action<int> onRefresh = null) {
         Modals.ShowLoading("collectingRewards");
         new LogEventRequest().SetEventKey("COLLECT_QUEST").SetEventAttribute("index", index).Send((x) => {
             if (x.HasErrors) {
                 Debug.Log("<color=red>ERROR:</color> " + x.JSONString);
+                if (Modals.Instance.onLoadEnded != null)
+                    Modals.Instance.onLoadEnded();
+                if (onRefresh != null)
+                    onRefresh(index);
                 return;
             }
             Debug.Log("<color=cyan>COLLECT_QUEST - SUCCESS:</color> " + x.JSONString);

@@ -44,8 +44,8 @@ public class FriendList : MonoBehaviour
     void OnDestroy()
     {
         Singleton<PlayerData>.Instance.onFriendListRefreshed -= RefreshUI;
-        // The party handlers are added in every OnEnable but removed only here, so enabling again
-        // adds another subscription each time.
+        // The party handlers are added in OnEnable, which first removes them so that enabling
+        // again keeps one subscription each.
         Singleton<MessagesHandler>.Instance.onPartyInviteResult -= PartyInviteResult;
         Singleton<MessagesHandler>.Instance.onPartyInvite -= PartyInviteMessage;
     }
@@ -60,6 +60,8 @@ public class FriendList : MonoBehaviour
         // Assignment, not +=, so this screen takes over the phone back button while it is open.
         Singleton<PhoneBackButton>.Instance.onBackPressed = CloseFriendList;
         Singleton<PlayerData>.Instance.LoadFriendList();
+        Singleton<MessagesHandler>.Instance.onPartyInviteResult -= PartyInviteResult;
+        Singleton<MessagesHandler>.Instance.onPartyInvite -= PartyInviteMessage;
         Singleton<MessagesHandler>.Instance.onPartyInviteResult += PartyInviteResult;
         Singleton<MessagesHandler>.Instance.onPartyInvite += PartyInviteMessage;
         if (Singleton<PlayerData>.Instance.friendList != null && Singleton<PlayerData>.Instance.friendList.Length >0)

@@ -81,7 +81,10 @@ public class InventoryItem : MonoBehaviour
 
     public void SetupWeapon(WeaponData weaponData)
     {
+        data.onDataLoaded -= SetupIcon;
         data = weaponData;
+        if (isActiveAndEnabled)
+            data.onDataLoaded += SetupIcon;
 
 		SetupIcon (data);
 

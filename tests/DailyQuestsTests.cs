@@ -72,6 +72,22 @@ public class DailyQuestsTests : EngineTest, System.IDisposable
     }
 
     [Fact]
+    public void ACollectTheServerRefusesClosesTheLoadingAndTheQuestCanBeCollectedLater()
+    {
+        var cards = OpenPanelAfterAWin(4);
+        GameSparks.Server.GameServer.Online = false;
+        Button(cards[2]).OnPointerClick(null);
+        EngineLoop.RunFor(0.5f);
+        Assert.False(Modals.Instance.loadingPopup.gameObject.activeSelf);
+        Assert.Equal("Quest complete!\nTouch here to collect", Text(cards[2], "missionText"));
+
+        GameSparks.Server.GameServer.Online = true;
+        Button(cards[2]).OnPointerClick(null);
+        Assert.True(EngineLoop.RunUntil(() => Collected(cards[2]), 60));
+        Assert.Equal(700, MenuScene.Balance("COIN"));
+    }
+
+    [Fact]
     public void TheHandlerAsksToCollectOnlyAFinishedUncollectedQuest()
     {
         var cards = OpenPanelAfterAWin(12);

@@ -54,6 +54,36 @@ public class DailyRewardTests : EngineTest, System.IDisposable
     static bool Open(Component c, string name) { return c.transform.Find(name).gameObject.activeSelf; }
     static void Tap(Component c, string name) { c.transform.Find(name).GetComponent<Button>().OnPointerClick(null); }
 
+    static WeaponData Weapon(string id)
+    {
+        var data = Scene.Object("Weapon" + id, null, false).AddComponent<WeaponData>().Also(d => d.loadType = WeaponLoadType.SCRIPT);
+        Scene.Activate(data.gameObject);
+        data.LoadData(id);
+        return data;
+    }
+
+    [Fact]
+    public void ACrateTheServerRefusesClosesItsLoadingAndAWeaponSlotFollowsOnlyTheWeaponLastGiven()
+    {
+        MenuScene.Start(BuildMenu);
+        GameServer.Online = false;
+        Tap(crate, "Next");
+        Assert.True(Modals.Instance.loadingPopup.gameObject.activeSelf);
+        EngineLoop.RunFor(0.5f);
+        Assert.False(Modals.Instance.loadingPopup.gameObject.activeSelf);
+        GameServer.Online = true;
+
+        var go = Scene.Object("Slot", null, false);
+        var slot = go.AddComponent<InventoryItem>().Also(i => { i.plus = new GameObject[0]; i.rarityColors = new[] { Color.white }; });
+        slot.Also(i => { i.weaponName = Scene.Ui<Text>("Name", go); i.weaponPower = Scene.Ui<Text>("Power", go); i.rarityImage = Scene.Ui<Image>("Rarity", go); i.weaponImage = Scene.Ui<Image>("Icon", go); });
+        var pistol = slot.data = Weapon(MainMenuScene.Pistol);
+        Scene.Activate(go);
+        slot.SetupWeapon(Weapon(MainMenuScene.Shotgun));
+        pistol.LoadData(MainMenuScene.Pistol, true);
+        EngineLoop.RunFor(0.1f);
+        Assert.Equal("Shotgun", slot.weaponName.text);
+    }
+
     [Fact]
     public void TheDailyRewardWaitsForANameAndPaysEachDayOnceTheCratePaysItsLootAndItsChestDoublesForAVideo()
     {
