@@ -190,8 +190,8 @@ public class BossAssault : MonoBehaviour
         // starts.
         if (AccountData.Instance.level >= 5)
         {
-            // Negative consume adds fame; winners get defeatEXP back in the reward, so the stake
-            // is returned.
+            // defeatEXP is negative, so this charges the stake as fame; winners' rewards add
+            // defeatEXP as well.
             CurrencyManager.Instance.ConsumeCurrency(defeatEXP * -1, CurrencyType.FAME);
         }
     }
