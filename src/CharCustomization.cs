@@ -68,8 +68,8 @@ public class CharCustomization : MonoBehaviour
         {
             if (slot == 1)
             {
-                // Setting parent keeps the world transform, so scale and rotation are reset to
-                // local defaults after parenting.
+                // Setting parent keeps the world transform, so position, scale and rotation are
+                // reset to local defaults after parenting.
                 g.transform.parent = leftHandPivot;
                 weapon1Instance = g;
             }
@@ -79,6 +79,7 @@ public class CharCustomization : MonoBehaviour
                 weapon2Instance = g;
             }
 
+            g.transform.localPosition = Vector3.zero;
             g.transform.localScale = Vector3.one;
             g.transform.localRotation = Quaternion.identity;
         }

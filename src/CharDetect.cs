@@ -33,15 +33,16 @@ public class CharDetect : MonoBehaviour
     }
 
     /// <summary>
-    /// Exit handles only Zombie-tagged colliders and clears meleeTarget whichever zombie leaves.
+    /// Exit handles the tags that enter does and clears meleeTarget whichever target leaves; both
+    /// copies of a Player's KnockbackAction are removed.
     /// </summary>
     private void OnTriggerExit(Collider collision)
     {
-        if (collision.gameObject.CompareTag("Zombie"))
+        if (collision.gameObject.CompareTag("Zombie") || collision.gameObject.CompareTag("Player"))
         {
             this.charPhysics.meleeTarget = null;
             this.charPhysics.interactiveItemsMelee = null;
-            this.charPhysics.knockbackAction.Remove(collision.GetComponentInParent<KnockbackAction>());
+            this.charPhysics.knockbackAction.RemoveAll(k => k == collision.GetComponentInParent<KnockbackAction>());
             if (collision.gameObject.CompareTag("Zombie"))
             {
                 this.charPhysics.stateControlEnemyMelee.Remove(collision.GetComponent<StateControlEnemy>());

@@ -1120,8 +1120,11 @@ public class CharView : MonoBehaviour
     public IEnumerator TemporaryDisableRoutine()
     {
         // Unstealth unsubscribes the fire handler, and Stealth subscribes it again when the 3 s
-        // end.
+        // end. Unstealth stops temporaryStealth, so it is cleared while this routine unstealths.
+        IEnumerator routine = temporaryStealth;
+        temporaryStealth = null;
         SetStealth(false);
+        temporaryStealth = routine;
         charModel.IsStealth = false;
                 
         yield return new WaitForSeconds(3);

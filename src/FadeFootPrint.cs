@@ -38,9 +38,9 @@ public class FadeFootPrint : MonoBehaviour
     {
         if(onAlpha)
         {
-            // alpha is a byte, so if velocityAlpha is more than the remaining value it wraps
-            // around to near 255 instead of stopping at zero.
-            alpha -= velocityAlpha;
+            // alpha is a byte, so a step larger than the remaining value stops at zero instead of
+            // wrapping around to near 255.
+            alpha = (byte)Mathf.Max(alpha - velocityAlpha, 0);
             sprite.color = new Color32(colorSprite.r, colorSprite.g, colorSprite.b, alpha);
             if (alpha < 5)
             {

@@ -47,6 +47,8 @@ public class KnockbackAction : MonoBehaviour {
 
     IEnumerator IEKnockBack()
     {
+        // Each normal knockback starts from the full 0.2 force, as after a melee push.
+        addForce = 0.2f;
         knockBack = true;
         // Realtime wait so the knockback ends even when timeScale is 0 or reduced.
         yield return new WaitForSecondsRealtime(0.2f);

@@ -21,8 +21,8 @@ public class Melee_Set : MonoBehaviour {
     }
 
     public void SetMelee() {
-        charView.weaponAppearence.SetActive(true);
-        charView.meleeAppearence.SetActive(false);
+        charView.weaponAppearence.SetActive(false);
+        charView.meleeAppearence.SetActive(true);
         charView.AnimaShoot();
     }
 }

@@ -56,6 +56,7 @@ public class StartExplode : MonoBehaviour
     {
         rigidBody.isKinematic = false;
         exploded = false;
+        shooterModel = null;
 
         if (meshRender != null)
         {
@@ -83,6 +84,7 @@ public class StartExplode : MonoBehaviour
     {
         rigidBody.isKinematic = false;
         exploded = false;
+        shooterModel = null;
 
         if (meshRender != null)
         {
@@ -189,6 +191,7 @@ public class StartExplode : MonoBehaviour
         }
         else
         {
+            exp.shooterModel = null;
             exp.myTeam = myTeam;
         }
 

@@ -54,7 +54,7 @@ public class TeleportToTouch : MonoBehaviour
             }
             else if (Input.touches[i].phase == TouchPhase.Ended || Input.touches[i].phase == TouchPhase.Canceled)
             {
-                if (teleportToTouchOther.touchIndex != i)
+                if (touchIndex == i)
                 {
                     touchIndex = 99;
                     if (backToStart) this.transform.position = startPosition;

@@ -29,12 +29,14 @@ public class UltimateHealth : MonoBehaviour {
 
 	void SetUp()
 	{
-		healthChar = hudManager.charModel.health;
-		charPosition = hudManager.charModel.transform;
+		// The caster's own character: the RPC runs on this object's copy on every client.
+		healthChar = GetComponent<CharModel>().health;
+		charPosition = transform;
         // Integer division: 125 max HP heals 62.
         healValor = healthChar.maxHP / 2;
 
-		if (FindObjectOfType<SpecialUI>() != null) {
+		// Only the local player's own character answers its ultimate button.
+		if (FindObjectOfType<SpecialUI>() != null && GetComponent<CharModel>() == hudManager.charModel) {
 			FindObjectOfType<SpecialUI> ().ActiveUltimate += HealUltimate;
 		}
 	}

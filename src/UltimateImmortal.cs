@@ -28,9 +28,11 @@ public class UltimateImmortal : MonoBehaviour {
 	}
 	void SetUp()
 	{
-		charModel = hudManager.charModel;
+		// The caster's own character: the RPC runs on this object's copy on every client.
+		charModel = GetComponent<CharModel>();
 
-		if (FindObjectOfType<SpecialUI>() != null) {
+		// Only the local player's own character answers its ultimate button.
+		if (FindObjectOfType<SpecialUI>() != null && charModel == hudManager.charModel) {
 			FindObjectOfType<SpecialUI> ().ActiveUltimate += SpecialImmortal;
 		}
 

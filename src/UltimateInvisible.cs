@@ -31,12 +31,15 @@ public class UltimateInvisible : MonoBehaviour
 
     void SetUp()
     {
-        charTexture = hudManager.charModel.textureChange;
-        colliderChar = hudManager.charControler.charPhysics.colliderHero;
+        // The caster's own character: the RPC runs on this object's copy on every client.
+        charTexture = GetComponent<CharModel>().textureChange;
+        colliderChar = GetComponent<CharControler>().charPhysics.colliderHero;
         if (FindObjectOfType<SpecialUI>() != null)
         {
             specialUI = FindObjectOfType<SpecialUI>();
-            specialUI.ActiveUltimate += SpecialInvisible;
+            // Only the local player's own character answers its ultimate button.
+            if (GetComponent<CharModel>() == hudManager.charModel)
+                specialUI.ActiveUltimate += SpecialInvisible;
         }
                 
     }
@@ -51,8 +54,8 @@ public class UltimateInvisible : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs on every client so each one hides the hero locally; the timer restarts from zero on
-    /// each call, so a repeat cast extends rather than stacks.
+    /// Runs on every client so each one hides the caster's hero locally; the timer restarts from
+    /// zero on each call, so a repeat cast extends rather than stacks.
     /// </summary>
     [PunRPC]
     void RPCSpecialInvisible()

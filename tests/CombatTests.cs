@@ -116,7 +116,7 @@ public class CombatTests : EngineTest, System.IDisposable
             Resources.Load<GameObject>("Hero").GetComponent<CharModel>().ultimateCooldown = 3f;
             Resources.Load<GameObject>("Ranger").GetComponent<CharCustomization>().ultimate = Prefab<BuffCharStats>("Shield", b =>
                 b.statsModifiers = Plus(CharStatsModifiers.CharStatsType.RESISTENCE, -0.5f));
-            Scene.Object("UltimateHealth").AddComponent<UltimateHealth>().gameObject.AddComponent<PhotonView>();
+            Resources.Load<GameObject>("Hero").AddComponent<UltimateHealth>();
             GameObject.Find("Zombie").GetComponent<SphereCollider>().radius = 1.5f;
             DroppedTurret(t =>
             {
@@ -505,5 +505,90 @@ public class CombatTests : EngineTest, System.IDisposable
         EngineLoop.RunFor(2f);
         Assert.Empty(hero.buffController.buffList);
         Assert.Single(Object.FindObjectsOfType<DisableParticles>());
+    }
+
+    [Fact]
+    public void TheUltimatesActOnTheCastersOwnHeroAndNotOnOthers()
+    {
+        SpecialUI ui = null;
+        BotControl bot = null;
+        var hud = Level(out var zombie, () =>
+        {
+            var prefab = Resources.Load<GameObject>("Hero");
+            prefab.AddComponent<UltimateHealth>();
+            prefab.AddComponent<UltimateImmortal>().Also(u => { u.delayImmortal = 5f; u.fxImmortal = Scene.Object("FxImmortal", prefab, false); });
+            prefab.AddComponent<UltimateInvisible>().delayInvisible = 5f;
+            bot = EnemyBot(false, body => MatchScene.Shuffle(body));
+            ui = Buttons();
+        });
+        var hero = hud.charModel;
+        var other = bot.charModel;
+        bot.enabled = false;
+        // The level's zombie idles, as a zombie that an invisible hero hides from does.
+        zombie.GetComponent<StateControlEnemy>().Also(z => { z.currentState = Zombies.State("Idle", new EnemyAction[0]); z.stateNames = new[] { "", "Idle", "Patrol", "Investigate", "Chase", "NotFound" }; });
+        hero.health.Damage(60);
+        other.health.Damage(60);
+        bool Hidden(CharModel m) { return !m.CharControler.charPhysics.colliderHero.enabled; }
+
+        ui.buttonSpecial.OnPointerClick(null);
+        Assert.Equal((90, 40), (hero.health.hp, other.health.hp));
+        Assert.Equal((true, false), (hero.immortalChar, other.immortalChar));
+        Assert.Equal((true, false), (Hidden(hero), Hidden(other)));
+
+        // Another player's cast arrives through that player's own view.
+        foreach (var rpc in new[] { "RPCUltimateHealth", "RPCSpecialImmortal", "RPCSpecialInvisible" })
+            other.photonView.RPC(rpc, PhotonTargets.All);
+        Assert.Equal((90, 90), (hero.health.hp, other.health.hp));
+        Assert.Equal((true, true), (other.immortalChar, Hidden(other)));
+    }
+
+    [Fact]
+    public void AStealthedHeroThatFiresShowsForThreeSecondsThenHidesAgain()
+    {
+        var hero = Level(out _, () =>
+        {
+            var view = Resources.Load<GameObject>("Hero").GetComponent<CharView>();
+            view.bonusDamageIcon = Scene.Object("BonusIcon", view.gameObject);
+            view.bonusDamageText = Scene.Ui<TMPro.TextMeshPro>("BonusText", view.gameObject);
+        }).charModel;
+        // As a stealth cast arrives at a client.
+        hero.photonView.RPC("RPCSetBuffStealth", PhotonTargets.All, true);
+        Assert.True(hero.IsStealth);
+
+        HeroControlTests.Pad().SetAxis(CharControler.AimVertical, 1f);
+        Assert.True(EngineLoop.RunUntil(() => !hero.IsStealth, 60));
+        HeroControlTests.Pad().SetAxis(CharControler.AimVertical, 0f);
+        EngineLoop.RunFor(2.5f);
+        Assert.False(hero.IsStealth);
+        EngineLoop.RunFor(0.6f);
+        Assert.True(hero.IsStealth);
+    }
+
+    [Fact]
+    public void AReusedGrenadeWithoutAShooterCreditsNoShooter()
+    {
+        var hero = Level(out _).charModel;
+        Ez.Pooly.Pooly.Register("Boom", Scene.Object("Boom", null, false).AddComponent<ExplosionManager>().Also(e => e.gameObject.AddComponent<SphereCollider>()).gameObject);
+        var grenade = Prefab<StartExplode>("Grenade", g =>
+        {
+            g.grenadeLauncher = true;
+            g.namePart = new[] { "Boom" };
+            g.rigidBody = g.gameObject.AddComponent<Rigidbody>();
+            g.gameObject.AddComponent<BulletManager>();
+        });
+        ExplosionManager Throw(CharModel shooter)
+        {
+            var shot = Ez.Pooly.Pooly.Spawn(grenade.transform, new Vector3(0f, 0f, 30f), Quaternion.identity);
+            shot.GetComponent<BulletManager>().Fire(20, false, 0f, 100f, shooter, shooter != null ? shooter.transform : null, true);
+            EngineLoop.RunFor(0.2f);
+            shot.GetComponent<StartExplode>().Explode();
+            var boom = Object.FindObjectOfType<ExplosionManager>();
+            EngineLoop.RunFor(0.2f);
+            Ez.Pooly.Pooly.Despawn(boom.transform);
+            return boom;
+        }
+
+        Assert.Same(hero, Throw(hero).shooterModel);
+        Assert.Null(Throw(null).shooterModel);
     }
 }

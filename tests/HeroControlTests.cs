@@ -331,4 +331,87 @@ public class HeroControlTests : EngineTest, System.IDisposable
         EngineLoop.RunFor(0.5f);
         Assert.InRange(z - hero.position.z, 1.7f, 1.9f);
     }
+
+    [Fact]
+    public void KnockbackHitsInARowPushTheHeroAlikeAndMeleeSetShowsTheBat()
+    {
+        var hud = StartLevel(out _, build: () =>
+        {
+            Resources.Load<KnockbackAction>("Hero").addForce = 0.2f;
+            Scene.Object("MeleeSet").AddComponent<Melee_Set>();
+        });
+        var hero = hud.charModel.transform;
+        var knock = hero.GetComponent<KnockbackAction>();
+        for (int i = 0; i < 3; i++)
+        {
+            float z = hero.position.z;
+            knock.KnockBackDamage();
+            EngineLoop.RunFor(0.5f);
+            Assert.InRange(z - hero.position.z, 1.6f, 1.8f);
+        }
+
+        var view = hud.charModel.CharView;
+        Object.FindObjectOfType<Melee_Set>().SetMelee();
+        Assert.False(view.weaponAppearence.activeSelf);
+        Assert.True(view.meleeAppearence.activeSelf);
+    }
+
+    [Fact]
+    public void APlayerThatLeavesTheMeleeReachIsNoLongerKnockedBack()
+    {
+        var hud = StartLevel(out _);
+        var physics = hud.charModel.CharControler.charPhysics;
+        var other = Scene.Object("OtherPlayer").Also(o => o.tag = "Player");
+        other.transform.position = new Vector3(0f, 0f, 0.5f);
+        other.AddComponent<SphereCollider>().radius = 0.5f;
+        other.AddComponent<KnockbackAction>();
+        EngineLoop.Frame();
+        Assert.Contains(other.GetComponent<KnockbackAction>(), physics.knockbackAction);
+
+        other.transform.position = new Vector3(0f, 0f, 20f);
+        EngineLoop.Frame();
+        Assert.Empty(physics.knockbackAction);
+        Assert.Null(physics.meleeTarget);
+    }
+
+    [Fact]
+    public void AFootprintFadesOutAndStaysClear()
+    {
+        var print = Scene.Object("FootPrintObj", null, false).AddComponent<FadeFootPrint>();
+        print.sprite = print.gameObject.AddComponent<SpriteRenderer>();
+        print.startAlpha = 255;
+        print.velocityAlpha = 10;
+        Ez.Pooly.Pooly.Register("FootPrintObj", print.gameObject);
+        var sprite = Ez.Pooly.Pooly.Spawn("FootPrintObj", Vector3.zero, Quaternion.identity).GetComponent<SpriteRenderer>();
+        EngineLoop.RunFor(0.5f);
+        Assert.Equal(0f, sprite.color.a);
+        EngineLoop.RunFor(0.5f);
+        Assert.Equal(0f, sprite.color.a);
+    }
+
+    [Fact]
+    public void AFingerEndingOutsideBothTouchControlsLeavesTheHeldOneWhereItsFingerIs()
+    {
+        Scene.Object("Main Camera").Also(c => c.tag = "MainCamera").AddComponent<Camera>();
+        var left = Scene.Object("Move", null, false).AddComponent<TeleportToTouch>().Also(t => t.backToStart = true);
+        var right = Scene.Object("Aim", null, false).AddComponent<TeleportToTouch>().Also(t => t.backToStart = true);
+        left.Set("xMaxDeadZone", 0.5f).Set("yMaxDeadZone", 1f).teleportToTouchOther = right;
+        right.Set("xMinDeadZone", 0.5f).Set("xMaxDeadZone", 1f).Set("yMaxDeadZone", 0.5f).teleportToTouchOther = left;
+        Scene.Activate(left.gameObject);
+        Scene.Activate(right.gameObject);
+        EngineLoop.RunFor(0.6f);
+
+        Touch Finger(int id, float x, float y, TouchPhase phase) { return new Touch { fingerId = id, position = new Vector2(x, y), phase = phase }; }
+        Input.touchList = new[] { Finger(0, 300f, 300f, TouchPhase.Began) };
+        left.OnMouseOver();
+        right.OnMouseOver();
+        Input.touchList = new[] { Finger(0, 300f, 300f, TouchPhase.Stationary), Finger(1, 1000f, 600f, TouchPhase.Began) };
+        left.OnMouseOver();
+        right.OnMouseOver();
+        Input.touchList = new[] { Finger(0, 300f, 300f, TouchPhase.Stationary), Finger(1, 1000f, 600f, TouchPhase.Ended) };
+        left.OnMouseOver();
+        right.OnMouseOver();
+        Assert.Equal(0, left.touchIndex);
+        Assert.Equal(new Vector3(300f, 300f, 0f), left.transform.position);
+    }
 }

@@ -40,7 +40,7 @@ internal static class MatchScene
         special.ultimateIconChanger = Scene.Ui<IconChanger>("IconUltimate", special.gameObject).Also(i => i.iconStructs = new InterfaceIconStruct[0]);
         special.specialIconChanger = Scene.Ui<IconChanger>("IconSpecialSkill", special.gameObject).Also(i => i.iconStructs = new InterfaceIconStruct[0]);
         var camera = Camera.main.gameObject;
-        var follow = camera.AddComponent<SmoothFollow>().Also(f => f.selectedCamera = camera.GetComponent<Camera>());
+        var follow = camera.AddComponent<SmoothFollow>();
         camera.AddComponent<ClearSight>();
 
         var ui = Scene.Object("MultiplayerUI", null, false).AddComponent<MultiplayerUI>();
