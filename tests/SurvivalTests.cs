@@ -138,4 +138,28 @@ public class SurvivalTests : EngineTest, System.IDisposable
         Assert.Equal("5", waves.textBestStar.text);
         Assert.Equal("9", waves.textBestWave.text);
     }
+
+    // The boss event drawn twice gets the same pooled boss back; each kill pays the event's reward once.
+    [Fact]
+    public void ABossEventDrawnAgainPaysOncePerKillOfTheReusedBoss()
+    {
+        var hud = HeroControlTests.StartLevel(out _, build: () => Zombies.Register("FatZombieBoss", 10), level: BuildSurvival);
+        var events = hud.GetComponent<SurvivalEvent>().Also(e => { e.rewardEvent = 40; e.rouletteAnimator = e.gameObject.AddComponent<Animator>(); e.rouletteAnimations = new string[6]; });
+        var coins = hud.GetComponent<CoinManager>();
+        Transform first = null;
+        for (int round = 1; round <= 2; round++)
+        {
+            int before = coins.currentCoin;
+            Random.InitState(Enumerable.Range(0, 99).First(s => { Random.InitState(s); return Random.Range(0, 6) == 1; }));
+            events.SetEvent();
+            EngineLoop.RunFor(4.5f);
+            var boss = Object.FindObjectsOfType<StateControlEnemy>().Single(z => z.zombieName == "FatZombieBoss").transform;
+            Assert.Same(first ?? boss, boss);
+            first = boss;
+            boss.GetComponent<Health>().Damage(10);
+            EngineLoop.RunFor(3f);
+            Assert.Equal(before + 40, coins.currentCoin);
+            Ez.Pooly.Pooly.Despawn(boss);
+        }
+    }
 }
