@@ -56,7 +56,7 @@ public class PickupSoda : MonoBehaviour
     void RPCPickupSoda(int playerID)
     {
         // The first claim to arrive through the server wins; any later pickup only removes the
-        // local copy, but on the master.
+        // local copy, except on the master.
         if (sodaPlayerID == 99)
         {
             sodaPlayerID = playerID;
