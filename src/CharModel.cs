@@ -376,6 +376,7 @@ public class CharModel : MonoBehaviour
     private List<CharStatsModifiers> charStatsModifiers;
     private float baseMoveSpeed;
     private int baseMaxHP;
+    private float baseResistence;
 
     public Weapon weapon;
     public MeleeWeapon melee;
@@ -390,6 +391,7 @@ public class CharModel : MonoBehaviour
             charStatsModifiers = new List<CharStatsModifiers>();
             baseMoveSpeed = moveSpeed;
             baseMaxHP = health.maxHP;
+            baseResistence = health.resistence;
         }
 
         foreach (CharStatsModifiers modifier in modifiers)
@@ -426,8 +428,9 @@ public class CharModel : MonoBehaviour
     {
         ResetStats();
         // Resistance is summed here and sent once: online the reset's RPC may not have come back
-        // yet, so the local value can still be the old one.
-        float resistence = 1f;
+        // yet, so the local value can still be the old one. Bots and other players' characters
+        // start from the resistance they had before their first modifier.
+        float resistence = isBot || !photonView.isMine ? baseResistence : 1f;
 
         foreach (CharStatsModifiers modifier in charStatsModifiers)
         {

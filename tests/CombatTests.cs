@@ -534,17 +534,18 @@ public class CombatTests : EngineTest, System.IDisposable
     }
 
     [Fact]
-    public void ABotsStatBuffKeepsItsOwnMaxHealthAndAnOfflineTeamReachesBulletDetection()
+    public void ABotsStatBuffKeepsItsOwnMaxHealthAndResistanceAndAnOfflineTeamReachesBulletDetection()
     {
         BotControl bot = null;
         var hud = Level(out _, () => bot = EnemyBot(false, body => MatchScene.Shuffle(body)));
         var speed = Prefab<BuffCharStats>("Speed", b => { b.ID = 3; b.duration = 0.5f; b.statsModifiers = Plus(CharStatsModifiers.CharStatsType.MOVESPEED, 2f); });
         // As SpawnBot and the survival shop set a bot's health.
         bot.charModel.health.maxHP = 800;
+        bot.charModel.health.resistence = 0.5f;
         bot.charModel.buffController.GainBuff(speed);
-        Assert.Equal((7f, 800), (bot.charModel.moveSpeed, bot.charModel.health.maxHP));
+        Assert.Equal((7f, 800, 0.5f), (bot.charModel.moveSpeed, bot.charModel.health.maxHP, bot.charModel.health.resistence));
         EngineLoop.RunFor(0.6f);
-        Assert.Equal((5f, 800), (bot.charModel.moveSpeed, bot.charModel.health.maxHP));
+        Assert.Equal((5f, 800, 0.5f), (bot.charModel.moveSpeed, bot.charModel.health.maxHP, bot.charModel.health.resistence));
 
         hud.charModel.team = 1;
         Assert.Equal(1, hud.charModel.GetComponent<BulletDetect>().myTeam);
