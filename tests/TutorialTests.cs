@@ -25,8 +25,8 @@ public class TutorialTests : EngineTest, System.IDisposable
         Scene.Activate(root);
     }
 
-    [Fact]
-    public void ANewAccountPlaysTheFirstStepsSkipsAndTheNextStartOpensTheMainMenuWithItsHost()
+    // A new account starts: the loading chain opens the tutorial level and its first balloon shows.
+    static HosterBalloon StartTutorial()
     {
         PlayerPrefs.SetInt("Terms", 1);
         LoadingScene.Register();
@@ -41,6 +41,13 @@ public class TutorialTests : EngineTest, System.IDisposable
 
         var balloon = Object.FindObjectOfType<HosterBalloon>();
         Assert.True(EngineLoop.RunUntil(() => balloon.ballonText.activeSelf, 600));
+        return balloon;
+    }
+
+    [Fact]
+    public void ANewAccountPlaysTheFirstStepsSkipsAndTheNextStartOpensTheMainMenuWithItsHost()
+    {
+        var balloon = StartTutorial();
         Assert.Equal("Zombies are coming! Learn the basics here, then clear the street.", balloon.textBanner.text);
         balloon.fullBanner.GetComponentInChildren<Button>().OnPointerClick(null);
         Assert.Equal("Drag the left stick to move.", balloon.textBannerIcon.text);
@@ -55,5 +62,20 @@ public class TutorialTests : EngineTest, System.IDisposable
         Assert.True(host.ballonHoster.activeSelf);
         host.CloseHoster(host.ballonHoster);
         Assert.False(Singleton<AlertHandler>.Instance.mainMenuFirstTime);
+    }
+
+    // The first balloon left open times out into the second, which keeps the hero still until it closes itself.
+    [Fact]
+    public void AFirstBalloonLeftOpenGivesWayToTheSecondWhichHoldsTheHeroUntilItTimesOut()
+    {
+        var balloon = StartTutorial();
+        var hero = Object.FindObjectOfType<HudManager>().charControler;
+        hero.activeChar = false; // held by the balloon, as IESkipPopUp holds it
+        Assert.True(EngineLoop.RunUntil(() => balloon.ballonIcon.activeSelf, 600));
+        Assert.Equal("Drag the left stick to move.", balloon.textBannerIcon.text);
+        EngineLoop.Frame();
+        Assert.False(hero.activeChar);
+        Assert.True(EngineLoop.RunUntil(() => !balloon.ballonIcon.activeSelf, 600));
+        Assert.True(hero.activeChar);
     }
 }
