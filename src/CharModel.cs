@@ -422,14 +422,14 @@ public class CharModel : MonoBehaviour
 
     /// <summary>
     /// Stats are reset before applying so repeated calls rebuild from base values instead of
-    /// stacking. Example: resistance reset to 1, a RESISTENCE modifier of 0.2 gives 1.2.
+    /// stacking. Example: resistance starts from 1, a RESISTENCE modifier of 0.2 gives 1.2.
     /// </summary>
     private void ApplyStatsModifier()
     {
         ResetStats();
-        // Resistance is summed here and sent once: online the reset's RPC may not have come back
-        // yet, so the local value can still be the old one. Bots and other players' characters
-        // start from the resistance they had before their first modifier.
+        // Resistance is summed from its base and sent once, never read back from the local value,
+        // which online may still wait for an earlier RPC. Bots and other players' characters start
+        // from the resistance they had before their first modifier.
         float resistence = isBot || !photonView.isMine ? baseResistence : 1f;
 
         foreach (CharStatsModifiers modifier in charStatsModifiers)
@@ -456,7 +456,6 @@ public class CharModel : MonoBehaviour
 
     private void ResetStats()
     {
-        DamageReduction = 1f;
         // The local player's hero takes base speed and max HP from the equipped hero's metadata
         // entry; bots and other players' characters go back to what they had before their first
         // modifier.

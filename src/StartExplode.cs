@@ -56,7 +56,6 @@ public class StartExplode : MonoBehaviour
     {
         rigidBody.isKinematic = false;
         exploded = false;
-        shooterModel = null;
 
         if (meshRender != null)
         {
@@ -68,10 +67,7 @@ public class StartExplode : MonoBehaviour
             StartCoroutine(IEExplode());
         }
 
-        if (GetComponent<BulletManager>().shooterModel != null)
-        {
-            shooterModel = GetComponent<BulletManager>().shooterModel;
-        }
+        shooterModel = GetComponent<BulletManager>().shooterModel;
 
         damageExplosion = GetComponent<BulletManager>().damage;
         myTeam = GetComponent<BulletManager>().team;
@@ -184,16 +180,8 @@ public class StartExplode : MonoBehaviour
         newExplode = Pooly.Spawn(namePart[namePartRandom], transform.position, Quaternion.identity);
         ExplosionManager exp = newExplode.GetComponent<ExplosionManager>();
         exp.damageBullet = damageExplosion;
-        if (shooterModel != null)
-        {
-            exp.shooterModel = shooterModel;
-            exp.myTeam = myTeam;
-        }
-        else
-        {
-            exp.shooterModel = null;
-            exp.myTeam = myTeam;
-        }
+        exp.shooterModel = shooterModel;
+        exp.myTeam = myTeam;
 
         // Despawned to the pool, so Setup must reset state on the next OnEnable.
         Pooly.Despawn(transform);

@@ -146,11 +146,12 @@ public class SurvivalTests : EngineTest, System.IDisposable
         var hud = HeroControlTests.StartLevel(out _, build: () => Zombies.Register("FatZombieBoss", 10), level: BuildSurvival);
         var events = hud.GetComponent<SurvivalEvent>().Also(e => { e.rewardEvent = 40; e.rouletteAnimator = e.gameObject.AddComponent<Animator>(); e.rouletteAnimations = new string[6]; });
         var coins = hud.GetComponent<CoinManager>();
+        int bossSeed = Enumerable.Range(0, 99).First(s => { Random.InitState(s); return Random.Range(0, 6) == 1; });
         Transform first = null;
         for (int round = 1; round <= 2; round++)
         {
             int before = coins.currentCoin;
-            Random.InitState(Enumerable.Range(0, 99).First(s => { Random.InitState(s); return Random.Range(0, 6) == 1; }));
+            Random.InitState(bossSeed);
             events.SetEvent();
             EngineLoop.RunFor(4.5f);
             var boss = Object.FindObjectsOfType<StateControlEnemy>().Single(z => z.zombieName == "FatZombieBoss").transform;
