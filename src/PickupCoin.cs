@@ -61,7 +61,7 @@ public class PickupCoin : Photon.MonoBehaviour
     {
         PhotonView otherPV = other.GetComponent<PhotonView>();
 
-        if (PickupOnTrigger && otherPV != null && otherPV.isMine && other.gameObject.CompareTag("Player") && !PickupCoinOffline)
+        if (PickupOnTrigger && !CoinPurple && otherPV != null && otherPV.isMine && other.gameObject.CompareTag("Player") && !PickupCoinOffline)
         {
             Ez.Pooly.Pooly.Spawn("TakeCoin",transform.position,Quaternion.identity);
             pickerTransform = other.gameObject.transform;
@@ -73,12 +73,15 @@ public class PickupCoin : Photon.MonoBehaviour
             }
         }
 
-        if (other.gameObject.CompareTag("Player") && PickupCoinOffline == true || other.gameObject.CompareTag("Player") && CoinPurple == true && otherPV != null && otherPV.isMine)
+        if (other.gameObject.CompareTag("Player") && PickupCoinOffline == true || other.gameObject.CompareTag("Player") && CoinPurple == true)
         {
             Ez.Pooly.Pooly.Spawn("TakeCoin",transform.position,Quaternion.identity);
 
-            coinManager.currentCoin += value;
-            coinManager.UpdateTextCoin();
+            if (PickupCoinOffline || otherPV != null && otherPV.isMine)
+            {
+                coinManager.currentCoin += value;
+                coinManager.UpdateTextCoin();
+            }
             if (audioCoin != null)
             {
                 AudioManager.PlaySFX(audioCoin);

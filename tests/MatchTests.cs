@@ -287,7 +287,7 @@ public class MatchTests : EngineTest, System.IDisposable
         {
             at.gameObject.AddComponent<PhotonView>();
             at.gameObject.AddComponent<SphereCollider>().isTrigger = true;
-            at.gameObject.AddComponent<PickupCoin>().Also(c => { c.CoinPurple = true; c.value = 5; });
+            at.gameObject.AddComponent<PickupCoin>().Also(c => { c.CoinPurple = true; c.PickupOnTrigger = at.position.z == 0f; c.value = 5; });
         }
     }
 
@@ -306,6 +306,7 @@ public class MatchTests : EngineTest, System.IDisposable
         Assert.InRange(mine.transform.position.z, 4f, 4.1f);
         Assert.Equal(2f, theirs.transform.position.z);
         Assert.Equal(5, coins.currentCoin);
+        Assert.Equal(0, match.charModel.Coins);
         mine.debitCoin.DoDebit();
         Assert.Equal(5, coins.currentCoin);
         Assert.Equal("10", mine.debitCoin.priceLabel.text);
