@@ -55,7 +55,7 @@ public class DropItem : MonoBehaviour
         {
             if (PhotonNetwork.offlineMode)
             {
-                GameObject go = GameObject.Instantiate(coin, coinSpawn.transform.position, Quaternion.identity);
+                GameObject.Instantiate(coin, coinSpawn.transform.position, Quaternion.identity);
             }
             else
             {
