@@ -79,15 +79,15 @@ public class MatchData
 		}
 		if (gsData.GetGSData(key).GetGSData("dailyWins").GetInt("wins") != null)
 		{
-			this.DailyWins = (int)gsData.GetGSData(key).GetGSData("dailyWins").GetInt("wins").Value;
+			this.DailyWins = gsData.GetGSData(key).GetGSData("dailyWins").GetInt("wins").Value;
 		}
 		if (gsData.GetGSData(key).GetGSData("dailyWins").GetBoolean("hasEarned") != null)
 		{
-			this.HasEarned = (bool)gsData.GetGSData(key).GetGSData("dailyWins").GetBoolean("hasEarned").Value;
+			this.HasEarned = gsData.GetGSData(key).GetGSData("dailyWins").GetBoolean("hasEarned").Value;
 		}
 		if (gsData.GetGSData(key).GetGSData("dailyWins").GetLong("timeToRefresh") != null)
 		{
-			this.HoursToRefresh = (long)gsData.GetGSData(key).GetGSData("dailyWins").GetLong("timeToRefresh").Value;
+			this.HoursToRefresh = gsData.GetGSData(key).GetGSData("dailyWins").GetLong("timeToRefresh").Value;
 		}
 	}
 }
