@@ -410,7 +410,7 @@ public class LoadingScreen : MonoBehaviour
 		
 		// Uses the count of completed steps: _step 1 shows 0%, _step 6 shows 50%, _step 11 is
 		// capped at 100%.
-		percentage = Mathf.CeilToInt((float)(_step - 1) / 10 * 100);
+		percentage = Mathf.CeilToInt((float)(_step - 1) / loadingSteps * 100);
 		if(percentage > 100)
 		percentage = 100;
 		
