@@ -96,7 +96,7 @@ public class MultiplayerMatch : Photon.PunBehaviour
         spawnHandler = FindObjectOfType<SpawnHandler>();
 
         multiplayerUI.searchingPanel.SetActive(true);
-        StartCoroutine(FailSearh());
+        StartCoroutine(FailSearch());
 
         Modals.ShowLoading("encontrandoJogador");
 
@@ -202,7 +202,7 @@ public class MultiplayerMatch : Photon.PunBehaviour
         }
     }
 
-    private IEnumerator FailSearh()
+    private IEnumerator FailSearch()
     {
         yield return new WaitForSecondsRealtime(10f);
         if (Singleton<Modals>.Instance.isPopupOpen)
