@@ -90,7 +90,7 @@ public class BattleRoyale : Photon.PunBehaviour {
         {
 			
             int deadPlayers = 0;
-            int deadBots = 0;
+            int livingBots = 0;
             for (int i = 0; i < PhotonNetwork.playerList.Length; i++)
             {
                 if ((bool)PhotonNetwork.playerList[i].CustomProperties["IsDead"])
@@ -105,15 +105,15 @@ public class BattleRoyale : Photon.PunBehaviour {
                 {
                     if (multiplayerMatch.multiplayerBotHandler.bots[i].charControler.activeChar)
                     {
-                        deadBots++;
+                        livingBots++;
                     }
                 }
 			}
 
-            // Adds deadBots, which counts bots whose controller has activeChar set, to the living
+            // Adds livingBots, which counts bots whose controller has activeChar set, to the living
             // players.
-            int playersRemaining = (PhotonNetwork.room.PlayerCount - deadPlayers) + deadBots;
-            Debug.Log("KILLS COUNT TO BATTLE ROYALE: " + PhotonNetwork.room.PlayerCount + " " + deadPlayers + " " + deadBots);
+            int playersRemaining = (PhotonNetwork.room.PlayerCount - deadPlayers) + livingBots;
+            Debug.Log("KILLS COUNT TO BATTLE ROYALE: " + PhotonNetwork.room.PlayerCount + " " + deadPlayers + " " + livingBots);
 
 			// Buffered so players who join later receive the latest remaining count.
 			photonView.RPC ("RPCAddKill", PhotonTargets.AllBufferedViaServer, playersRemaining);
@@ -156,7 +156,7 @@ public class BattleRoyale : Photon.PunBehaviour {
             {
 
                 int deadPlayers = 0;
-                int deadBots = 0;
+                int livingBots = 0;
                 for (int i = 0; i < PhotonNetwork.playerList.Length; i++)
                 {
                     if ((bool)PhotonNetwork.playerList[i].CustomProperties["IsDead"])
@@ -171,12 +171,12 @@ public class BattleRoyale : Photon.PunBehaviour {
                     {
                         if (multiplayerMatch.multiplayerBotHandler.bots[i].charControler.activeChar)
                         {
-                            deadBots++;
+                            livingBots++;
                         }
                     }
                 }
 
-                int playersRemaining = (PhotonNetwork.room.PlayerCount - deadPlayers) + deadBots;
+                int playersRemaining = (PhotonNetwork.room.PlayerCount - deadPlayers) + livingBots;
 
                 photonView.RPC("RPCAddKill", PhotonTargets.AllBufferedViaServer, playersRemaining);
             }
