@@ -153,12 +153,12 @@ public class DeathMatch : PunBehaviour
         teamKills.Add(2, 0);
         for (int i = 0; i < PhotonNetwork.playerList.Length; i++)
         {
-            int target = (int)PhotonNetwork.playerList[i].CustomProperties["Team"];
-            if (!teamKills.ContainsKey(target))
+            int team = (int)PhotonNetwork.playerList[i].CustomProperties["Team"];
+            if (!teamKills.ContainsKey(team))
             {
-                teamKills.Add(target, (int)PhotonNetwork.playerList[i].CustomProperties["Kills"]);
+                teamKills.Add(team, (int)PhotonNetwork.playerList[i].CustomProperties["Kills"]);
 
-                if (target == 1)
+                if (team == 1)
                 {
                     teamKills[2] += (int)PhotonNetwork.playerList[i].CustomProperties["StageDeath"];
                 }
@@ -169,9 +169,9 @@ public class DeathMatch : PunBehaviour
             }
             else
             {
-                teamKills[target] += (int)PhotonNetwork.playerList[i].CustomProperties["Kills"];
+                teamKills[team] += (int)PhotonNetwork.playerList[i].CustomProperties["Kills"];
 
-                if (target == 1)
+                if (team == 1)
                 {
                     teamKills[2] += (int)PhotonNetwork.playerList[i].CustomProperties["StageDeath"];
                 }
