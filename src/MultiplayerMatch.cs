@@ -874,13 +874,13 @@ public class MultiplayerMatch : Photon.PunBehaviour
 
         int nick1Index = 0, nick2Index = 0;
 
-        int playerID = PhotonNetwork.player.GetTeam();
+        int localTeam = PhotonNetwork.player.GetTeam();
 
         CharModel[] allPlayers = FindObjectsOfType<CharModel>();
 
         for (int i = 0; i < allPlayers.Length; i++)
         {
-            if (allPlayers[i].team == playerID) //allPlayer is in your team
+            if (allPlayers[i].team == localTeam) //allPlayer is in your team
             {
                 if (nick1Index >= team1Names.Length)
                     break;
