@@ -581,11 +581,11 @@ public class MultiplayerMatch : Photon.PunBehaviour
             yield break;
         }
 
-        CharModel[] allPlayers1 = FindObjectsOfType<CharModel>();
+        CharModel[] players = FindObjectsOfType<CharModel>();
 
         if (PhotonNetwork.isMasterClient)
         {
-            int totalPlayers = allPlayers1.Length;
+            int totalPlayers = players.Length;
 
             System.Random r = new System.Random();
             var array = Enumerable.Range(0, totalPlayers).OrderBy(x => r.Next());
@@ -596,14 +596,14 @@ public class MultiplayerMatch : Photon.PunBehaviour
 
                 if (isSplitSpawn && !isTeamGame)
                 {
-                    photonView.RPC("SetPlayerTeam", PhotonTargets.AllBufferedViaServer, i, allPlayers1[i].photonView.viewID);
+                    photonView.RPC("SetPlayerTeam", PhotonTargets.AllBufferedViaServer, i, players[i].photonView.viewID);
                 }
             }
             for (int x = 0; x < totalPlayers; x++)
             {
-                if (allPlayers1[x].isBot == true)
+                if (players[x].isBot == true)
                 {
-                    BotControl control = allPlayers1[x].GetComponent<BotControl>();
+                    BotControl control = players[x].GetComponent<BotControl>();
                     control.spawnHandler = this.spawnHandler;
                     control.SetToSpawnPosition();
                 }
