@@ -317,12 +317,12 @@ public class MultiplayerUI : MonoBehaviour
 
     public void AddKill(string killer, string killed, bool isMine)
     {
-        var _t = Ez.Pooly.Pooly.Spawn("KillFeedback", killGrid.transform.position, Quaternion.identity);
+        var feedback = Ez.Pooly.Pooly.Spawn("KillFeedback", killGrid.transform.position, Quaternion.identity);
 
-        _t.transform.parent = killGrid.transform;
-        _t.localScale = Vector3.one;
-        _t.localRotation = Quaternion.Euler(0, 0, 0);
-        _t.GetComponent<KillFeedback>().Setup(killer, killed);
+        feedback.transform.parent = killGrid.transform;
+        feedback.localScale = Vector3.one;
+        feedback.localRotation = Quaternion.Euler(0, 0, 0);
+        feedback.GetComponent<KillFeedback>().Setup(killer, killed);
 
         // Only kills made by the local player count toward a streak.
         if (isMine && multiplayerMatch.charModel.NickName == killer)
