@@ -96,7 +96,7 @@ public class MultiplayerMatch : Photon.PunBehaviour
         spawnHandler = FindObjectOfType<SpawnHandler>();
 
         multiplayerUI.searchingPanel.SetActive(true);
-        StartCoroutine(FailSearh());
+        StartCoroutine(FailSearch());
 
         Modals.ShowLoading("encontrandoJogador");
 
@@ -202,7 +202,7 @@ public class MultiplayerMatch : Photon.PunBehaviour
         }
     }
 
-    private IEnumerator FailSearh()
+    private IEnumerator FailSearch()
     {
         yield return new WaitForSecondsRealtime(10f);
         if (Singleton<Modals>.Instance.isPopupOpen)
@@ -581,11 +581,11 @@ public class MultiplayerMatch : Photon.PunBehaviour
             yield break;
         }
 
-        CharModel[] allPlayers1 = FindObjectsOfType<CharModel>();
+        CharModel[] players = FindObjectsOfType<CharModel>();
 
         if (PhotonNetwork.isMasterClient)
         {
-            int totalPlayers = allPlayers1.Length;
+            int totalPlayers = players.Length;
 
             System.Random r = new System.Random();
             var array = Enumerable.Range(0, totalPlayers).OrderBy(x => r.Next());
@@ -596,14 +596,14 @@ public class MultiplayerMatch : Photon.PunBehaviour
 
                 if (isSplitSpawn && !isTeamGame)
                 {
-                    photonView.RPC("SetPlayerTeam", PhotonTargets.AllBufferedViaServer, i, allPlayers1[i].photonView.viewID);
+                    photonView.RPC("SetPlayerTeam", PhotonTargets.AllBufferedViaServer, i, players[i].photonView.viewID);
                 }
             }
             for (int x = 0; x < totalPlayers; x++)
             {
-                if (allPlayers1[x].isBot == true)
+                if (players[x].isBot == true)
                 {
-                    BotControl control = allPlayers1[x].GetComponent<BotControl>();
+                    BotControl control = players[x].GetComponent<BotControl>();
                     control.spawnHandler = this.spawnHandler;
                     control.SetToSpawnPosition();
                 }
@@ -874,13 +874,13 @@ public class MultiplayerMatch : Photon.PunBehaviour
 
         int nick1Index = 0, nick2Index = 0;
 
-        int playerID = PhotonNetwork.player.GetTeam();
+        int localTeam = PhotonNetwork.player.GetTeam();
 
         CharModel[] allPlayers = FindObjectsOfType<CharModel>();
 
         for (int i = 0; i < allPlayers.Length; i++)
         {
-            if (allPlayers[i].team == playerID) //allPlayer is in your team
+            if (allPlayers[i].team == localTeam) //allPlayer is in your team
             {
                 if (nick1Index >= team1Names.Length)
                     break;
