@@ -127,7 +127,7 @@ public class BotControl : MonoBehaviour
     
     void CheckRepeatedName(MultiplayerBotHandler multiplayerBotHandler)
     {
-        bool teste = false;
+        bool nameTaken = false;
         bool finished = false;
         
         while (!finished)
@@ -136,14 +136,14 @@ public class BotControl : MonoBehaviour
             {
                 if (multiplayerBotHandler.bots[i].BotName == BotName)
                 {
-                    teste = true;
+                    nameTaken = true;
                     BotName = Singleton<PropertiesData>.Instance.botNames[UnityEngine.Random.Range(0,Singleton<PropertiesData>.Instance.botNames.Length)];
                 }
             }
 
-            if (!teste)
+            if (!nameTaken)
             {
-                teste = false;
+                nameTaken = false;
                 finished = true;
             }
             else
@@ -258,8 +258,8 @@ public class BotControl : MonoBehaviour
     {
         // Adds to wayPointList without clearing it, so running this again adds each waypoint a
         // second time.
-        WayPoints[] aww = (WayPoints[])FindObjectsOfType(typeof(WayPoints));
-        foreach (WayPoints item in aww)
+        WayPoints[] wayPoints = (WayPoints[])FindObjectsOfType(typeof(WayPoints));
+        foreach (WayPoints item in wayPoints)
         {
             wayPointList.Add(item.transform);
         }
@@ -442,12 +442,12 @@ public class BotControl : MonoBehaviour
         if (random <= chanceToFollow) return;
         if (currentState.name == "BotPatrolState")
         {
-            if(charModel.health.hp>0) StartCoroutine(IEBullectDetec(targetModel,target));
+            if(charModel.health.hp>0) StartCoroutine(IEBulletDetect(targetModel,target));
         }
         
     }
 
-    IEnumerator IEBullectDetec(CharModel targetModel, Transform target)
+    IEnumerator IEBulletDetect(CharModel targetModel, Transform target)
     {
         // Uses real time, so the short reaction delay is not affected by Time.timeScale.
         yield return new WaitForSecondsRealtime(0.1f);
