@@ -259,12 +259,12 @@ public class BotShuffle : MonoBehaviour
     {
         if (botLvl.botLevel == BotDifficult.EASY)
         {
-            ShuffleWeapoEasy(randomWeapons, randomSkinsWeapons);
+            ShuffleWeaponEasy(randomWeapons, randomSkinsWeapons);
         }
 
         if (botLvl.botLevel == BotDifficult.MEDIUM)
         {
-            ShuffleWeapoMedium(randomWeapons, randomSkinsWeapons);
+            ShuffleWeaponMedium(randomWeapons, randomSkinsWeapons);
         }
 
         if (botLvl.botLevel == BotDifficult.HARD)
@@ -277,7 +277,7 @@ public class BotShuffle : MonoBehaviour
     /// <summary>
     /// Maps weapon index 1 to the shotgun skins and index 2 to the assault skins, as weaponID does.
     /// </summary>
-    void ShuffleWeapoEasy(int randomWeapons, int randomSkinsWeapons)
+    void ShuffleWeaponEasy(int randomWeapons, int randomSkinsWeapons)
     {
 
         if (randomWeapons == 0)
@@ -317,7 +317,7 @@ public class BotShuffle : MonoBehaviour
     /// <summary>
     /// Maps weapon index 1 to the shotgun skins and index 2 to the assault skins.
     /// </summary>
-    void ShuffleWeapoMedium(int randomWeapons, int randomSkinsWeapons)
+    void ShuffleWeaponMedium(int randomWeapons, int randomSkinsWeapons)
     {
 
         if (randomWeapons == 0)
