@@ -38,7 +38,7 @@ public class DeathAction : EnemyAction
             // A held enemy adds 0.1 to the target's zombieHolding and is unparented before
             // removal.
             if(controller.holding)
-                DeathHallf(controller);
+                DeathHolding(controller);
             // Cleared before removal so this block cannot run a second time.
             controller.death = false;
             // Offline the enemy goes back to the Pooly pool; online it is destroyed through Photon
@@ -88,7 +88,7 @@ public class DeathAction : EnemyAction
         Pooly.Spawn("FX_explosion_bigFatExplosion", controller.transform.position, Quaternion.identity);
     }
 
-    void DeathHallf(StateControlEnemy controller)
+    void DeathHolding(StateControlEnemy controller)
     {
         controller.chaseTarget.transform.GetComponent<CharModel>().zombieHolding += 0.1f;
         controller.transform.parent = null;
