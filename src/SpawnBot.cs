@@ -14,7 +14,7 @@ public class SpawnBot : MonoBehaviour
     private TutorialUI tutorialUI;
     private BotControl botControl;
     private string heroName;
-    private string heroesNames;
+    private string heroSkinName;
 
     
 
@@ -34,21 +34,21 @@ public class SpawnBot : MonoBehaviour
         if (randomBot == 0)
         {
             heroName = "Mike";
-            heroesNames = "mike_default";
+            heroSkinName = "mike_default";
         }
         if (randomBot == 1)
         {
             heroName = "Jenny";
-            heroesNames = "jenny_default";
+            heroSkinName = "jenny_default";
         }
         if (randomBot == 2)
         {
             heroName = "Tessa";
-            heroesNames = "tessa_default";
+            heroSkinName = "tessa_default";
         }
         if (randomBot == 3)
         {
-            heroesNames = "claud_default";
+            heroSkinName = "claud_default";
             heroName = "Claude";
         }
     }
@@ -66,18 +66,18 @@ public class SpawnBot : MonoBehaviour
     {
         yield return new WaitForSeconds(.1f);
         GameObject heroBot = Instantiate(botPrefab, startPoint.position, Quaternion.identity);
-        // heroName and heroesNames must already be set by RandomizeBot, which AddBotEvent calls
+        // heroName and heroSkinName must already be set by RandomizeBot, which AddBotEvent calls
         // before starting this coroutine.
-        heroBot.GetComponent<BotSurvival>().SetupWhichBot(heroName, heroesNames, weapon);
+        heroBot.GetComponent<BotSurvival>().SetupWhichBot(heroName, heroSkinName, weapon);
         heroBot.GetComponent<BotSurvival>().enemybot = true;
 
         botControl = heroBot.GetComponent<BotControl>();
-        Health helthBot = heroBot.GetComponent<Health>();
+        Health healthBot = heroBot.GetComponent<Health>();
         currentBot = heroBot;
         // maxHP and _hp are set together so the bot starts at full health: 800 of 800.
-        helthBot.maxHP = 800;
-        helthBot._hp = 800;
-        helthBot.resistence = 1;
+        healthBot.maxHP = 800;
+        healthBot._hp = 800;
+        healthBot.resistence = 1;
         botControl.onAI = false;
         StartCoroutine(IEDespawn());
     }
