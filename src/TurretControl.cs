@@ -155,13 +155,13 @@ public class TurretControl : MonoBehaviour
 
         enemyDetect = Physics.OverlapSphere(transform.position, rangeFoV, mask);
         float closestDist = Mathf.Infinity;
-        Vector3 curretPosition = transform.position;
+        Vector3 currentPosition = transform.position;
 
         if (!lookEnemy)
         {
             foreach (Collider coll in enemyDetect)
             {
-                Vector3 diff = coll.transform.position - curretPosition;
+                Vector3 diff = coll.transform.position - currentPosition;
                 // Squared distance is enough to compare and avoids a square root.
                 float curD = diff.sqrMagnitude;
                 // Only colliders with a BulletDetect on another team count; the closest one seen
@@ -188,8 +188,8 @@ public class TurretControl : MonoBehaviour
             {
                 dist = Vector3.Distance(targeEnemy.position, transform.position);
                 // Aims at a fixed height of 1.3 rather than the target's own height.
-                Vector3 _targer = new Vector3(targeEnemy.position.x, 1.3f, targeEnemy.position.z);
-                headView.transform.LookAt(_targer);
+                Vector3 aimPoint = new Vector3(targeEnemy.position.x, 1.3f, targeEnemy.position.z);
+                headView.transform.LookAt(aimPoint);
 
                 if (!shooting)
                 {
