@@ -60,16 +60,16 @@ public class EnemyAnimator : MonoBehaviour
         animaZombie.SetInteger("WhichDeath", whichDeathAnimation);
     }
 
-    public void ControlBaseAnimation(float velocytiMagnitude, float agenteSpeed)
+    public void ControlBaseAnimation(float velocityMagnitude, float agentSpeed)
     {
 
         if (animaZombie == null)
         {
             return;
         }
-        // Walk speed is actual speed over agent speed, for example 1.75 / 3.5 = 0.5; agenteSpeed
+        // Walk speed is actual speed over agent speed, for example 1.75 / 3.5 = 0.5; agentSpeed
         // must not be zero.
-        movementSpeed = 1f * velocytiMagnitude / agenteSpeed;
+        movementSpeed = 1f * velocityMagnitude / agentSpeed;
         animaZombie.SetFloat("WalkSpeed", movementSpeed);
 
     }
