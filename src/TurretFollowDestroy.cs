@@ -17,7 +17,7 @@ public class TurretFollowDestroy : MonoBehaviour
 
     private void OnEnable()
     {
-        Findenemy();
+        FindEnemy();
     }
 
     private void OnDisable()
@@ -29,11 +29,11 @@ public class TurretFollowDestroy : MonoBehaviour
     {
         if (followTarget)
         {
-            FollorTarget();
+            FollowTarget();
         }
     }
     #region Detect Enemy
-    void Findenemy()
+    void FindEnemy()
     {
         //Setup layer
         mask = 1 << LayerMask.NameToLayer("ElementesDetect");
@@ -54,7 +54,7 @@ public class TurretFollowDestroy : MonoBehaviour
     #endregion
 
     #region Follow Zombie
-    void FollorTarget()
+    void FollowTarget()
     {
         // Updated every frame so the agent keeps following the moving zombie.
         agent.destination = targetEnemy.position;
