@@ -20,15 +20,13 @@ public class VomitingDamage : MonoBehaviour{
         part.GetCollisionEvents(other, collisionEvents);
 
         for (int i = 0; i < collisionEvents.Count; i ++) {
-            DetecPlayer(collisionEvents[i].intersection);
+            DetectPlayer(collisionEvents[i].intersection);
         }
     }
 
-    void DetecPlayer(Vector3 intersection){
-        Vector3 sphereCenter;
+    void DetectPlayer(Vector3 intersection){
         Collider[] colliders;
-        sphereCenter = intersection;
-        colliders = Physics.OverlapSphere(sphereCenter,radius);
+        colliders = Physics.OverlapSphere(intersection,radius);
 
         foreach (Collider col in colliders){
             if (col.gameObject.CompareTag("Player")){
