@@ -61,7 +61,7 @@ public class WormControl : MonoBehaviour {
     /// Lunge: the agent is turned off so iTween can move the transform, then damage is applied and
     /// the worm dies.
     /// </summary>
-    IEnumerator IEMovoTo()
+    IEnumerator IEMoveTo()
     {
         // grab is set first so Movement does not start a second lunge while this one runs.
         grab = true;
@@ -123,7 +123,7 @@ public class WormControl : MonoBehaviour {
         // Within 1.5 units the lunge starts, only once per activation.
         if (dist < 1.5f && !grab)
         {
-            StartCoroutine(IEMovoTo());
+            StartCoroutine(IEMoveTo());
         }
     }
 
