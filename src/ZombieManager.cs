@@ -118,7 +118,7 @@ public class ZombieManager : MonoBehaviour
         boxCollider.enabled = false;
         deathZombie = true;
         yield return new WaitForSeconds(0.1f);
-        AnimaitonDeath();
+        AnimationDeath();
 
         yield return new WaitForSeconds(10);
         Pooly.Despawn(transform);
@@ -231,13 +231,13 @@ public class ZombieManager : MonoBehaviour
         _animaZombie.Play(attackAnimation[randomAttackAnimation]);
     }
 
-    private void AnimaitonDamage()
+    private void AnimationDamage()
     {
         randomDamageAnimation = Random.Range(0, damageAnimation.Length);
         _animaZombie.Play(damageAnimation[randomDamageAnimation]);
     }
 
-    private void AnimaitonDeath()
+    private void AnimationDeath()
     {
         randomDeathAnimation = Random.Range(0, deathAnimation.Length);
         _animaZombie.Play(deathAnimation[randomDeathAnimation]);
@@ -271,7 +271,7 @@ public class ZombieManager : MonoBehaviour
             }
             else
             {
-                AnimaitonDamage();
+                AnimationDamage();
             }
         }
 
