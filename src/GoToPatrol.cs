@@ -9,11 +9,11 @@ public class GoToPatrol : DecisionEnemy
 {
     public override bool Decide(StateControlEnemy controller)
     {
-        bool goToPatrol = GoToIdle(controller);
+        bool goToPatrol = Patrol(controller);
         return goToPatrol;
     }
 
-    bool GoToIdle(StateControlEnemy controller)
+    bool Patrol(StateControlEnemy controller)
     {
         if (controller.CheckifCountDownElapsed2(controller.enemyStats.idleTime))
         {
