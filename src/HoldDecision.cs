@@ -21,11 +21,11 @@ public class HoldDecision : DecisionEnemy
         {
             // One random offset in [-0.5, 0.5] is applied to both x and y, so several grabbers
             // spread diagonally around the anchor.
-            float zero = Random.Range(-0.5f, 0.5f);
+            float offset = Random.Range(-0.5f, 0.5f);
 
             Vector3 holdPosition = new Vector3
-                ( controller.chaseTarget.transform.GetComponent<CharControler>().zombieAnchor.position.x + zero,
-                  controller.chaseTarget.transform.GetComponent<CharControler>().zombieAnchor.position.y + zero,
+                ( controller.chaseTarget.transform.GetComponent<CharControler>().zombieAnchor.position.x + offset,
+                  controller.chaseTarget.transform.GetComponent<CharControler>().zombieAnchor.position.y + offset,
                   controller.chaseTarget.transform.GetComponent<CharControler>().zombieAnchor.position.z);
 
 
