@@ -296,11 +296,11 @@ public class StateControlEnemy : MonoBehaviour{
     }
 
     /// <summary>
-    /// Melee strike: stops the agent, waits the wind-up Time, then damages the current
+    /// Melee strike: stops the agent, waits the wind-up delay, then damages the current
     /// charControler only if it is still within lookEyeRange and alive. A second call while
     /// attacking returns at once.
     /// </summary>
-    public IEnumerator DelayHit(float Time){
+    public IEnumerator DelayHit(float delay){
         if (attacking){
             yield break;
         }
@@ -308,7 +308,7 @@ public class StateControlEnemy : MonoBehaviour{
         agent.isStopped = true;
         attacking = true;
 
-        yield return new WaitForSeconds(Time);
+        yield return new WaitForSeconds(delay);
 
         // If the zombie died during the wind-up, movement is restored and no damage is dealt.
         if (health.hp > 0){
