@@ -8,9 +8,7 @@ public class AnalyzeDecision : DecisionEnemy
 	/// </summary>
 	public override bool Decide(StateControlEnemy controller)
 	{
-        bool analyze = true;
-
-        bool Analyzed = controller.dash == analyze ? true : false;
+        bool Analyzed = controller.dash;
 
         if (Analyzed)
         {
