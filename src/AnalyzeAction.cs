@@ -59,7 +59,6 @@ public class AnalyzeAction : EnemyAction
             controller.dash = false;
             controller.mystery = false;
 
-            Vector3 pos = new Vector3(controller.chaseTarget.position.x, controller.transform.position.y, controller.chaseTarget.position.z);
             Quaternion rotation = Quaternion.LookRotation(controller.chaseTarget.transform.position - controller.transform.position);
             controller.transform.rotation = Quaternion.Slerp(controller.transform.rotation, rotation, followspeed * Time.deltaTime);
 

@@ -38,10 +38,6 @@ public class SpawnOffline : MonoBehaviour
 
     void SpawnHero()
     {
-        Scene scene = SceneManager.GetActiveScene();
-
-        string sceneName = scene.name;
-
         // The HUD is set up before the position copy, and the position copied is the marker's
         // local one.
         Transform obj = Instantiate(hero);
