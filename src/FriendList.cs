@@ -98,18 +98,18 @@ public class FriendList : MonoBehaviour
             emptyText.SetActive(false);
                        
             FriendInfo p = null;
-            List<FriendInfo> photonFriendandisne = PhotonNetwork.Friends;
-            if (photonFriendandisne != null)
+            List<FriendInfo> photonFriendList = PhotonNetwork.Friends;
+            if (photonFriendList != null)
             {
                 
-                photonFriends = photonFriendandisne.ToArray();
-                for (int k = 0; k < photonFriendandisne.Count; k++)
+                photonFriends = photonFriendList.ToArray();
+                for (int k = 0; k < photonFriendList.Count; k++)
                 {
                     // The last Photon entry with a matching UserId wins; if none matches, the row
                     // gets null and shows Offline.
-                    if (photonFriendandisne[k].UserId == Singleton<PlayerData>.Instance.friendList[i].photonID)
+                    if (photonFriendList[k].UserId == Singleton<PlayerData>.Instance.friendList[i].photonID)
                     {
-                        p = photonFriendandisne[k];
+                        p = photonFriendList[k];
                     }
                 }
             }
