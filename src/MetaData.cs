@@ -137,12 +137,12 @@ public class MetaData : Singleton<MetaData>
 							Debug.LogWarning("WEAPON SKIN METADATA: " + metaResponse.Errors.GetString("code"));
 							return;
 						}
-						List<GSData> gsdataList2 = metaResponse.ScriptData.GetGSDataList("metaData");
-						for (int j = 0; j < gsdataList2.Count; j++)
+						List<GSData> skinList = metaResponse.ScriptData.GetGSDataList("metaData");
+						for (int j = 0; j < skinList.Count; j++)
 						{
 							// Add throws on a duplicate skin id, which ends the loop for the rest
 							// of that response.
-							this.weaponSkin.Add(gsdataList2[j].GetGSData("_id").GetString("$oid"), gsdataList2[j]);
+							this.weaponSkin.Add(skinList[j].GetGSData("_id").GetString("$oid"), skinList[j]);
 						}
 					});
 				}
@@ -179,10 +179,10 @@ public class MetaData : Singleton<MetaData>
 							Debug.LogWarning("HERO SKIN METADATA: " + metaResponse.Errors.GetString("code"));
 							return;
 						}
-						List<GSData> gsdataList2 = metaResponse.ScriptData.GetGSDataList("metaData");
-						for (int j = 0; j < gsdataList2.Count; j++)
+						List<GSData> skinList = metaResponse.ScriptData.GetGSDataList("metaData");
+						for (int j = 0; j < skinList.Count; j++)
 						{
-							this.heroesSkin.Add(gsdataList2[j].GetGSData("_id").GetString("$oid"), gsdataList2[j]);
+							this.heroesSkin.Add(skinList[j].GetGSData("_id").GetString("$oid"), skinList[j]);
 						}
 
 						Debug.Log("REQUEST_SKINS");
@@ -209,7 +209,7 @@ public class MetaData : Singleton<MetaData>
 				// leaving the step uncounted.
 				this.dailyRewardData = gsdata.GetGSData("properties").GetGSDataList("rewards");
 				this.requestDailyReward = (bool)gsdata.GetBoolean("requestReward");
-				int? @int = gsdata.GetInt("lastReward");
+				int? lastReward = gsdata.GetInt("lastReward");
 				this.EXPReward1v1 = (int)gsdata.GetGSData("properties").GetInt("1v1MatchEXPReward");
 				this.EXPReward2v2 = (int)gsdata.GetGSData("properties").GetInt("2v2MatchEXPReward");
 				this.EXPRewardBR = new List<int>();
@@ -222,7 +222,7 @@ public class MetaData : Singleton<MetaData>
 				this.goldRewardBR = new List<int>();
 				this.goldRewardBR = gsdata.GetGSData("properties").GetIntList("BattleRoyaleGoldReward");
 				// lastDailyReward keeps its previous value when the backend sends no lastReward.
-				if (@int != null)
+				if (lastReward != null)
 				{
 					Singleton<PlayerData>.Instance.lastDailyReward = (int)response.ScriptData.GetGSData("data").GetInt("lastReward");
 				}
@@ -251,48 +251,48 @@ public class MetaData : Singleton<MetaData>
 				{
 					if (this.levelMetaData[i].ContainsKey("weapon"))
 					{
-						List<string> stringList = this.levelMetaData[i].GetStringList("weapon");
-						for (int j = 0; j < stringList.Count; j++)
+						List<string> weaponIDs = this.levelMetaData[i].GetStringList("weapon");
+						for (int j = 0; j < weaponIDs.Count; j++)
 						{
-							if (this.weapons.ContainsKey(stringList[j]))
+							if (this.weapons.ContainsKey(weaponIDs[j]))
 							{
 								// BaseData.Add throws if "requirement" already exists, so calling
 								// this twice on the same catalogue fails; the first fame level
 								// that lists an item sets its requirement.
-								this.weapons[stringList[j]].BaseData.Add("requirement", this.levelMetaData[i].GetInt("level"));
+								this.weapons[weaponIDs[j]].BaseData.Add("requirement", this.levelMetaData[i].GetInt("level"));
 							}
 						}
 					}
 					if (this.levelMetaData[i].ContainsKey("hero"))
 					{
-						List<string> stringList2 = this.levelMetaData[i].GetStringList("hero");
-						for (int k = 0; k < stringList2.Count; k++)
+						List<string> heroIDs = this.levelMetaData[i].GetStringList("hero");
+						for (int k = 0; k < heroIDs.Count; k++)
 						{
-							if (this.heroes.ContainsKey(stringList2[k]))
+							if (this.heroes.ContainsKey(heroIDs[k]))
 							{
-								this.heroes[stringList2[k]].BaseData.Add("requirement", this.levelMetaData[i].GetInt("level"));
+								this.heroes[heroIDs[k]].BaseData.Add("requirement", this.levelMetaData[i].GetInt("level"));
 							}
 						}
 					}
 					if (this.levelMetaData[i].ContainsKey("weapon_skin"))
 					{
-						List<string> stringList3 = this.levelMetaData[i].GetStringList("weapon_skin");
-						for (int l = 0; l < stringList3.Count; l++)
+						List<string> weaponSkinIDs = this.levelMetaData[i].GetStringList("weapon_skin");
+						for (int l = 0; l < weaponSkinIDs.Count; l++)
 						{
-							if (this.weaponSkin.ContainsKey(stringList3[l]))
+							if (this.weaponSkin.ContainsKey(weaponSkinIDs[l]))
 							{
-								this.weaponSkin[stringList3[l]].BaseData.Add("requirement", this.levelMetaData[i].GetInt("level"));
+								this.weaponSkin[weaponSkinIDs[l]].BaseData.Add("requirement", this.levelMetaData[i].GetInt("level"));
 							}
 						}
 					}
 					if (this.levelMetaData[i].ContainsKey("hero_skin"))
 					{
-						List<string> stringList4 = this.levelMetaData[i].GetStringList("hero_skin");
-						for (int m = 0; m < stringList4.Count; m++)
+						List<string> heroSkinIDs = this.levelMetaData[i].GetStringList("hero_skin");
+						for (int m = 0; m < heroSkinIDs.Count; m++)
 						{
-							if (this.heroesSkin.ContainsKey(stringList4[m]))
+							if (this.heroesSkin.ContainsKey(heroSkinIDs[m]))
 							{
-								this.heroesSkin[stringList4[m]].BaseData.Add("requirement", this.levelMetaData[i].GetInt("level"));
+								this.heroesSkin[heroSkinIDs[m]].BaseData.Add("requirement", this.levelMetaData[i].GetInt("level"));
 							}
 						}
 					}
