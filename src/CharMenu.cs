@@ -144,11 +144,11 @@ public class CharMenu : MonoBehaviour
         body.transform.localScale = new Vector3(200, 200, 200);
         body.transform.localPosition = Vector3.zero;
 
-        var aux = _skin.GetComponent<CharCustomization>().skinnedMesh;
-        var skin = body.GetComponent<CharCustomization>().skinnedMesh;
+        var skinMesh = _skin.GetComponent<CharCustomization>().skinnedMesh;
+        var bodyMesh = body.GetComponent<CharCustomization>().skinnedMesh;
 
-        skin.sharedMesh = aux.sharedMesh;
-        skin.sharedMaterials = aux.sharedMaterials;
+        bodyMesh.sharedMesh = skinMesh.sharedMesh;
+        bodyMesh.sharedMaterials = skinMesh.sharedMaterials;
 
         body.transform.localRotation = Quaternion.identity;
         body.transform.parent.rotation = Quaternion.Euler(0, -180, 0);
