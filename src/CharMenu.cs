@@ -386,9 +386,9 @@ public class CharMenu : MonoBehaviour
 
 
                 
-                Dictionary<string, object> a = new Dictionary<string, object>();
-                a.Add("HERO_SKIN",  Singleton<MetaData>.Instance.heroesSkin[chosenSkin.id].GetString("skin_name"));
-                Singleton<AnalyticsHandler>.Instance.RegisterEvent("HERO_SKIN_PURCHASE", a);
+                Dictionary<string, object> eventParam = new Dictionary<string, object>();
+                eventParam.Add("HERO_SKIN",  Singleton<MetaData>.Instance.heroesSkin[chosenSkin.id].GetString("skin_name"));
+                Singleton<AnalyticsHandler>.Instance.RegisterEvent("HERO_SKIN_PURCHASE", eventParam);
                 if (firstSkinChosen)
                 {
                     GameServicesCheck.CheckBuyFirtHero();

@@ -51,9 +51,9 @@ public class MessagesHandler : Singleton<MessagesHandler>
                 if (LUdata.weaponSkin == null)
                     LUdata.weaponSkin = new List<string>();
 
-                Dictionary<string, object> d = new Dictionary<string, object>();
-                d.Add("LEVEL", LUdata.level);
-                AnalyticsHandler.Instance.RegisterEvent("LEVEL_UP", d);
+                Dictionary<string, object> eventParam = new Dictionary<string, object>();
+                eventParam.Add("LEVEL", LUdata.level);
+                AnalyticsHandler.Instance.RegisterEvent("LEVEL_UP", eventParam);
 
                 Modals.ShowLevelUp(LUdata);
                 break;
