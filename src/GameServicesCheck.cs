@@ -142,7 +142,7 @@ public static class GameServicesCheck{
         }
 
         SaveMultiplayerStats();
-        SendScoreDeathMath1x1();
+        SendScoreDeathMatch1x1();
     }
 
     public static void CheckWin2x2Achievement(){
@@ -161,7 +161,7 @@ public static class GameServicesCheck{
         }
 
         SaveMultiplayerStats();
-        SendScoreDeathMath2x2();
+        SendScoreDeathMatch2x2();
     }
 
     public static void CheckWinBattleRoyaleAchievement(){
@@ -263,11 +263,11 @@ public static class GameServicesCheck{
         GameServices.AddScoreToLeaderboard("<LEADERBOARD_ID_KILLS>", totalKillPlayers);
     }
 
-    private static void SendScoreDeathMath1x1(){
+    private static void SendScoreDeathMatch1x1(){
         GameServices.AddScoreToLeaderboard("<LEADERBOARD_ID_1X1_WINS>", totalWin1x1);
     }
 
-    private static void SendScoreDeathMath2x2(){
+    private static void SendScoreDeathMatch2x2(){
         GameServices.AddScoreToLeaderboard("<LEADERBOARD_ID_2X2_WINS>", totalWin2x2);
     }
 
@@ -278,8 +278,8 @@ public static class GameServicesCheck{
     public static void SendAllScores(){
         SendScoreTotalPlayersKill();
         SendScoreZombieKilled();
-        SendScoreDeathMath1x1();
-        SendScoreDeathMath2x2();
+        SendScoreDeathMatch1x1();
+        SendScoreDeathMatch2x2();
         SendScoreBattleRoyale();
     }
 
