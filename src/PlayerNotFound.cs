@@ -12,8 +12,7 @@ public class PlayerNotFound : DecisionEnemy
 
     public override bool Decide(StateControlEnemy controller)
     {
-        bool notFound = NotFound(controller);
-        return notFound;
+        return NotFound(controller);
     }
 
     bool NotFound(StateControlEnemy controller)
