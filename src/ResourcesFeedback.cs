@@ -114,7 +114,7 @@ public class ResourcesFeedback : MonoBehaviour {
 			}
 		}
 
-		GameObject go = Instantiate(prefab, newPos, prefab.transform.rotation, transform) as GameObject;
+		GameObject go = Instantiate(prefab, newPos, prefab.transform.rotation, transform);
 		goList.Add(go);
 
 		return go;
