@@ -19,8 +19,8 @@ public class PropertiesData : Singleton<PropertiesData> {
 		request.Send((response) => {
 			if (!response.HasErrors) {
 				
-				GSData playerData = response.ScriptData.GetGSData("value");
-				fameRequirements = playerData.GetIntList ("requirements");
+				GSData fameData = response.ScriptData.GetGSData("value");
+				fameRequirements = fameData.GetIntList ("requirements");
 
 				var botRequest = new LogEventRequest(); //cria um request
 				botRequest.SetEventKey("REQUEST_PROPERTIES");
