@@ -122,7 +122,7 @@ public class DailyQuestsHandler : MonoBehaviour
         // Id 2 is fixed, so cancelling first leaves at most one pending reminder.
         NotificationManager.Cancel(2);
         
-        var nguiNotification = new NotificationParams
+        var notification = new NotificationParams
         {
             Id = 2,
             SmallIcon = NotificationIcon.Skull,
@@ -131,6 +131,6 @@ public class DailyQuestsHandler : MonoBehaviour
             Message = ScriptLocalization.Get("notification02"),
         };
 
-        NotificationManager.SendCustom(nguiNotification);
+        NotificationManager.SendCustom(notification);
     }
 }
