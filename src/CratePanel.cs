@@ -266,15 +266,15 @@ public class CratePanel : MonoBehaviour
     {
         System.Random _random = new System.Random();
             
-        Reward myGO;
+        Reward reward;
 
         int n = aList.Count;
         for (int i = 0; i < n; i++)
         {
             int r = i + (int)(_random.NextDouble() * (n - i));
-            myGO = aList[r];
+            reward = aList[r];
             aList[r] = aList[i];
-            aList[i] = myGO;
+            aList[i] = reward;
         }
 
         return aList;
