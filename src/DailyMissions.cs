@@ -126,7 +126,7 @@ public class DailyMissions : MonoBehaviour
         }
         
         // Float division, so 3 of 5 gives an x scale of 0.6. totalTick must be above zero.
-        progressBarMission = (float)tick / (float)listMissions[cardNumber].totalTick;
+        progressBarMission = (float)tick / listMissions[cardNumber].totalTick;
         progressBar.transform.localScale = new Vector3(progressBarMission, 1, 1);
 
         tickText.text = tick.ToString() + "/" + listMissions[cardNumber].totalTick.ToString();

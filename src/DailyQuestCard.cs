@@ -40,7 +40,7 @@ public class DailyQuestCard : MonoBehaviour
     public void SetupCard(Quest quest)
     {
         // A MaxProgress of zero gives NaN or infinity here.
-        float progress = (float)quest.Progress / (float)quest.MaxProgress;
+        float progress = (float)quest.Progress / quest.MaxProgress;
 
         progressBar.fillAmount = progress;
 

@@ -47,7 +47,7 @@ public class PlayerProfile : MonoBehaviour {
         }
 
         // Example: 30 fame toward a 120 requirement fills the bar to 0.25.
-        progressBar.fillAmount = requirementEXP > 0 ? (float)Singleton<CurrencyManager>.Instance.Fame / (float)requirementEXP : 1f;
+        progressBar.fillAmount = requirementEXP > 0 ? (float)Singleton<CurrencyManager>.Instance.Fame / requirementEXP : 1f;
         fameText.text   =    requirementEXP.ToString();
         playerNameText.text =   Singleton<AccountData>.Instance.displayName;
         levelText.text  =    level.ToString();
