@@ -45,7 +45,7 @@ public class LoginPopup : MonoBehaviour
             return;
         }
 
-        Modals.ShowQuestionPopup(new Action(YesResponse), new Action(NoResponse), ScriptLocalization.Get("confirmName") + " " + nickName);
+        Modals.ShowQuestionPopup(YesResponse, NoResponse, ScriptLocalization.Get("confirmName") + " " + nickName);
     }
 
     void YesResponse()
