@@ -47,8 +47,7 @@ public class DailyQuestCard : MonoBehaviour
         infoText.text = "";
         coinRewardText.text = quest.Coin.ToString();
         cartridgeRewardText.text = quest.Cartridge.ToString();
-        int prog = 0;
-        prog = quest.Progress;
+        int prog = quest.Progress;
         if (prog > quest.MaxProgress)
         {
             prog = quest.MaxProgress;
