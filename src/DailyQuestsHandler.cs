@@ -61,7 +61,7 @@ public class DailyQuestsHandler : MonoBehaviour
             // alone.
             if(ts.TotalSeconds < 0)
             {
-                timerText.text = string.Format("0:00:00");
+                timerText.text = "0:00:00";
                 DataModels.GeneralData.Refresh(DailyQuestsRefreshed);
             }
             else
