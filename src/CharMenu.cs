@@ -60,7 +60,7 @@ public class CharMenu : MonoBehaviour
 
     string lastSkinID;
     string oldEquippedID;
-    bool firstSkinChosen;
+    bool firtConfirm;
     private GameObject body;
     private CharData selectSkin;
 
@@ -122,7 +122,7 @@ public class CharMenu : MonoBehaviour
         chosenSkin = skinData;
         lastSkinID = skinData.id;
 
-        firstSkinChosen = firstSkin;
+        firtConfirm = firstSkin;
 
         Debug.Log("Changing ID: " + chosenChar.id + " " + skinData.id);
         Destroy(_body);
@@ -339,9 +339,9 @@ public class CharMenu : MonoBehaviour
 
     public void OpenSkinPurchase()
     {
-        // firstSkinChosen marks buying the hero through its first skin, which is priced in coin; other
+        // firtConfirm marks buying the hero through its first skin, which is priced in coin; other
         // skins use tape.
-        if (firstSkinChosen)
+        if (firtConfirm)
         {
             tapeOrcoin = ScriptLocalization.Get("coin");
 
@@ -389,7 +389,7 @@ public class CharMenu : MonoBehaviour
                 Dictionary<string, object> eventParam = new Dictionary<string, object>();
                 eventParam.Add("HERO_SKIN",  Singleton<MetaData>.Instance.heroesSkin[chosenSkin.id].GetString("skin_name"));
                 Singleton<AnalyticsHandler>.Instance.RegisterEvent("HERO_SKIN_PURCHASE", eventParam);
-                if (firstSkinChosen)
+                if (firtConfirm)
                 {
                     GameServicesCheck.CheckBuyFirtHero();
                 }

@@ -56,7 +56,7 @@ public class WeaponMenu : MonoBehaviour
     private string lastSkinID;
     int requirementLevel;
 
-    bool firstSkinChosen = false;
+    bool firtConfirm = false;
 
     private bool screenActivationCompleted = false;
 
@@ -132,7 +132,7 @@ public class WeaponMenu : MonoBehaviour
         lastSkinID = skinData.id;
         // Remembers whether this is the weapon's first skin, which decides the currency word and
         // achievement check at purchase.
-        firstSkinChosen = skinData.first;
+        firtConfirm = skinData.first;
         Debug.Log("URL: " + "Weapon_Skins/" + MetaData.Instance.weapons[chosenWeapon.id].GetString("weapon_name") + "/" + MetaData.Instance.weaponSkin[chosenSkin.id].GetString("skin_name"));
         // Mesh and materials come from a Resources prefab at Weapon_Skins/weapon_name/skin_name
         // taken from metadata.
@@ -347,7 +347,7 @@ public class WeaponMenu : MonoBehaviour
     /// </summary>
     public void OpenSkinPurchase()
     {
-        if(firstSkinChosen == true)
+        if(firtConfirm == true)
         {
             tapeOrcoin = I2.Loc.ScriptLocalization.Get("coin");
         } else {
@@ -418,7 +418,7 @@ public class WeaponMenu : MonoBehaviour
 
                     }
                     
-                    if (firstSkinChosen)
+                    if (firtConfirm)
                     {
                         GameServicesCheck.CheckBuyFirtWeapon();
                     }
