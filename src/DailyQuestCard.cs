@@ -40,15 +40,14 @@ public class DailyQuestCard : MonoBehaviour
     public void SetupCard(Quest quest)
     {
         // A MaxProgress of zero gives NaN or infinity here.
-        float progress = (float)quest.Progress / (float)quest.MaxProgress;
+        float progress = (float)quest.Progress / quest.MaxProgress;
 
         progressBar.fillAmount = progress;
 
         infoText.text = "";
         coinRewardText.text = quest.Coin.ToString();
         cartridgeRewardText.text = quest.Cartridge.ToString();
-        int prog = 0;
-        prog = quest.Progress;
+        int prog = quest.Progress;
         if (prog > quest.MaxProgress)
         {
             prog = quest.MaxProgress;
