@@ -59,10 +59,10 @@ public class KnockbackAction : MonoBehaviour {
     [PunRPC]
     public void KnockBackDamage()
     {
-        KoncBackDamageCheck();
+        KnockBackDamageCheck();
     }
 
-    void KoncBackDamageCheck()
+    void KnockBackDamageCheck()
     {
         // A new hit cancels the running knockback so the two coroutines do not overlap.
         StopAllCoroutines();
@@ -72,10 +72,10 @@ public class KnockbackAction : MonoBehaviour {
     [PunRPC]
     public void KnockFrontMelee()
     {
-        KonckFrontCheck();
+        KnockFrontCheck();
     }
 
-    void KonckFrontCheck()
+    void KnockFrontCheck()
     {
 
         StopAllCoroutines();

@@ -20,11 +20,11 @@ public class NuclearDamage : MonoBehaviour
     /// </summary>
     private void Update()
     {
-        SearhHero();
+        SearchHero();
         TimerDelay();
     }
 
-    void SearhHero()
+    void SearchHero()
     {
 
         playerDetect = Physics.OverlapSphere(transform.position, sphereCollider.radius, mask);
