@@ -860,10 +860,10 @@ public class CharView : MonoBehaviour
 
     public void ChangeBody(string heroName)
     {
-        StartCoroutine(InstatiateHero(heroName));
+        StartCoroutine(InstantiateHero(heroName));
     }
 
-    IEnumerator InstatiateHero(string heroName)
+    IEnumerator InstantiateHero(string heroName)
     {
         GameObject Instance = null;
 

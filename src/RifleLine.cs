@@ -82,19 +82,19 @@ public class RifleLine : MonoBehaviour
     {
         if (pressOn)
         {
-            AjustAim();
+            AdjustAim();
         }
 
         if (backAim)
         {
-            AjustCam();
+            AdjustCam();
         }
     }
 
     /// <summary>
     /// Runs every frame while held, so aimVelocity is degrees per frame, not per second.
     /// </summary>
-    private void AjustAim()
+    private void AdjustAim()
     {
         if (valorPositionLeft > 0)
         {
@@ -151,7 +151,7 @@ public class RifleLine : MonoBehaviour
     /// <summary>
     /// Zooms back 1 degree per frame and stops at 23.
     /// </summary>
-    void AjustCam()
+    void AdjustCam()
     {
         if (mainCamera.fieldOfView > 23.0f)
         {

@@ -77,7 +77,7 @@ public class SpecialUI : MonoBehaviour {
         if (!charModel.isBot)
         {
             charModel.onDash += charControler.DashStart;
-            charModel.onDash += ReloadCouroutine;
+            charModel.onDash += ReloadCoroutine;
         }
     }
 
@@ -164,7 +164,7 @@ public class SpecialUI : MonoBehaviour {
         charControler.charModel.onDash.Invoke();
     }
 
-    private void ReloadCouroutine() {
+    private void ReloadCoroutine() {
         if (!charModel.canDash) {
             StartCoroutine(ReloadDashRoutine());
         }

@@ -20,9 +20,9 @@ public class WeaponSpecial : MonoBehaviour
     void SetUp()
     {
         turretSpawnPosition = hudManager.charControler.fowardAnchor;
-        CheckWitchSpecial();
+        CheckWhichSpecial();
     }
-    void CheckWitchSpecial()
+    void CheckWhichSpecial()
     {
         turret = Singleton<MetaData>.Instance.weaponSkin[Singleton<PlayerData>.Instance.equippedWeaponSkin].GetString("skill_resource");
 
