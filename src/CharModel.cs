@@ -507,7 +507,7 @@ public class CharModel : MonoBehaviour
     public AudioClip hiddenGrassAudio;
 
     public AudioClip[] hitAudio;
-    public void AudioHit(int vlaor,bool Critical)
+    public void AudioHit(int damage,bool isCritical)
     {
 
         if (hitAudio== null)

@@ -467,7 +467,7 @@ public class CharView : MonoBehaviour
         }
     }
 
-    public void ControlAnimation(int joystick, Vector2 input, float velocytiMagnitude, float agenteSpeed)
+    public void ControlAnimation(int joystick, Vector2 input, float velocityMagnitude, float agentSpeed)
     {
         if (charControler.activeChar)
         {

@@ -135,9 +135,9 @@ public class Health : MonoBehaviour
         hp = maxHP;
     }
 
-    void DebugDamage(int value, bool value2)
+    void DebugDamage(int damage, bool isCritical)
     {
-        Debug.Log("OnDamageTaken " + value + " " + value2);
+        Debug.Log("OnDamageTaken " + damage + " " + isCritical);
     }
 
     void OnEnable()
