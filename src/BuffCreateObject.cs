@@ -18,18 +18,18 @@ public class BuffCreateObject : Buff
         base.DoBuff(_controller);
         if (PhotonNetwork.offlineMode)
         {
-            Vector3 turretPostion = new Vector3(_controller.charModel.transform.position.x,
+            Vector3 turretPosition = new Vector3(_controller.charModel.transform.position.x,
                 _controller.charModel.transform.position.y + heightModifier,
                 _controller.charModel.transform.position.z);
-            instance = Instantiate(objectToInstantiate, turretPostion, Quaternion.identity);
+            instance = Instantiate(objectToInstantiate, turretPosition, Quaternion.identity);
             instance.transform.rotation = _controller.charModel.transform.rotation;
         }
         else
         {
-            Vector3 turretPostion = new Vector3(_controller.charModel.transform.position.x,
+            Vector3 turretPosition = new Vector3(_controller.charModel.transform.position.x,
                 _controller.charModel.transform.position.y + heightModifier,
                 _controller.charModel.transform.position.z);
-            instance = PhotonNetwork.Instantiate(objectToInstantiate.name, turretPostion,
+            instance = PhotonNetwork.Instantiate(objectToInstantiate.name, turretPosition,
                 Quaternion.identity, 0);
             instance.transform.rotation = _controller.charModel.transform.rotation;
         }

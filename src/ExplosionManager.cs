@@ -95,7 +95,7 @@ public class ExplosionManager : MonoBehaviour
                 }
             }
 
-            bool imuneTime = false;
+            bool isImmune = false;
 
             // The explosion does no damage if the target lists this explosion's team in its
             // teamImmunity.
@@ -103,11 +103,11 @@ public class ExplosionManager : MonoBehaviour
             {
                 if (teamImmunity[i] == myTeam)
                 {
-                    imuneTime = true;
+                    isImmune = true;
                 }
             }
 
-            if (imuneTime)
+            if (isImmune)
             {
                 return;
             }

@@ -38,9 +38,9 @@ public class HealthBar : MonoBehaviour
     {
 
         // For example 30 of 120 hp gives a scale of 0.25 on X.
-        float barrra = ((float)hp / startHp);
-        liveBar.transform.localScale = new Vector3(barrra, 1, 1);
-        barrra = Mathf.Clamp(barrra, 0, 1);
+        float hpFraction = ((float)hp / startHp);
+        liveBar.transform.localScale = new Vector3(hpFraction, 1, 1);
+        hpFraction = Mathf.Clamp(hpFraction, 0, 1);
 
     }
     public void HPLookToCamera()

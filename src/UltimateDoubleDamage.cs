@@ -8,7 +8,7 @@ public class UltimateDoubleDamage : MonoBehaviour {
 	[Header("Double Damage Buff")]
 	public bool doubleDamgeActive;
 	public float delayDoubleDamage;
-	private float curretDoubleDamage;
+	private float currentDoubleDamage;
 	public GameObject fxDoubleDamage;
 	private CharModel charModel;
 
@@ -71,13 +71,13 @@ public class UltimateDoubleDamage : MonoBehaviour {
         doubleDamgeActive = true;
         fxDoubleDamage.SetActive(true);
         // Activating again restarts the full duration.
-        curretDoubleDamage = 0f;
+        currentDoubleDamage = 0f;
     }
 	void SpecialTimeDoubleDamage()
 	{
-		curretDoubleDamage += Time.deltaTime;
+		currentDoubleDamage += Time.deltaTime;
 
-		if (curretDoubleDamage > delayDoubleDamage) {
+		if (currentDoubleDamage > delayDoubleDamage) {
 			doubleDamgeActive = false;
 			fxDoubleDamage.SetActive (false);
 		}

@@ -195,11 +195,11 @@ public class Weapon : MonoBehaviour, IWeapon
 			{
 				if (photonView.isMine)
 				{
-					int killerID = shooter.team;
+					int teamID = shooter.team;
 					// Only the owning client sends the RPC, and AllViaServer runs it on every
 					// client, the sender included, so all clients fire the same spread values. The
 					// shooter's team travels with it so each copy tags bullets with it.
-					photonView.RPC("RPCShooting", PhotonTargets.AllViaServer, variations.ToArray(), killerID);
+					photonView.RPC("RPCShooting", PhotonTargets.AllViaServer, variations.ToArray(), teamID);
 				}
 			}
 		}
