@@ -33,7 +33,7 @@ public class CharacterHealthBar : MonoBehaviour
         // Waits briefly so health has finished changing before the bar reads it.
         yield return new WaitForSeconds(0.1f);
 
-        _liveBarSize = (float) charModel.health.hp / (float) charModel.health.maxHP;
+        _liveBarSize = (float) charModel.health.hp / charModel.health.maxHP;
         _liveBar.fillAmount = _liveBarSize;
 
         // Integer division: with maxHP 800 the danger line is 80 hp or less.
