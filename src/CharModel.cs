@@ -557,8 +557,7 @@ public class CharModel : MonoBehaviour
     /// </summary>
     public void CalculatedDashTime()
     {
-        float _totalDash = 10f / moveSpeed;
-        delayDash = _totalDash;
+        delayDash = 10f / moveSpeed;
     }
 
 }

@@ -228,7 +228,6 @@ public class CharView : MonoBehaviour
             // Weapon_Skins/<weapon_name>/Gameplay/<skin_name>, so the asset folders must match
             // those names exactly.
             weaponURL = "Weapon_Skins/" + Singleton<MetaData>.Instance.weapons[_weaponData.id].GetString("weapon_name") + "/Gameplay/" + Singleton<MetaData>.Instance.weaponSkin[_weaponData.EquippedWeaponSkin].GetString("skin_name");
-            Instance = null;
             Instance = Instantiate(Resources.Load(weaponURL, typeof(GameObject))) as GameObject;
             weaponAppearence = Instance;
             weaponAppearence.SetActive(true);
@@ -286,7 +285,6 @@ public class CharView : MonoBehaviour
         // positions the weapon locally only, with no RPC.
         weaponURL = "Weapon_Skins/" + _weaponData.WeaponName + "/Gameplay/" + _weaponData.EquippedWeaponSkin;
         Debug.Log(weaponURL);
-        Instance = null;
         Instance = Instantiate(Resources.Load(weaponURL, typeof(GameObject))) as GameObject;
         weaponAppearence = Instance;
         weaponAppearence.SetActive(true);

@@ -173,11 +173,9 @@ public class StartExplode : MonoBehaviour
 
     public void RPCExplode()
     {
-        Transform newExplode = null;
-
         // Picks one explosion effect at random; namePart must not be empty.
         var namePartRandom = Random.Range(0, namePart.Length);
-        newExplode = Pooly.Spawn(namePart[namePartRandom], transform.position, Quaternion.identity);
+        Transform newExplode = Pooly.Spawn(namePart[namePartRandom], transform.position, Quaternion.identity);
         ExplosionManager exp = newExplode.GetComponent<ExplosionManager>();
         exp.damageBullet = damageExplosion;
         exp.shooterModel = shooterModel;

@@ -97,8 +97,7 @@ public class Weapon : MonoBehaviour, IWeapon
 	void SetupSound(WeaponData _data)
 	{
 		string audioName = _data.SoundName;
-		AudioClip resourcePath = Resources.Load(audioName) as AudioClip;
-		weaponAudio = resourcePath;
+		weaponAudio = Resources.Load(audioName) as AudioClip;
 			
 	}
 
@@ -250,8 +249,7 @@ public class Weapon : MonoBehaviour, IWeapon
 			}
 
 			// Bullet
-			Transform bullet = null;
-			bullet = Ez.Pooly.Pooly.Spawn(bulletPrefab.transform, Muzzle.position, Muzzle.rotation);
+			Transform bullet = Ez.Pooly.Pooly.Spawn(bulletPrefab.transform, Muzzle.position, Muzzle.rotation);
 
 			bool isCritical = IsCritical;
             if (onRifle)
@@ -427,16 +425,14 @@ public class Weapon : MonoBehaviour, IWeapon
 
 		weaponData = _data;
 
-		string flash = Singleton<MetaData>.Instance.weaponSkin[weaponData.EquippedWeaponSkin].GetString("bullet_resource");
-		string path = flash;
+		string bulletResource = Singleton<MetaData>.Instance.weaponSkin[weaponData.EquippedWeaponSkin].GetString("bullet_resource");
 
-        bulletPrefab = Resources.Load(path) as GameObject;
+        bulletPrefab = Resources.Load(bulletResource) as GameObject;
 
 
         flashName = bulletPrefab.GetComponent<BulletManager>().flashPrefab.name;
 
-        GameObject resPool = Instantiate(Resources.Load("Projectiles/Extension/" + flash, typeof(GameObject)) as GameObject);
-        oldBulletExtension = resPool;
+        oldBulletExtension = Instantiate(Resources.Load("Projectiles/Extension/" + bulletResource, typeof(GameObject)) as GameObject);
 
 
         canShoot = true;
@@ -462,9 +458,8 @@ public class Weapon : MonoBehaviour, IWeapon
 		weaponData = _data;
 
 		string pool = _data.poolyName;
-		string path = pool;
 
-        bulletPrefab = Resources.Load(path) as GameObject;
+        bulletPrefab = Resources.Load(pool) as GameObject;
 
 
         flashName = bulletPrefab.GetComponent<BulletManager>().flashPrefab.name;
@@ -493,7 +488,7 @@ public class Weapon : MonoBehaviour, IWeapon
             shooter.CharView.aimIK.ChangeIKPosition(false);
         }
 
-        GameObject resPool = Instantiate(Resources.Load("Projectiles/Extension/" + pool, typeof(GameObject)) as GameObject);
+        Instantiate(Resources.Load("Projectiles/Extension/" + pool, typeof(GameObject)) as GameObject);
     }
 
 	public void DisableWeapon()
