@@ -234,13 +234,13 @@ public class Weapon : MonoBehaviour, IWeapon
 				
 
 				// Muzzle Fire
-				Transform projectile = Ez.Pooly.Pooly.Spawn(flashName, Muzzle.position, Muzzle.rotation.eulerAngles);
-				if (projectile != null)
+				Transform muzzleFlash = Ez.Pooly.Pooly.Spawn(flashName, Muzzle.position, Muzzle.rotation.eulerAngles);
+				if (muzzleFlash != null)
 				{
-					projectile.parent = Muzzle;
-					projectile.localPosition = Vector3.zero;
-					projectile.Rotate(new Vector3(Random.Range(0, 360), -90, 0));
-					projectile.transform.localScale = new Vector3(1f, 1f, 1f);
+					muzzleFlash.parent = Muzzle;
+					muzzleFlash.localPosition = Vector3.zero;
+					muzzleFlash.Rotate(new Vector3(Random.Range(0, 360), -90, 0));
+					muzzleFlash.transform.localScale = new Vector3(1f, 1f, 1f);
 				}
 			}
 			else
