@@ -154,8 +154,7 @@ public class SpecialUI : MonoBehaviour {
            
         }
         
-        float finalFill = fill / readyFill;
-        buttonUltimateReload.fillAmount = finalFill;
+        buttonUltimateReload.fillAmount = fill / readyFill;
     }
 
     public void ButtonDash() {
