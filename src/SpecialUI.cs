@@ -77,7 +77,7 @@ public class SpecialUI : MonoBehaviour {
         if (!charModel.isBot)
         {
             charModel.onDash += charControler.DashStart;
-            charModel.onDash += ReloadCouroutine;
+            charModel.onDash += ReloadCoroutine;
         }
     }
 
@@ -154,8 +154,7 @@ public class SpecialUI : MonoBehaviour {
            
         }
         
-        float finalFill = fill / readyFill;
-        buttonUltimateReload.fillAmount = finalFill;
+        buttonUltimateReload.fillAmount = fill / readyFill;
     }
 
     public void ButtonDash() {
@@ -164,7 +163,7 @@ public class SpecialUI : MonoBehaviour {
         charControler.charModel.onDash.Invoke();
     }
 
-    private void ReloadCouroutine() {
+    private void ReloadCoroutine() {
         if (!charModel.canDash) {
             StartCoroutine(ReloadDashRoutine());
         }
