@@ -82,8 +82,8 @@ public class MissionObjective : MonoBehaviour
         if (autoSetup)
         {
             // Both setup calls run, but each adds handlers only for its own objective type.
-            SetUpDisablead();
-            SetUpColectMisison();
+            SetUpDeathMission();
+            SetUpCollectMission();
         }
 
         StartCoroutine(SetupTick());
@@ -116,7 +116,7 @@ public class MissionObjective : MonoBehaviour
         missionManager.CheckMissionCompletion();
     }
 
-    private void SetUpColectMisison()
+    private void SetUpCollectMission()
     {
         if (objectiveType == MissionObjectiveType.PLAYER_COLLISION && missionType == MissionType.MAIN)
         {
@@ -135,7 +135,7 @@ public class MissionObjective : MonoBehaviour
         }
     }
 
-    private void SetUpDisablead()
+    private void SetUpDeathMission()
     {
         if (objectiveType == MissionObjectiveType.DEATH && missionType == MissionType.MAIN)
         {
