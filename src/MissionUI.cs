@@ -12,7 +12,7 @@ public class MissionUI : MonoBehaviour
     [HideInInspector]
     public MissionsManager missionsManager;
     private HudManager hudManager;
-    private SpawnOffline spawnOffice;
+    private SpawnOffline spawnOffline;
     private GameOverUI gameOverUI;
 
     public GameObject missionPanel;
@@ -77,7 +77,7 @@ public class MissionUI : MonoBehaviour
     public void SetUp()
     {
         missionsManager = FindObjectOfType<MissionsManager>();
-        spawnOffice = FindObjectOfType<SpawnOffline>();
+        spawnOffline = FindObjectOfType<SpawnOffline>();
         hudManager = GetComponent<HudManager>();
         if (missionsManager != null)
         {
