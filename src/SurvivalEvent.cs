@@ -127,7 +127,7 @@ public class SurvivalEvent : MonoBehaviour
     }
     public void EndEvent()
     {
-        StartCoroutine(IEEmdEvent());
+        StartCoroutine(IEEndEvent());
     }
 
 
@@ -135,7 +135,7 @@ public class SurvivalEvent : MonoBehaviour
     /// Order matters: the reward text is set first, endEvent runs after a short pause, and time
     /// slows to 0.2 for 0.5 scaled seconds before normal speed and flags are restored.
     /// </summary>
-    IEnumerator IEEmdEvent()
+    IEnumerator IEEndEvent()
     {
         waveUI.buttonDash.SetActive(false);
 
@@ -183,7 +183,7 @@ public class SurvivalEvent : MonoBehaviour
     public void WinBadEvent()
     {
         completeEvent += WinEventCoins;
-        StartCoroutine(IEEmdEvent());
+        StartCoroutine(IEEndEvent());
     }
 
     public void WinEventCoins()
