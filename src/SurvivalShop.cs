@@ -232,7 +232,7 @@ public class SurvivalShop : MonoBehaviour
             }
             else if (weaponOrder[survivalMode.cycleShop].weaponChange == WEAPONCHANGE.TREEWEAPONS && weaponOrder[survivalMode.cycleShop].whichWeapon.Length > 2 && weaponOrder[survivalMode.cycleShop].chanceWeapon.Length > 1)
             {
-                RandomizeTreeWeapons(weaponOrder[survivalMode.cycleShop].whichWeapon[0], weaponOrder[survivalMode.cycleShop].whichWeapon[1], weaponOrder[survivalMode.cycleShop].whichWeapon[2], weaponOrder[survivalMode.cycleShop].chanceWeapon[0], weaponOrder[survivalMode.cycleShop].chanceWeapon[1]);
+                RandomizeThreeWeapons(weaponOrder[survivalMode.cycleShop].whichWeapon[0], weaponOrder[survivalMode.cycleShop].whichWeapon[1], weaponOrder[survivalMode.cycleShop].whichWeapon[2], weaponOrder[survivalMode.cycleShop].chanceWeapon[0], weaponOrder[survivalMode.cycleShop].chanceWeapon[1]);
             }
             else if (weaponOrder[survivalMode.cycleShop].weaponChange == WEAPONCHANGE.FOURWEAPONS && weaponOrder[survivalMode.cycleShop].whichWeapon.Length > 3 && weaponOrder[survivalMode.cycleShop].chanceWeapon.Length > 2)
             {
@@ -278,7 +278,7 @@ public class SurvivalShop : MonoBehaviour
     /// chance1 and chance2 are cumulative bounds, not separate odds: with 30 and 70, rolls 0-29
     /// give weapon 1, 30-70 weapon 2, 71-99 weapon 3.
     /// </summary>
-    private void RandomizeTreeWeapons(int weapon1, int weapon2, int weapon3, int chance1, int chance2)
+    private void RandomizeThreeWeapons(int weapon1, int weapon2, int weapon3, int chance1, int chance2)
     {
         whichWeapons = new List<int>() { weapon1, weapon2, weapon3 };
         int checkChance = UnityEngine.Random.Range(0, 100);
@@ -699,7 +699,7 @@ public class SurvivalShop : MonoBehaviour
         }
     }
 
-    private void IntantieteBOT()
+    private void InstantiateBOT()
     {
         StartCoroutine(IEInstantiateBOT());
     }
@@ -715,11 +715,11 @@ public class SurvivalShop : MonoBehaviour
         heroBot = (GameObject)Instantiate(heroBotSurvival, botStartPoint.position, Quaternion.identity);
         // heroName and randomBot must come from the same RandomizeBot call so skin and hero agree.
         heroBot.GetComponent<BotSurvival>().SetupWhichBot(heroName, heroesNames[randomBot], currentWeaponBotStats);
-        Health helthBot = heroBot.GetComponent<Health>();
-        helthBot.maxHP = hpBot;
-        helthBot._hp = hpBot;
-        helthBot.resistence = resistanceBot;
-        helthBot.onDeath += RemoveBot;
+        Health healthBot = heroBot.GetComponent<Health>();
+        healthBot.maxHP = hpBot;
+        healthBot._hp = hpBot;
+        healthBot.resistence = resistanceBot;
+        healthBot.onDeath += RemoveBot;
         yield return new WaitForSeconds(0.1f);        
     }
 
@@ -773,7 +773,7 @@ public class SurvivalShop : MonoBehaviour
     {
         if (coinManager.currentCoin >= priceBotValor)
         {          
-            IntantieteBOT();
+            InstantiateBOT();
             DebitCoin(priceBotValor);
             buttomsShop[1].interactable = false;
         }
@@ -854,10 +854,10 @@ public class SurvivalShop : MonoBehaviour
         heroBot.GetComponent<BotSurvival>().enemybot = true;
         heroBot.GetComponent<BotSurvival>().charControl.charModel.health.onDeath += survivalEvent.WinBadEvent;
 
-        Health helthBot = heroBot.GetComponent<Health>();
-        helthBot.maxHP = survivalEvent.hpEnemy;
-        helthBot._hp = survivalEvent.hpEnemy;
-        helthBot.resistence = survivalEvent.resistanceEnemy;
+        Health healthBot = heroBot.GetComponent<Health>();
+        healthBot.maxHP = survivalEvent.hpEnemy;
+        healthBot._hp = survivalEvent.hpEnemy;
+        healthBot.resistence = survivalEvent.resistanceEnemy;
     }
 
     #region CHEAT
@@ -866,7 +866,7 @@ public class SurvivalShop : MonoBehaviour
     {
         RandomizeBot();
         RandomizeBotWeapon();
-        IntantieteBOT();
+        InstantiateBOT();
     }
 
     public void ADDWEAPON()
