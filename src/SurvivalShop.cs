@@ -712,7 +712,7 @@ public class SurvivalShop : MonoBehaviour
     {
         haveBot = true;
         heroBot = null;
-        heroBot = (GameObject)Instantiate(heroBotSurvival, botStartPoint.position, Quaternion.identity);
+        heroBot = Instantiate(heroBotSurvival, botStartPoint.position, Quaternion.identity);
         // heroName and randomBot must come from the same RandomizeBot call so skin and hero agree.
         heroBot.GetComponent<BotSurvival>().SetupWhichBot(heroName, heroesNames[randomBot], currentWeaponBotStats);
         Health healthBot = heroBot.GetComponent<Health>();
@@ -849,7 +849,7 @@ public class SurvivalShop : MonoBehaviour
         // The short wait comes before spawning here, unlike the shop bot.
         yield return new WaitForSeconds(0.1f);
         heroBot = null;
-        heroBot = (GameObject)Instantiate(heroBotSurvival, botStartPoint.position, Quaternion.identity);
+        heroBot = Instantiate(heroBotSurvival, botStartPoint.position, Quaternion.identity);
         heroBot.GetComponent<BotSurvival>().SetupWhichBot(heroName, heroesNames[randomBot], currentWeaponBotStats);
         heroBot.GetComponent<BotSurvival>().enemybot = true;
         heroBot.GetComponent<BotSurvival>().charControl.charModel.health.onDeath += survivalEvent.WinBadEvent;
