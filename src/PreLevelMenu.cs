@@ -61,8 +61,6 @@ public class PreLevelMenu : MonoBehaviour
         float minutes = Mathf.FloorToInt(record / 60);
         float seconds = Mathf.FloorToInt(record - minutes * 60);
 
-        string TimeTime = string.Format("{0:0}:{1:00}", minutes, seconds);
-
-        textRecord.text = (TimeTime);
+        textRecord.text = string.Format("{0:0}:{1:00}", minutes, seconds);
     }
 }
