@@ -79,8 +79,7 @@ public class StartUI : MonoBehaviour
         {
             AudioManager.Mute();
             yield return new WaitForSeconds(0.05f);
-            AudioListener ObjAudioListener = FindObjectOfType<AudioListener>();
-            Destroy(ObjAudioListener);
+            Destroy(FindObjectOfType<AudioListener>());
         }
 
         // Only the locally owned, non-bot character gets the listener and the unmute. Otherwise
@@ -88,7 +87,6 @@ public class StartUI : MonoBehaviour
         if (hudManager.charModel.photonView.isMine && !hudManager.charModel.isBot)
         {
             hudManager.charModel.gameObject.AddComponent<AudioListener>();
-            AudioListener ObjAudioListener = hudManager.charModel.gameObject.GetComponent<AudioListener>();
             yield return new WaitForSeconds(0.05f);
             AudioManager.Unmute();
 
