@@ -51,8 +51,6 @@ public class MapRegion : MonoBehaviour
             return;
         }
 
-        GameObject toSpawn = null;
-
         switch (type)
         {
             case LevelZoneSize.TINY:
