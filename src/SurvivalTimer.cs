@@ -112,8 +112,8 @@ public class SurvivalTimer : MonoBehaviour
             currentTimeGameOver -= Time.deltaTime;
             // The bar shrinks from full to zero as the delay runs out, e.g. 1.5 s left of 3 gives
             // scale 0.5.
-            float calc_delayRespawn = Mathf.Clamp01(currentTimeGameOver / delayPopUpGameOver);
-            survivalEvent.waveUI.barGameOverPopUp.transform.localScale = new Vector3(calc_delayRespawn,1 , 1);
+            float barScale = Mathf.Clamp01(currentTimeGameOver / delayPopUpGameOver);
+            survivalEvent.waveUI.barGameOverPopUp.transform.localScale = new Vector3(barScale,1 , 1);
         }
     }
     
