@@ -275,9 +275,9 @@ public class WeaponMenu : MonoBehaviour
             // The level shown comes from the skin when the chosen skin is not the first and has its
             // own requirement, else from the weapon.
             case EquipButtonMode.NOT_UNLOCKED:
-                if (!chosenSkin.first)
+                if (!chosenSkin.first && MetaData.Instance.weaponSkin[chosenSkin.id].GetInt("requirement") != null)
                 {
-                    requirementLevel = MetaData.Instance.weaponSkin[chosenSkin.id].GetInt("requirement") ?? MetaData.Instance.weapons[chosenWeapon.id].GetInt("requirement").Value;
+                    requirementLevel = MetaData.Instance.weaponSkin[chosenSkin.id].GetInt("requirement").Value;
                 }
                 else
                 {
